@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+/// <summary>
+/// No behaviour is defined; attaching it does nothing.
+/// </summary>
+public class AnimateDualShockColour : MonoBehaviour 
+{
+}

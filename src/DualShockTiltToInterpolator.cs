@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No behaviour is defined; attaching it does nothing.
+/// </summary>
+public class DualShockTiltToInterpolator : MonoBehaviour 
+{
+}

@@ -1,0 +1,12 @@
+/*
+ * Empty MonoBehaviour with no fields or behaviour of its own.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FA2015 : MonoBehaviour
+{
+
+
+
+}

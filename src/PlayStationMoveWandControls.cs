@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PlayStationMoveWandControls : MonoBehaviour
+{
+	public PlayStationMoveWandControls()
+	{
+
+	}
+}
