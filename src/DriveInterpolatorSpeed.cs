@@ -1,4 +1,5 @@
 using UnityEngine;
+using Gnog;
 
 /// <summary>
 /// Adds the driving interpolator's value, times speedMult, to the target each frame.

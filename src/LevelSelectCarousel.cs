@@ -657,7 +657,7 @@ public class LevelSelectCarousel : MonoBehaviour {
       gameOutro.startCreditsInterp = go.startCreditsInterp;
       gameOutro.creditsFadeAudio = go.creditsFadeAudio;
       gameOutro.creditsCompletelyFinished = go.creditsComplete;
-      gameOutro.xfmSamCredits = go.xfmSam; 
+      gameOutro.xfmMitarixCredits = go.xfmSam; 
       gameOutro.xfmEvvidorCredits = go.xfmEvvidor;
 
       Destroy( this.objUiHint );

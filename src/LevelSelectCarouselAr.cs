@@ -500,7 +500,7 @@ public class LevelSelectCarouselAr : MonoBehaviour
 		// Wait for ARKit scene setup to finish before allowing rest of coroutine to run.
 		while (!IosArMeta.Instance.IsUserAnchorApproved)
 		{
-            if (CameraPermission.Denied == IosArMeta.Instance.IsCameraPermissionGranted)
+            if (IosArMeta.CameraPermission.Denied == IosArMeta.Instance.IsCameraPermissionGranted)
             {
                 AbortArReturnToMenu();
                 yield break;

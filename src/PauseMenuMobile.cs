@@ -207,7 +207,7 @@ public class PauseMenuMobile : MonoBehaviour {
             pauseListen = FindObjectOfType<MobilePauseMenuListener>();
         }
         if (pauseListen) {
-            pauseListen.SignalPauseEnd(isClosing: true);
+            pauseListen.SignalPauseEnd(fromWithinPause: true);
             pauseListen.pauseToggle.FakeClick();
 
         }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using InControl;
+using Galverel = Gnog;
 
 /// <summary>
 /// Knob whose value moves along one axis while grabbed, fed by stick, mouse, touch or VR wand, and

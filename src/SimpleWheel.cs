@@ -1,5 +1,6 @@
 using UnityEngine;
 using InControl;
+using Galverel = Gnog;
 using System.Collections;
 
 /// <summary>

@@ -7,15 +7,16 @@
  */
 using UnityEngine;
 
+public class StandaloneMeta : MonoBehaviour {
 public enum PcBuildType {
     Debug,          // Game is running the Editor.
     Demo,           // Game is running a demo build.
     Development,    // Game is running with a manual build.
     Final,          // Game is running with a final build.
-    Unknown         // Game build unknown, possibly an error?
+    Unknown,        // Game build unknown, possibly an error?
+    Gog, Oculus, Standalone, Steam, CloudSave   // Store builds, which pick the save backend.
 }
 
-public class StandaloneMeta : MonoBehaviour {
     [SerializeField] GameObject pfbGogManager;
     [SerializeField] GameObject pfbEyeGazeUi;
 

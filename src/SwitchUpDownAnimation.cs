@@ -1,5 +1,6 @@
 using UnityEngine;
 using InControl;
+using Galverel = Gnog;
 
 /// <summary>
 /// Two-state flip switch driven only by the stick's Y axis while grabbed; it ignores mouse, touch

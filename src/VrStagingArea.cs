@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using GnogLanguages = SmartLocalization.LanguageCode;
 using UnityEngine.Rendering;
 
 /// <summary>

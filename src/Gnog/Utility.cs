@@ -330,7 +330,7 @@ namespace Gnog
 
             if (null == go)
             {
-                Debug.LogError("Could not find GameObject '" + str + "'");
+                UnityEngine.Debug.LogError("Could not find GameObject '" + str + "'");
 
                 return null;
             }
@@ -344,7 +344,7 @@ namespace Gnog
 
             if (null == go)
             {
-                Debug.LogError("Could not find GameObject '" + str + "'");
+                UnityEngine.Debug.LogError("Could not find GameObject '" + str + "'");
 
                 return null;
             }
@@ -385,6 +385,12 @@ namespace Gnog
             som.Register();
         }
 
+        public static void AddSendMessageComponent(GameObject obj, Events[] evts)
+        {
+            foreach (Events evt in evts)
+                AddSendMessageComponent(obj, evt);
+        }
+
         public static void RemoveSendMessageComponent(GameObject obj, Events evt)
         {
             string s = evt.ToString();
@@ -407,7 +413,7 @@ namespace Gnog
         {
             if (null == animClip)
             {
-                Debug.LogWarning("Widget '" + widget.name + "' does not provide an AnimationClip!");
+                UnityEngine.Debug.LogWarning("Widget '" + widget.name + "' does not provide an AnimationClip!");
                 return;
             }
 
@@ -430,7 +436,7 @@ namespace Gnog
         {
             if (null == animComp || null == animClip)
             {
-                Debug.LogWarning("No animComp or animClip on ConnectAnimationToInterpolator() "
+                UnityEngine.Debug.LogWarning("No animComp or animClip on ConnectAnimationToInterpolator() "
                                  + "(" + interpolator.name + ")!");
                 return null;
             }

@@ -1,0 +1,7 @@
+/*
+ * Payload of EvtCarouselStopsRotating: the carousel position the turn ended on.
+ */
+public class CarouselCycleInfo
+{
+    public int position;
+}

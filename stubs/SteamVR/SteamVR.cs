@@ -1,0 +1,67 @@
+// Stand-in for SteamVR (SteamVR_Render, SteamVR_Controller, SteamVR_TrackedObject) and Valve.VR (OpenVR, CVRSystem
+// and the enums the game names); a stand-in, not the library. There is no OpenVR runtime: OpenVR.System is null
+// and no device button is ever pressed.
+using UnityEngine;
+
+public class SteamVR_Render : MonoBehaviour
+{
+    public Valve.VR.ETrackingUniverseOrigin trackingSpace;
+
+    // The live renderer in the scene, or null when there is none.
+    public static SteamVR_Render instance
+    {
+        get { return Object.FindObjectOfType<SteamVR_Render>(); }
+    }
+}
+
+public class SteamVR_Controller
+{
+    public class Device
+    {
+        public bool GetPress(Valve.VR.EVRButtonId buttonId)
+        {
+            return false;
+        }
+    }
+
+    public static Device Input(int deviceIndex)
+    {
+        return new Device();
+    }
+}
+
+public class SteamVR_TrackedObject : MonoBehaviour
+{
+    public enum EIndex
+    {
+        Hmd
+    }
+}
+
+namespace Valve.VR
+{
+    public enum ETrackingUniverseOrigin
+    {
+        TrackingUniverseSeated
+    }
+
+    public enum EVRButtonId
+    {
+        k_EButton_ProximitySensor
+    }
+
+    public class CVRSystem
+    {
+        public void ResetSeatedZeroPose()
+        {
+        }
+    }
+
+    public class OpenVR
+    {
+        public static CVRSystem System
+        {
+            get { return null; }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+/*
+ * Base of the tests: a fresh engine stand-in (objects, scenes, input, time) with a temporary
+ * persistentDataPath, and the game's static event hub emptied. Tests run one at a time.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    protected readonly List<string> logs = new List<string>();
+
+    protected GameTest()
+    {
+        EngineLoop.Reset(dataPath);
+        ((IDictionary)typeof(EventManager).GetField("events", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+        Application.logMessageReceived += OnLog;
+    }
+
+    void OnLog(string condition, string stackTrace, LogType type) { logs.Add(type == LogType.Log ? condition : type + ": " + condition); }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+    }
+
+    /// <summary>Runs frames of 1/60 s for the given time.</summary>
+    protected static void Run(float seconds) { EngineLoop.Run(seconds); }
+
+    protected static void Frame() { EngineLoop.Step(1f / 60f); }
+}
