@@ -35,6 +35,18 @@ public class SettingsFullscreenResponse : ISettingItem {
         isDirty = false;
     }
 
+    public override void LoadItemFromStorage () {
+    }
+
+    public override void SelectItem () {
+    }
+
+    public override void DeselectItem () {
+    }
+
+    public override void SaveItemToStorage () {
+    }
+
     public void CheckInitialStatus () {
         isFullscreen = Screen.fullScreen;
     }

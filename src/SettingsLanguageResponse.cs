@@ -126,6 +126,18 @@ public class SettingsLanguageResponse : ISettingItem {
         isDirty = false;
     }
 
+    public override void LoadItemFromStorage () {
+    }
+
+    public override void SelectItem () {
+    }
+
+    public override void DeselectItem () {
+    }
+
+    public override void SaveItemToStorage () {
+    }
+
     void CheckMovementStandard () {
         if (dirPressed) {
             if (!DigitalInputChecks.PressedLeft() && !DigitalInputChecks.PressedRight()) {

@@ -27,6 +27,11 @@ namespace UnityEngine
             if (!condition) Write(LogType.Assert, string.Format(format, args));
         }
 
+        public static void AssertFormat(bool condition, Object context, string format, params object[] args)
+        {
+            if (!condition) Write(LogType.Assert, string.Format(format, args));
+        }
+
         /// <summary>Pauses the editor; there is none here.</summary>
         public static void Break() { }
     }

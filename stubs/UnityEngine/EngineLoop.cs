@@ -49,6 +49,7 @@ namespace UnityEngine
             Invoker.Clear();
             SceneManager.ResetScenes();
             Time.ResetTime();
+            Random.InitState(1);
             Input.ResetState();
             QuitRequested = false;
             Application.SetPersistentDataPath(persistentDataPath);

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public sealed class AnimationState
     {
-        internal Animation m_Owner;
         internal string m_Name;
         internal AnimationClip m_Clip;
         internal WrapMode m_WrapMode;
@@ -22,12 +21,13 @@ namespace UnityEngine
 
         AnimationState() { }
 
-        internal AnimationState(Animation owner, AnimationClip clip, string name)
+        internal AnimationState(AnimationClip clip, string name)
         {
-            m_Owner = owner;
             m_Clip = clip;
             m_Name = name;
         }
+
+        public static implicit operator bool(AnimationState state) { return !ReferenceEquals(state, null); }
 
         public string name { get { return m_Name; } }
         public AnimationClip clip { get { return m_Clip; } }
@@ -130,7 +130,7 @@ namespace UnityEngine
         public void AddClip(AnimationClip clip, string newName)
         {
             m_States.RemoveAll(s => s.m_Name == newName);
-            m_States.Add(new AnimationState(this, clip, newName));
+            m_States.Add(new AnimationState(clip, newName));
         }
 
         public bool IsPlaying(string name)

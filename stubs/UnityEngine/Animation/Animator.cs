@@ -3,7 +3,6 @@
 // asset comes from the editor). The Animator keeps its parameters, its current state and the time spent in it;
 // each frame it takes the first transition whose condition holds (a true bool or a set trigger, which is
 // consumed, or the end of the state when no parameter is named).
-using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -87,8 +86,6 @@ namespace UnityEngine
         string m_State;
         float m_StateTime;
 
-        public float speed = 1f;
-
         Animator() { s_All.Add(this); }
 
         /// <summary>Assigning a controller puts the Animator in its default (first) state.</summary>
@@ -123,8 +120,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { Param(name).value = value; }
 
-        public float GetFloat(string name) { return Param(name).value; }
-
         public void SetTrigger(string name)
         {
             Parameter p = Param(name);
@@ -134,11 +129,8 @@ namespace UnityEngine
 
         public void ResetTrigger(string name) { Param(name).value = 0f; }
 
-        public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-
-        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
-
-        public void Play(string stateName, int layer, float normalizedTime)
+        /// <summary>Goes straight to the state, from its start.</summary>
+        public void Play(string stateName)
         {
             RuntimeAnimatorController.State s = m_Controller != null ? m_Controller.Find(stateName) : null;
             if (s == null)
@@ -147,7 +139,7 @@ namespace UnityEngine
                 return;
             }
             m_State = s.name;
-            m_StateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * s.length;
+            m_StateTime = 0f;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -177,7 +169,7 @@ namespace UnityEngine
         void Advance(float dt)
         {
             if (m_Controller == null || m_State == null) return;
-            m_StateTime += dt * speed;
+            m_StateTime += dt;
             foreach (RuntimeAnimatorController.Transition t in m_Controller.m_Transitions)
             {
                 if (t.from != null && t.from != m_State) continue;

@@ -12,18 +12,6 @@ namespace UnityEngine
             m_Distance = -Vector3.Dot(m_Normal, inPoint);
         }
 
-        public Vector3 normal
-        {
-            get { return m_Normal; }
-            set { m_Normal = value; }
-        }
-
-        public float distance
-        {
-            get { return m_Distance; }
-            set { m_Distance = value; }
-        }
-
         // True when the ray hits the plane ahead of its origin. A parallel ray gives false and 0;
         // a plane behind the origin gives false and the (negative) distance along the ray.
         public bool Raycast(Ray ray, out float enter)

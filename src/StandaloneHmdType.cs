@@ -1,0 +1,9 @@
+/*
+ * The kind of desktop headset found (VrManagerStandalone.HmdType).
+ */
+public enum StandaloneHmdType
+{
+    Unknown,
+    Oculus,
+    OpenVr
+}

@@ -1,0 +1,78 @@
+// Stand-in for UnityEngine.XR: no headset is present. XRSettings keeps what is set; loading a device succeeds
+// only for a supported device while XRDevice.isPresent (both settable by a test, both empty/false by default).
+// Tracking answers the origin. Everything returns to "no headset" on EngineLoop.Reset.
+namespace UnityEngine.XR
+{
+    public enum XRNode { LeftHand = 4, RightHand = 5 }
+
+    public enum TrackingSpaceType { Stationary = 0, RoomScale = 1 }
+
+    public enum UserPresenceState { NotPresent = 0, Present = 1 }
+
+    public static class XRSettings
+    {
+        static XRSettings()
+        {
+            EngineLoop.Resetting += () =>
+            {
+                enabled = false;
+                loadedDeviceName = "";
+                supportedDevices = new string[0];
+            };
+        }
+
+        public static bool enabled { get; set; }
+
+        public static string loadedDeviceName { get; private set; } = "";
+
+        /// <summary>Empty: the build has no VR SDK that finds hardware here. A test may set the list.</summary>
+        public static string[] supportedDevices { get; set; } = new string[0];
+
+        public static void LoadDeviceByName(string deviceName)
+        {
+            if (XRDevice.isPresent && System.Array.IndexOf(supportedDevices, deviceName) >= 0) loadedDeviceName = deviceName;
+        }
+    }
+
+    public static class XRDevice
+    {
+        static XRDevice()
+        {
+            EngineLoop.Resetting += () =>
+            {
+                isPresent = false;
+                userPresence = UserPresenceState.NotPresent;
+                trackingSpaceType = TrackingSpaceType.Stationary;
+            };
+        }
+
+        /// <summary>False: no headset. Settable by a test.</summary>
+        public static bool isPresent { get; set; }
+
+        public static string model { get { return ""; } }
+
+        /// <summary>Settable by a test.</summary>
+        public static UserPresenceState userPresence { get; set; }
+
+        /// <summary>Stand-in: the last tracking space set.</summary>
+        public static TrackingSpaceType trackingSpaceType { get; private set; }
+
+        public static bool SetTrackingSpaceType(TrackingSpaceType type)
+        {
+            trackingSpaceType = type;
+            return isPresent;
+        }
+    }
+
+    public static class InputTracking
+    {
+        /// <summary>Stand-in: how many times Recenter was called.</summary>
+        public static int recenterCount { get; private set; }
+
+        public static void Recenter() { recenterCount++; }
+
+        public static Vector3 GetLocalPosition(XRNode node) { return Vector3.zero; }
+
+        public static Quaternion GetLocalRotation(XRNode node) { return Quaternion.identity; }
+    }
+}
