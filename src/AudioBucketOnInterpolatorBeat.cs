@@ -80,7 +80,8 @@ public class AudioBucketOnInterpolatorBeat : WidgetControlBase {
 			}
 		}
 		
-		prevVal = interpolator.Value;
+		// In beat units, as Update keeps it, so a start value is not counted as a beat.
+		prevVal = interpolator.Value / beatFrequency;
 		
 		if ( null == srcAudio )
 		{

@@ -95,4 +95,10 @@ public class BedroomFace : MonoBehaviour
         if(null == facingControls)
             facingControls = FindObjectOfType(typeof(GenericFacingControls)) as GenericFacingControls;
     }
+
+    void Update()
+    {
+        if(grabbed)
+            UpdateGrabbed();
+    }
 }

@@ -49,10 +49,9 @@ public class CursorSynth : MonoBehaviour
 		{
 			srcAudio.clip = lm.cursorSynthClip;
 			srcAudio.Play();
+			hasClip = true;
 		}
 
-		// hasClip is never set to true, so this component is always removed after Start, even when
-		// a clip was found and started.
 		if (!hasClip)
 		{
 			Destroy(this);

@@ -40,9 +40,9 @@ public class DestroyComponentsOnInterpolator : LogicResponse {
             Destroy(c);
         }
 
-        // None and Component both remove this script, so it fires only once.
         switch (destroySelfWhenDone) {
             case Destroyables.None:
+                break;
             case Destroyables.Component:
                 Destroy(this);
                 break;

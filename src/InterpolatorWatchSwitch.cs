@@ -118,8 +118,9 @@ public class InterpolatorWatchSwitch : LogicResponse
   {
     if( watchedInterpolator )
     {
-      // The start state ignores flip and only checks whether the value is above onValue.
-      if( onValue < watchedInterpolator.Value )
+      // The start state uses the same on test as Update, so flip applies from the first frame.
+      if( ( flip && onValue > watchedInterpolator.Value ) ||
+          ( !flip && onValue < watchedInterpolator.Value ) )
       {
         isOn = true;
 

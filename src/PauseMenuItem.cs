@@ -49,7 +49,7 @@ public class PauseMenuItem : MonoBehaviour {
         {
             // Tells the parent page first so it can track this item as current before the animator
             // and receivers react.
-            parentPage.SetCurrentItem(this);
+            parentPage.SetCurrentItem(this, false);
         }
         animComp.SetBool(ANIM_PARAM_ITEM_SELECTED, true);
         // Lets sibling components such as sliders react. A missing receiver is not an error.

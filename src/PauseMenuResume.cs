@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class PauseMenuResume : MonoBehaviour, IMenuResponse {
     /// <summary>
-    /// Forwards to PauseMenu.PressSettings, or does nothing if there is no PauseMenu.
+    /// Forwards to PauseMenu.PressResume, or does nothing if there is no PauseMenu.
     /// </summary>
     public void PressButton() {
         var pause = FindObjectOfType<PauseMenu>();
         if (pause) {
-            pause.PressSettings();
+            pause.PressResume();
         }
     }
 }

@@ -189,9 +189,9 @@ public class SubBuoy : MonoBehaviour
         if (rawPos > waterLevel)
         {
 
-            // Speed gains gravity scaled by frame time and is added to rawPos. If that carries
-            // rawPos below the water level, it is pinned there and speed is cleared.
-            speed += gravity * Time.deltaTime;
+            // Gravity scaled by frame time pulls speed down, and speed is added to rawPos. If that
+            // carries rawPos below the water level, it is pinned there and speed is cleared.
+            speed -= gravity * Time.deltaTime;
             rawPos += speed;
 
             if (rawPos < waterLevel)

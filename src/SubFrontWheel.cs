@@ -178,6 +178,7 @@ public class SubFrontWheel : MonoBehaviour
         wheel.enabled = false;
 
         subBuoy = FindObjectOfType<SubBuoy>();
+        srcSfx = GameObject.Find("2D SFX").GetComponent<AudioSource>();
 
 
 

@@ -36,14 +36,17 @@ public class Vibration : SingletonMonoBehaviour<Vibration>
     /// and searched again only while still null.
     /// </summary>
     static CursorControls cursor = null;
+    // The force of the call being played, handed on to the coroutine it starts.
+    bool forced = false;
     public void PlayVibrationType(VibrationType type, bool force = false)
     {
+        forced = force;
         if (null == cursor)
         {
             cursor = FindObjectOfType<CursorControls>();
         }
         // Without force, nothing plays when no cursor exists or the player is on mouse; the
-        // coroutines repeat the same checks and skip force.
+        // coroutines repeat the same checks unless forced.
         if(!force)
         {
             if (!cursor)
@@ -107,12 +110,12 @@ public class Vibration : SingletonMonoBehaviour<Vibration>
     
     void PlaySmallVibration(float intensity, float duration)
     {
-        StartCoroutine(_Vibration(intensity, duration));
+        StartCoroutine(_Vibration(intensity, duration, forced));
     }
 
     void PlayVibrationOnCurve(float intensity, float duration, AnimationCurve curve)
     {
-        StartCoroutine(_VibrationOnCurve(intensity, duration, curve));
+        StartCoroutine(_VibrationOnCurve(intensity, duration, curve, forced));
     }
 
     static void SetVibration(float intensity)
@@ -132,18 +135,18 @@ public class Vibration : SingletonMonoBehaviour<Vibration>
         InputManager.ActiveDevice.Vibrate(intensity);
     }
 
-    static IEnumerator _Vibration(float intensity = 0.0f, float duration = 1.0f)
+    static IEnumerator _Vibration(float intensity = 0.0f, float duration = 1.0f, bool force = false)
     {
         if (null == cursor)
         {
             cursor = FindObjectOfType<CursorControls>();
         }
-        if (!cursor)
+        if (!force && !cursor)
         {
             yield break;
         }
 
-        if (cursor.ControlType == ControlType.Mouse)
+        if (!force && cursor.ControlType == ControlType.Mouse)
         {
             yield break;
         }
@@ -154,19 +157,19 @@ public class Vibration : SingletonMonoBehaviour<Vibration>
         yield break;
     }
 
-    static IEnumerator _VibrationOnCurve(float intensity, float duration, AnimationCurve curve)
+    static IEnumerator _VibrationOnCurve(float intensity, float duration, AnimationCurve curve, bool force)
     {
 
         if (null == cursor)
         {
             cursor = FindObjectOfType<CursorControls>();
         }
-        if (!cursor)
+        if (!force && !cursor)
         {
             yield break;
         }
 
-        if (cursor.ControlType == ControlType.Mouse)
+        if (!force && cursor.ControlType == ControlType.Mouse)
         {
             yield break;
         }

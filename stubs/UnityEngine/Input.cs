@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Input and Cursor. The host or a test sets the state through EngineInput; it is
 // applied at the start of the next frame, so GetKeyDown/GetKeyUp and the mouse button edges hold for one frame.
-// "mouse x"/"mouse y" follow the mouse's movement (pixels x 0.1, the engine's default sensitivity).
+// "mouse x"/"mouse y" follow the mouse's movement (pixels x 0.1, the engine's default sensitivity). The first touch
+// also drives the mouse, as the engine does by default.
 using System;
 using System.Collections.Generic;
 
@@ -100,6 +101,14 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
+            // As the engine's simulateMouseWithTouches (on by default): the first touch moves the mouse and holds its
+            // left button until the touch ends.
+            if (EngineInput.touches.Length > 0)
+            {
+                Touch first = EngineInput.touches[0];
+                EngineInput.mousePosition = first.position;
+                EngineInput.buttons[0] = TouchPhase.Ended != first.phase && TouchPhase.Canceled != first.phase;
+            }
             s_PrevKeys = s_Keys;
             s_Keys = new HashSet<KeyCode>(EngineInput.keys);
             s_PrevButtons = s_Buttons;

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Screen: a 1920x1080 window by default; SetResolution and fullScreen record what
-// was set.
+// was set; EngineLoop.Reset puts the defaults back.
 using System.Linq;
 
 namespace UnityEngine
@@ -15,12 +15,23 @@ namespace UnityEngine
 
     public static class Screen
     {
-        static Resolution[] s_Resolutions =
+        static readonly Resolution[] s_Default =
         {
             new Resolution { width = 1280, height = 720, refreshRate = 60 },
             new Resolution { width = 1600, height = 900, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 },
         };
+
+        static Resolution[] s_Resolutions = s_Default;
+
+        static Screen()
+        {
+            EngineLoop.Resetting += () =>
+            {
+                s_Resolutions = s_Default;
+                SetResolution(1920, 1080, true);
+            };
+        }
 
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;

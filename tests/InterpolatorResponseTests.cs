@@ -1,0 +1,111 @@
+/*
+ * Issue 5: animation responses (J61) and visual and audio responses (J64) to an interpolator.
+ */
+using UnityEngine;
+using UnityEngine.U2D;
+using Xunit;
+using static InterpolatorLogicTests;
+
+public class InterpolatorResponseTests : GameTest
+{
+    static AnimationClip Clip(Animation anim, string name, float length)
+    {
+        AnimationClip clip = new AnimationClip { name = name };
+        clip.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0, 0, length, 1));
+        anim.AddClip(clip, name);
+        return clip;
+    }
+
+    [Fact]
+    public void AnimationsAndAnimatorsFollowTheInterpolator()
+    {
+        Interpolator i = Interp(0);
+        Animation anim = new GameObject("Anim").AddComponent<Animation>();
+        AnimationClip on = Clip(anim, "on", 1), off = Clip(anim, "off", 1), scrub = Clip(anim, "scrub", 2);
+        Make<FireAnimationOnInterpolator>("interpolator", i,
+            "allClips", new[] { new AnimCompAndClip { animationComp = anim, animationClip = on, fadeLength = 0 } },
+            "allClipsOff", new[] { new AnimCompAndClip { animationComp = anim, animationClip = off, fadeLength = 0 } });
+        Make<ConnectAnimationToInterpolator>("animComp", anim, "animClip", scrub, "interpolator", i);
+        RuntimeAnimatorController controller = new RuntimeAnimatorController();
+        controller.AddState("Idle");
+        controller.AddState("Wave");
+        controller.AddTransition("Idle", "wave", "Wave");
+        Animator animator = new GameObject("Animator").AddComponent<Animator>();
+        animator.runtimeAnimatorController = controller;
+        Make<FireAnimatorBooleanOnInterpolator>("anim", animator, "animBoolName", "open", "watchedInterpolator", i, "threshold", 0.5f);
+        Make<FireAnimatorTriggerOnInterpolator>("anim", animator, "animTriggerName", "wave", "watchedInterpolator", i);
+        Frame();
+
+        i.Value = 0.95f;
+        Frame();
+        Assert.True(anim.IsPlaying("on"));
+        Assert.Equal(0.95f, anim["scrub"].normalizedTime, 4);
+        Assert.True(animator.GetBool("open"));
+        Frame();
+        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Wave"));
+
+        // Between the thresholds nothing changes; below offThresh the off clip takes over.
+        i.Value = 0.3f;
+        Frame();
+        Assert.True(anim.IsPlaying("on"));
+        Assert.False(animator.GetBool("open"));
+        i.Value = 0.05f;
+        Frame();
+        Assert.False(anim.IsPlaying("on"));
+        Assert.True(anim.IsPlaying("off"));
+        Assert.Equal(0.05f, anim["scrub"].normalizedTime, 4);
+    }
+
+    [Fact]
+    public void VisualAndAudioResponsesFollowTheInterpolator()
+    {
+        Interpolator i = Interp(0);
+        GameObject body = new GameObject("Body");
+        body.SetActive(false);
+        Renderer renderer = body.AddComponent<MeshRenderer>();
+        renderer.sharedMaterial = new Material(Shader.Find("Unlit")) { color = new Color(1, 1, 1, 0.8f) };
+        MetaPrefab.Set(body.AddComponent<AlphaFromInterpolator>(), "interpolator", i);
+        ParticleSystem particles = body.AddComponent<ParticleSystem>();
+        ParticleSystemEmissionOnInterpolator emission = body.AddComponent<ParticleSystemEmissionOnInterpolator>();
+        emission.interpolator = i;
+        emission.maxRate = 20;
+        SpinObserver spin = body.AddComponent<SpinObserver>();
+        spin.interpolator = i;
+        spin.spinMult = 360;
+        body.SetActive(true);
+        Material scrolling = new Material(Shader.Find("Unlit"));
+        Make<UvScrollObserver>("interpolator", i, "scrollMult", new Vector2(2, 0), "scrollingMaterial", scrolling);
+        AudioSource source = new GameObject("Audio").AddComponent<AudioSource>();
+        Make<DriveAudioVolumeWithInterpolator>("srcAudio", source, "interpolator", i, "minVol", 0.2f);
+        PitchedAudioOnInterpolatorBeat beats = Make<PitchedAudioOnInterpolatorBeat>("interpolator", i, "srcAudio", source,
+            "audioClip", AudioClip.Create("tick", 4410, 1, 44100, false), "beatFrequency", 0.25f);
+        Interpolator wheel = Interp(0.55f);
+        AudioBucketOnInterpolatorBeat bucket = new GameObject("Bucket").AddComponent<AudioBucketOnInterpolatorBeat>();
+        bucket.interpolator = wheel;
+        bucket.srcAudio = source;
+        bucket.sfxBucket = new[] { new SoundEffectBasic { snd = AudioClip.Create("clack", 4410, 1, 44100, false) } };
+        SpriteAtlas atlas = new SpriteAtlas();
+        for (int k = 0; k < 3; k++) atlas.Add(new Sprite { name = "f" + k.ToString("000") });
+        SpriteRenderer sprite = new GameObject("Sprite").AddComponent<SpriteRenderer>();
+        Make<SpriteAtlasAnimator>("atlas", atlas, "spriteBaseStr", "f", "spriteRenderer", sprite, "frameRate", 0.8f);
+        Frame();
+        Assert.Equal("f000(Clone)", sprite.sprite.name);
+
+        // Eased from 0 to 0.5, the value passes two beats of 0.25.
+        i.GoTo(new SmoothingData(0.5f, 0.2f), Smoothing.LowPass);
+        wheel.GoTo(new SmoothingData(0.75f, 0.2f), Smoothing.LowPass);
+        Run(1f);
+        Assert.Equal(0.5f, i.Value);
+        Assert.Equal(0.4f, renderer.material.color.a, 4);
+        Assert.Equal(10f, particles.emissionRate, 4);
+        Assert.Equal(180f, Quaternion.Angle(Quaternion.identity, body.transform.localRotation), 1);
+        Assert.Equal(new Vector2(1, 0), scrolling.mainTextureOffset);
+        Assert.Equal(0.6f, source.volume, 4);
+        int shots = 0;
+        foreach (AudioSource s in beats.GetComponents<AudioSource>()) shots += s.oneShotCount;
+        Assert.Equal(2, shots);
+        // From 0.55 to 0.75 in beats of 0.1: 0.6 and 0.7.
+        Assert.Equal(2, source.oneShotCount);
+        Assert.Equal("f001(Clone)", sprite.sprite.name);
+    }
+}

@@ -1,0 +1,330 @@
+/*
+ * Issue 9: the logos (J05), a level's bootstrap (J06), the garage intro (J37), the level end (J38) and its
+ * routing (J39), and the demo endings (J41). A level scene holds a LevelMaster and the level-end component on
+ * an interpolator; the host's Meta prefab is live, and the next scenes are registered builders.
+ */
+using System.Collections.Generic;
+using InControl;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class LevelTests : GameTest
+{
+    /// <summary>The build list and a live Meta, past its first frames.</summary>
+    internal static GameObject StartMeta(System.Action<GameObject> setup = null)
+    {
+        EngineLoop.SetBuildList(MetaPrefab.BuildList);
+        GameObject prefab = MetaPrefab.Build();
+        if (setup != null) setup(prefab);
+        GameObject meta = Object.Instantiate(prefab);
+        Run(0.1f);
+        return meta;
+    }
+
+    internal static AnimationClip Clip(string name, float length)
+    {
+        AnimationClip clip = new AnimationClip { name = name };
+        clip.SetCurve("", typeof(Transform), "x", AnimationCurve.Linear(0f, 0f, length, 1f));
+        return clip;
+    }
+
+    /// <summary>A scene whose builder makes one root object named after it.</summary>
+    internal static void EmptyScene(string name)
+    {
+        EngineLoop.RegisterScene(name, () => new GameObject(name + " root"));
+    }
+
+    static string Active { get { return SceneManager.GetActiveScene().name; } }
+
+    static void SwapTo(string scene)
+    {
+        AsyncOperation op = Gnog.Utility.LoadSceneAsync(scene);
+        while (!op.isDone) Frame();
+        Gnog.Utility.ActivateNextScene(scene);
+        Frame();
+    }
+
+    [Fact]
+    public void LogosLoadTheNextSceneAndTheMoviePlayerKeepsItsOwnClock()
+    {
+        EngineLoop.SetBuildList(MetaPrefab.BuildList);
+        EngineLoop.RegisterScene("companyLogos", () => new GameObject("Logos").AddComponent<LaunchGame>());
+        SceneManager.LoadScene("companyLogos");
+        Frame();
+        Frame();
+        Assert.Equal("companyLogos", Active);
+        Frame();
+        Assert.Equal("titleScreen-standard", Active);
+
+        GameObject screen = new GameObject("Screen");
+        screen.AddComponent<MeshRenderer>();
+        AudioSource audio = screen.AddComponent<AudioSource>();
+        audio.clip = AudioClip.Create("movie", 441000, 1, 44100, false);
+        CrossPlatformMoviePlayer player = screen.AddComponent<CrossPlatformMoviePlayer>();
+        MovieTexture movie = new MovieTexture(10f);
+        player.unityMovieTexture = movie;
+        Frame();
+        player.Play();
+        Run(1f);
+        player.Pause();
+        Assert.False(movie.isPlaying || audio.isPlaying);
+        Run(1f);
+        player.Resume();
+        Assert.True(movie.isPlaying && audio.isPlaying);
+        Run(1.5f);
+        Assert.Equal(0.25f, player.NormalisedTime, 2);
+        player.Stop();
+        Assert.Equal(0f, player.CurrentTime);
+        Assert.False(movie.isPlaying || audio.isPlaying);
+    }
+
+    [Fact]
+    public void ALevelSilencesThenRestoresItsMixerAndBecomesTheCurrentLevel()
+    {
+        GameObject meta = StartMeta(p => p.GetComponent<Meta>().forceBackPanels = true);
+        meta.GetComponentInChildren<GameSettings>().settingMusicVolLevel = 0.5f;
+        Screen.SetResolution(1024, 768, true);
+
+        AudioMixer mixer = new AudioMixer();
+        mixer.AddGroup("SfxRoot");
+        AudioMixerSnapshot silent = mixer.AddSnapshot("Silent"), normal = mixer.AddSnapshot("Normal");
+        normal.TransitionTo(0f);
+        GameObject root = new GameObject("Level");
+        GameObject panel = MetaPrefab.Child(root, "BackPanel");
+        panel.SetActive(false);
+        GameObject content = MetaPrefab.Child(root, "Content");
+        Camera cam = new GameObject("Camera").AddComponent<Camera>();
+        cam.fieldOfView = 60f;
+        root.SetActive(false);
+        LevelMaster lm = root.AddComponent<LevelMaster>();
+        lm.thisLevel = GameLevel.Synth;
+        lm.amxLevelMixer = mixer;
+        lm.amxSnapSilent = silent;
+        lm.amxSnapNormal = normal;
+        lm.backPanelObjs.Add(panel);
+        lm.levelCamera = cam;
+        root.AddComponent<WorldEater>().thisLevel = GameLevel.Synth;
+        root.AddComponent<SceneCameraSettings>();
+        SceneRenderSettings fog = root.AddComponent<SceneRenderSettings>();
+        fog.fog = true;
+        fog.fogDensity = 0.3f;
+        AnimateFog animFog = root.AddComponent<AnimateFog>();
+        animFog.fogEndDistance = 42f;
+        root.SetActive(true);
+
+        Assert.Same(silent, mixer.currentSnapshot);
+        Assert.True(panel.activeSelf);
+        Assert.False(content.activeSelf);
+        Assert.Equal(34f, cam.fieldOfView);
+        Assert.True(RenderSettings.fog);
+        Frame();
+        Assert.Same(normal, mixer.currentSnapshot);
+        Assert.Equal(lm.startAudioFadeInTime, mixer.lastTransitionTime);
+        float vol;
+        Assert.True(mixer.GetFloat("MusicRootVol", out vol));
+        Assert.Equal(-20f, vol);
+        Assert.Equal(42f, RenderSettings.fogEndDistance);
+        Assert.Equal(0.3f, RenderSettings.fogDensity);
+
+        EventManager.Push(Events.EvtGnogLevelActivated.ToString(), "synth");
+        Assert.Equal(GameLevel.Synth, GameLevelObserver.Instance.CurrentLevel);
+    }
+
+    /// <summary>A level scene: LevelMaster, the goal interpolator with the level end, and an end-of-level object.</summary>
+    static void AddLevel(string scene, GameLevel level, System.Action<GameObject> extra = null, bool mobile = false)
+    {
+        EngineLoop.RegisterScene(scene, () =>
+        {
+            GameObject root = new GameObject(scene + " root");
+            MetaPrefab.Child(root, scene + " content").SetActive(false);
+            root.AddComponent<LevelMaster>().thisLevel = level;
+            GameObject goal = MetaPrefab.Child(root, "Goal");
+            Interpolator interp = goal.AddComponent<Interpolator>();
+            Animation anim = goal.AddComponent<Animation>();
+            if (mobile)
+            {
+                root.AddComponent<IosArMeta>();
+                FireLevelEndingOnInterpolatorMobile end = goal.AddComponent<FireLevelEndingOnInterpolatorMobile>();
+                end.interpolator = interp;
+                MetaPrefab.Set(end, "finalAnimComp", anim);
+                MetaPrefab.Set(end, "finalAnimClip", Clip("outro", 1f));
+            }
+            else
+            {
+                FireLevelEndingOnInterpolator end = goal.AddComponent<FireLevelEndingOnInterpolator>();
+                end.interpolator = interp;
+                end.finalAnimComp = anim;
+                end.finalAnimClip = Clip("outro", 1f);
+            }
+            GameObject prop = MetaPrefab.Child(root, "Prop");
+            root.AddComponent<EndOfLevel>().objsDestroyedAtEnd = new[] { prop };
+            if (extra != null) extra(root);
+        });
+    }
+
+    static void ReachGoal()
+    {
+        Object.FindObjectOfType<Interpolator>().GoTo(new SmoothingData(1f, 0.5f), Smoothing.LowPass);
+    }
+
+    [Fact]
+    public void FinishingALevelSavesItAndSwapsToTheLevelSelectAfterTheOutro()
+    {
+        StartMeta();
+        AddLevel("synth", GameLevel.Synth);
+        EmptyScene("levelSelect-carousel");
+        SwapTo("synth");
+        List<object> ends = new List<object>();
+        EventManager.Register(Events.EvtLevelReachedEndState.ToString(), args => ends.Add(args[0]));
+
+        ReachGoal();
+        Run(0.1f);
+        Assert.Equal(new object[] { GameLevel.Synth }, ends);
+        Assert.Null(GameObject.Find("Prop"));
+        Assert.True(SaveGameSystem.Instance.GetFinishedLevel(GameLevel.Synth));
+        GameLevelLeavingToken token = Object.FindObjectOfType<GameLevelLeavingToken>();
+        Assert.Equal(GameLevelLeavingToken.LeavingReason.Finish, token.reason);
+        Assert.Equal(GameLevel.Synth, token.level);
+        Assert.Equal("synth", Active);
+
+        Run(1f);
+        Assert.Equal("levelSelect-carousel", Active);
+        Assert.False(SceneManager.GetSceneByName("synth").isLoaded);
+        Assert.Single(ends);
+    }
+
+    [Fact]
+    public void TheMobileLevelEndDisablesControlsAndSendsTheDemoBackToTheTitle()
+    {
+        StartMeta(p => p.GetComponentInChildren<DemoMeta>().isDemoApp = true);
+        AddLevel("synth", GameLevel.Synth, null, true);
+        EmptyScene("titleScreen-mobile");
+        SwapTo("synth");
+        bool disabled = false;
+        EventManager.Register(Events.EvtControlsDisabled.ToString(), args => disabled = true);
+
+        ReachGoal();
+        Run(0.5f);
+        Assert.True(disabled);
+        Assert.False(SceneManager.GetSceneByName("titleScreen-mobile").IsValid());
+        Run(1f);
+        Assert.Equal("titleScreen-mobile", Active);
+        Assert.False(SceneManager.GetSceneByName("synth").isLoaded);
+    }
+
+    [Fact]
+    public void TheResolversPickTheNextScenes()
+    {
+        StartMeta();
+        GameObject routing = new GameObject("Routing");
+        NextLevelResolverGeneric generic = routing.AddComponent<NextLevelResolverGeneric>();
+        MetaPrefab.Set(generic, "srcLevel", GameLevel.Synth);
+        MetaPrefab.Set(generic, "destLevel", GameLevel.Candy);
+        NextLevelResolverE32016 e3 = routing.AddComponent<NextLevelResolverE32016>();
+        NextLevelResolverDemoDisc disc = routing.AddComponent<NextLevelResolverDemoDisc>();
+        NextLevelResolverDemoPsx2016 psx = routing.AddComponent<NextLevelResolverDemoPsx2016>();
+        Frame();
+
+        Assert.Equal("candy", generic.GetNextLevelName(GameLevel.Synth));
+        Assert.Equal("", generic.GetNextLevelName(GameLevel.Elevator));
+        Assert.Equal("PsvrDemoDiscEnding", disc.GetNextLevelName(GameLevel.NightBedroom));
+        Assert.Equal("nightBedroom", disc.GetNextLevelName(GameLevel.IntroCharacter));
+        Assert.Equal("ThanksForPlaying-PSX", psx.GetNextLevelName(GameLevel.Shuttle));
+        Assert.Equal("", psx.GetNextLevelName(GameLevel.Synth));
+
+        foreach (GameLevel level in new[] { GameLevel.NightBedroom, GameLevel.Shuttle, GameLevel.Candy })
+        {
+            Assert.Equal("levelSelect-waitingRoom", e3.GetNextLevelName(level));
+            EventManager.Push(Events.EvtLevelReachedEndState.ToString(), new object[] { level });
+        }
+        Assert.Equal("ThanksForPlaying", e3.GetNextLevelName(GameLevel.Candy));
+    }
+
+    [Fact]
+    public void ALevelEndGoesWhereItsResolverSays()
+    {
+        StartMeta();
+        AddLevel("synth", GameLevel.Synth, root =>
+        {
+            NextLevelResolverGeneric generic = root.AddComponent<NextLevelResolverGeneric>();
+            MetaPrefab.Set(generic, "srcLevel", GameLevel.Synth);
+            MetaPrefab.Set(generic, "destLevel", GameLevel.Candy);
+        });
+        EmptyScene("candy");
+        SwapTo("synth");
+        ReachGoal();
+        Run(1.2f);
+        Assert.Equal("candy", Active);
+    }
+
+    [Fact]
+    public void TheThanksScreenWipesPrefsAndRestartsOnConfirm()
+    {
+        GameObject meta = StartMeta();
+        PlayerPrefs.SetInt("anything", 1);
+        GameObject logo = new GameObject("Logo");
+        logo.AddComponent<MeshRenderer>();
+        ThanksForPlayingDemo thanks = new GameObject("Thanks").AddComponent<ThanksForPlayingDemo>();
+        MetaPrefab.Set(thanks, "logoQuad", logo);
+        MetaPrefab.Set(thanks, "trailerQuad", new GameObject("Trailer"));
+        Frame();
+        Assert.False(PlayerPrefs.HasKey("anything"));
+        Run(2.1f);
+        Assert.Equal(1f, logo.GetComponent<Renderer>().material.color.a, 1);
+
+        EngineInput.SetKey(KeyCode.Return, true);
+        Frame();
+        EngineInput.SetKey(KeyCode.Return, false);
+        Run(2.2f);
+        Assert.Equal(Meta.RestartReason.FullWipe, meta.GetComponent<Meta>().restartReason);
+        Assert.Equal(MetaPrefab.BootScene, Active);
+    }
+
+    [Theory]
+    [InlineData(true, true, false)]
+    [InlineData(true, false, true)]
+    public void TheDemoEndingWaitsForBuyOrQuit(bool allowBuying, bool buy, bool reset)
+    {
+        StartMeta();
+        SaveGameSystem.Instance.SetFinishedLevel(GameLevel.Synth, true);
+        RuntimeAnimatorController ctl = new RuntimeAnimatorController();
+        ctl.AddState("psvrDemoIdle");
+        ctl.AddState("psvrDemoBuy", 1f);
+        ctl.AddState("psvrDemoQuit", 1f);
+        ctl.AddTransition("psvrDemoIdle", "doBuy", "psvrDemoBuy");
+        ctl.AddTransition("psvrDemoIdle", "doQuit", "psvrDemoQuit");
+        GameObject obj = new GameObject("Ending");
+        Animator animator = obj.AddComponent<Animator>();
+        animator.runtimeAnimatorController = ctl;
+        DemoEndingMaster ending = obj.AddComponent<DemoEndingMaster>();
+        MetaPrefab.Set(ending, "animComp", animator);
+        MetaPrefab.Set(ending, "allowBuyingGame", allowBuying);
+        MetaPrefab.Set(ending, "doResetGame", reset);
+        Frame();
+
+        InputControl button = buy ? InputManager.ActiveDevice.Action1 : InputManager.ActiveDevice.Action2;
+        button.SetValue(1f);
+        Frame();
+        button.SetValue(0f);
+        Run(1.5f);
+        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("psvrDemoIdle"));
+
+        ending.AnimTunnelToTextEnds();
+        button.SetValue(1f);
+        Frame();
+        button.SetValue(0f);
+        Run(1.5f);
+        if (reset)
+        {
+            Assert.Equal(MetaPrefab.BootScene, Active);
+            Assert.False(SaveGameSystem.Instance.GetFinishedLevel(GameLevel.Synth));
+        }
+        else
+        {
+            Assert.Contains("GNOG FALLBACK: Exit and purchase game.", logs);
+        }
+    }
+}
