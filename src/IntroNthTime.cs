@@ -47,6 +47,7 @@ public class IntroNthTime : MonoBehaviour
         {
             yield return null;
         }
+        yield return StartCoroutine(DoSwitch());
     }
 
     // Update is called once per frame

@@ -280,8 +280,9 @@ public class PauseMenu : AbstractMenuBase
 
     private void SwitchToJoystick() {
         usingMouse = false;
-        // Clearing the bucket stops mouse motion from before the switch from flipping straight
-        // back to mouse mode.
+        // Resetting lastMousePos and clearing the bucket stop mouse motion from before the switch
+        // from flipping straight back to mouse mode.
+        lastMousePos = Input.mousePosition;
         for (int i = 0, n = mouseBucket.Length; i < n; i++) { mouseBucket[i] = 0f; }
         if (Gnog.Utility.IsStandalone()) {
             StandaloneMeta.LockCursor();

@@ -18,11 +18,7 @@ public class SimpleMouth : WidgetControlBase
 	// joystick controls
 	JoystickControls joyControls;
 	[SerializeField] private float stickMult = 1.0f;
-	/// <summary>
-	/// The default of -1 flips the sign of the mouse Y axis, and only positive moves open the
-	/// mouth.
-	/// </summary>
-	[SerializeField] private float touchMult = -1.0f;
+	[SerializeField] private float touchMult = 1.0f;
 
 	// switch lerp
 	[SerializeField] private float switchLerp = 0.1f;

@@ -109,14 +109,14 @@ public class CursorTests : GameTest
     public void MouseMovesTheCursorClickGrabsTheWidgetUnderItAndRightClickFlips()
     {
         CursorControls cursor = MakeCursor();
-        Animation widget = MakeWidget(new Vector3(0f, 0f, 5f));
+        Animation widget = MakeWidget(new Vector3(-2.5f, 0f, 5f));
         GenericFacingControls head = MakeHead();
         new GameObject("Mouse").AddComponent<MouseControls>();
         Frame();
 
-        MoveMouse(960f, 540f);
+        MoveMouse(480f, 540f);
         Assert.Equal(CursorControls.InputMode.Discrete, cursor.Mode);
-        Assert.Equal(0.5f, cursor.ScreenPos.x, 2);
+        Assert.Equal(0.25f, cursor.ScreenPos.x, 2);
         Assert.Equal(0.5f, cursor.ScreenPos.y, 2);
 
         Click(0, true);
@@ -126,9 +126,10 @@ public class CursorTests : GameTest
         Assert.False(Held(widget));
         Assert.Null(cursor.GetActiveObject());
 
-        MoveMouse(200f, 200f);
+        MoveMouse(1500f, 900f);
         Click(0, true);
         Assert.Null(cursor.GetActiveObject());
+        Assert.False(Held(widget));
         Click(0, false);
 
         Click(1, true);

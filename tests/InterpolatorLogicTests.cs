@@ -1,9 +1,9 @@
 /*
  * Issue 5: interpolator logic (J60), enable/disable/destroy on an interpolator (J62) and timing (J63).
  */
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 public class InterpolatorLogicTests : GameTest
 {
@@ -168,7 +168,7 @@ public class InterpolatorLogicTests : GameTest
 
     class Receiver : MonoBehaviour
     {
-        public readonly System.Collections.Generic.List<string> heard = new System.Collections.Generic.List<string>();
+        public readonly List<string> heard = new List<string>();
         void DoThing(string arg) { heard.Add(arg); }
     }
 }

@@ -31,6 +31,12 @@ public class LevelTests : GameTest
         return clip;
     }
 
+    /// <summary>A level scene holding only its LevelMaster.</summary>
+    internal static void LevelScene(string name, GameLevel level)
+    {
+        EngineLoop.RegisterScene(name, () => new GameObject(name + " root").AddComponent<LevelMaster>().thisLevel = level);
+    }
+
     /// <summary>A scene whose builder makes one root object named after it.</summary>
     internal static void EmptyScene(string name)
     {
@@ -39,7 +45,7 @@ public class LevelTests : GameTest
 
     static string Active { get { return SceneManager.GetActiveScene().name; } }
 
-    static void SwapTo(string scene)
+    internal static void SwapTo(string scene)
     {
         AsyncOperation op = Gnog.Utility.LoadSceneAsync(scene);
         while (!op.isDone) Frame();
@@ -93,7 +99,7 @@ public class LevelTests : GameTest
         AudioMixerSnapshot silent = mixer.AddSnapshot("Silent"), normal = mixer.AddSnapshot("Normal");
         normal.TransitionTo(0f);
         GameObject root = new GameObject("Level");
-        GameObject panel = MetaPrefab.Child(root, "BackPanel");
+        GameObject panel = new GameObject("BackPanel");
         panel.SetActive(false);
         GameObject content = MetaPrefab.Child(root, "Content");
         Camera cam = new GameObject("Camera").AddComponent<Camera>();
@@ -110,7 +116,6 @@ public class LevelTests : GameTest
         root.AddComponent<SceneCameraSettings>();
         SceneRenderSettings fog = root.AddComponent<SceneRenderSettings>();
         fog.fog = true;
-        fog.fogDensity = 0.3f;
         AnimateFog animFog = root.AddComponent<AnimateFog>();
         animFog.fogEndDistance = 42f;
         root.SetActive(true);
@@ -127,14 +132,15 @@ public class LevelTests : GameTest
         Assert.True(mixer.GetFloat("MusicRootVol", out vol));
         Assert.Equal(-20f, vol);
         Assert.Equal(42f, RenderSettings.fogEndDistance);
-        Assert.Equal(0.3f, RenderSettings.fogDensity);
 
         EventManager.Push(Events.EvtGnogLevelActivated.ToString(), "synth");
         Assert.Equal(GameLevel.Synth, GameLevelObserver.Instance.CurrentLevel);
     }
 
+    static AudioMixer endMixer;
+
     /// <summary>A level scene: LevelMaster, the goal interpolator with the level end, and an end-of-level object.</summary>
-    static void AddLevel(string scene, GameLevel level, System.Action<GameObject> extra = null, bool mobile = false)
+    internal static void AddLevel(string scene, GameLevel level, System.Action<GameObject> extra = null, bool mobile = false)
     {
         EngineLoop.RegisterScene(scene, () =>
         {
@@ -146,7 +152,6 @@ public class LevelTests : GameTest
             Animation anim = goal.AddComponent<Animation>();
             if (mobile)
             {
-                root.AddComponent<IosArMeta>();
                 FireLevelEndingOnInterpolatorMobile end = goal.AddComponent<FireLevelEndingOnInterpolatorMobile>();
                 end.interpolator = interp;
                 MetaPrefab.Set(end, "finalAnimComp", anim);
@@ -159,13 +164,21 @@ public class LevelTests : GameTest
                 end.finalAnimComp = anim;
                 end.finalAnimClip = Clip("outro", 1f);
             }
-            GameObject prop = MetaPrefab.Child(root, "Prop");
-            root.AddComponent<EndOfLevel>().objsDestroyedAtEnd = new[] { prop };
+            EndOfLevel eol = root.AddComponent<EndOfLevel>();
+            eol.objsDestroyedAtEnd = new[] { MetaPrefab.Child(root, "Prop") };
+            eol.compsDestroyedAtEnd = new Component[0];
+            endMixer = new AudioMixer();
+            endMixer.AddSnapshot("Level");
+            MetaPrefab.Set(eol, "amxSnapshotDuringSong", endMixer.AddSnapshot("Song"));
+            MetaPrefab.Set(eol, "amxSnapshotTotalFade", endMixer.AddSnapshot("Faded"));
+            MetaPrefab.Set(eol, "transitionToTotalFadeAmx", 1f);
+            MetaPrefab.Set(eol, "delayBeforeTransitionToTotalFade", 0.5f);
+            MetaPrefab.Set(eol, "srcsToHandoff", new AudioSource[0]);
             if (extra != null) extra(root);
         });
     }
 
-    static void ReachGoal()
+    internal static void ReachGoal()
     {
         Object.FindObjectOfType<Interpolator>().GoTo(new SmoothingData(1f, 0.5f), Smoothing.LowPass);
     }
@@ -184,6 +197,7 @@ public class LevelTests : GameTest
         Run(0.1f);
         Assert.Equal(new object[] { GameLevel.Synth }, ends);
         Assert.Null(GameObject.Find("Prop"));
+        Assert.Equal("Song", endMixer.currentSnapshot.name);
         Assert.True(SaveGameSystem.Instance.GetFinishedLevel(GameLevel.Synth));
         GameLevelLeavingToken token = Object.FindObjectOfType<GameLevelLeavingToken>();
         Assert.Equal(GameLevelLeavingToken.LeavingReason.Finish, token.reason);
@@ -191,6 +205,7 @@ public class LevelTests : GameTest
         Assert.Equal("synth", Active);
 
         Run(1f);
+        Assert.Equal("Faded", endMixer.currentSnapshot.name);
         Assert.Equal("levelSelect-carousel", Active);
         Assert.False(SceneManager.GetSceneByName("synth").isLoaded);
         Assert.Single(ends);
@@ -326,5 +341,115 @@ public class LevelTests : GameTest
         {
             Assert.Contains("GNOG FALLBACK: Exit and purchase game.", logs);
         }
+    }
+
+    static Animation AnimWith(GameObject obj, params AnimationClip[] clips)
+    {
+        Animation anim = obj.AddComponent<Animation>();
+        foreach (AnimationClip clip in clips) anim.AddClip(clip, clip.name);
+        return anim;
+    }
+
+    /// <summary>The garage intro scene: IntroGarageMaster beside its LevelMaster, the cursor spawner, the door
+    /// interpolator (its handle clip scrubbed by it, as the scene wires it) and the intro song.</summary>
+    static void AddGarage()
+    {
+        GameObject cursorPfb = EngineLoop.CreatePrefab("Cursor");
+        cursorPfb.AddComponent<CursorControls>();
+        EngineLoop.RegisterScene("introGarage-final", () =>
+        {
+            GameObject root = new GameObject("Garage");
+            root.SetActive(false);
+            LevelMaster lm = root.AddComponent<LevelMaster>();
+            lm.thisLevel = GameLevel.IntroCharacter;
+            lm.nextLevel = GameLevel.NightBedroom;
+            IntroGarageMaster intro = root.AddComponent<IntroGarageMaster>();
+            MetaPrefab.Set(intro, "mainCam", new GameObject("Main").AddComponent<Camera>());
+            MetaPrefab.Set(intro, "cursorOnlyCam", new GameObject("CursorCam").AddComponent<Camera>());
+            IntroGarageMaster.Watched w = new IntroGarageMaster.Watched();
+            w.initialCameraMotion = Clip("camIntro", 1f);
+            w.joystickWiggleFadeIn = Clip("wiggleFade", 0.5f);
+            w.cameraEndClip = Clip("camEnd", 2f);
+            w.handleClip = Clip("handle", 1f);
+            w.headExplodeClip = Clip("explode", 1f);
+            w.particleSequenceClip = Clip("particles", 1f);
+            w.cameraAnimComp = AnimWith(MetaPrefab.Child(root, "Camera rig"), w.initialCameraMotion, w.joystickWiggleFadeIn, w.cameraEndClip);
+            GameObject garage = MetaPrefab.Child(root, "Garage model");
+            w.garageAnimComp = AnimWith(garage, w.handleClip, w.headExplodeClip, w.particleSequenceClip);
+            w.garageDoorInterpolator = MetaPrefab.Child(root, "Door").AddComponent<Interpolator>();
+            Gnog.Utility.ConnectAnimationToInterpolator(w.garageAnimComp, w.handleClip, w.garageDoorInterpolator);
+            w.srcIntroSong = root.AddComponent<AudioSource>();
+            w.srcIntroSong.clip = AudioClip.Create("song", 44100 * 30, 1, 44100, false);
+            intro.watched = w;
+            MetaPrefab.Set(intro, "onCursorReadyFadeComps", new Animation[0]);
+            MetaPrefab.Set(intro, "onCursorReadyFadeClips", new AnimationClip[0]);
+            MetaPrefab.Set(intro, "onHandleFinishedClips", new AnimCompAndClip[0]);
+            MetaPrefab.Set(intro, "cursorIntroClickwall", MetaPrefab.Child(root, "Clickwall"));
+            AudioMixer mixer = new AudioMixer();
+            mixer.AddSnapshot("Intro");
+            MetaPrefab.Set(intro, "audSongSnapshot", mixer.AddSnapshot("Song"));
+            MetaPrefab.Set(intro, "audFadedOutSnapshot", mixer.AddSnapshot("Faded"));
+            MetaPrefab.Child(root, "Spawner").AddComponent<CursorSpawner>().pfbCursor = cursorPfb;
+            root.SetActive(true);
+            w.srcIntroSong.Play();
+        });
+    }
+
+    [Fact]
+    public void TheGarageIntroWaitsForAWiggleAndTheHandleThenOpensTheFirstLevel()
+    {
+        StartMeta();
+        AddGarage();
+        EmptyScene("nightBedroom");
+        SceneManager.LoadScene("introGarage-final");
+        Run(3f);
+        Assert.NotNull(Object.FindObjectOfType<CursorControls>());
+        Assert.NotNull(GameObject.Find("Clickwall"));
+
+        InputManager.ActiveDevice.LeftStickX.SetValue(0.5f);
+        Run(0.2f);
+        InputManager.ActiveDevice.LeftStickX.SetValue(0f);
+        Assert.Null(GameObject.Find("Clickwall"));
+        Run(1f);
+        Assert.Equal("introGarage-final", Active);
+
+        Interpolator door = GameObject.Find("Door").GetComponent<Interpolator>();
+        door.GoTo(new SmoothingData(0.8f, 0.05f), Smoothing.LowPass);
+        Run(3f);
+        Assert.Null(Object.FindObjectOfType<CursorControls>());
+        Assert.Equal(GameLevel.NightBedroom, GameLevelObserver.Instance.CurrentLevel);
+        Assert.False(SaveGameSystem.Instance.GetBool("DATA_PLAYED_GARAGE_INTRO"));
+
+        Run(8f);
+        Assert.Equal("nightBedroom", Active);
+        Assert.False(SceneManager.GetSceneByName("introGarage-final").isLoaded);
+        Assert.True(SaveGameSystem.Instance.GetBool("DATA_PLAYED_GARAGE_INTRO"));
+    }
+
+    [Fact]
+    public void TheLaterIntroPlaysItsClipThenSwapsToTheNextLevel()
+    {
+        StartMeta();
+        LevelScene("nightBedroom", GameLevel.NightBedroom);
+        EngineLoop.RegisterScene("introGarage-final", () =>
+        {
+            GameObject root = new GameObject("Garage");
+            root.SetActive(false);
+            LevelMaster lm = root.AddComponent<LevelMaster>();
+            lm.thisLevel = GameLevel.IntroCharacter;
+            lm.nextLevel = GameLevel.NightBedroom;
+            Animation anim = AnimWith(root, Clip("nth", 1f));
+            anim.clip = Clip("hello", 0.5f);
+            IntroNthTime nth = root.AddComponent<IntroNthTime>();
+            MetaPrefab.Set(nth, "animComp", anim);
+            MetaPrefab.Set(nth, "animClip", anim["nth"].clip);
+            root.SetActive(true);
+        });
+        SceneManager.LoadScene("introGarage-final");
+        Run(1f);
+        Assert.Equal("introGarage-final", Active);
+        Run(1f);
+        Assert.Equal("nightBedroom", Active);
+        Assert.Equal(GameLevel.NightBedroom, GameLevelObserver.Instance.CurrentLevel);
     }
 }

@@ -19,6 +19,7 @@ public class LocalisationTests : GameTest, IDisposable
     static void Boot()
     {
         GnogLocalisation loc = MetaPrefab.Boot().GetComponentInChildren<GnogLocalisation>();
+        loc.SupportedLanguages.Clear();
         loc.SupportedLanguages.AddRange(new[] { GnogLanguages.English, GnogLanguages.French, GnogLanguages.German,
             GnogLanguages.Japanese, GnogLanguages.Russian, GnogLanguages.Arabic });
         foreach (Font font in new[] { loc.fntArabic, loc.fntBariolRegular, loc.fntJapanese, loc.fntRussian })

@@ -128,6 +128,24 @@ public class PauseMenuTests : MenuTest
     }
 
     [Fact]
+    public void KeysTakeOverFromTheMouseAndKeepTheirSelection()
+    {
+        BootToLevel();
+        Press(KeyCode.Escape, 1f);
+        Camera cam = Find<PauseMenu>().GetComponentInChildren<Camera>();
+        EngineInput.mousePosition = cam.WorldToScreenPoint(MenuItem("Settings").transform.position);
+        Run(0.3f);
+        Assert.True(Selected("Settings"));
+        EngineInput.mousePosition = Vector3.zero;                      // off the items: nothing highlighted
+        Run(0.3f);
+        Assert.False(Selected("Settings"));
+        Press(KeyCode.DownArrow, 0.5f);
+        Assert.True(Selected("Quit"));
+        Press(KeyCode.Return, 0.5f);
+        Assert.Equal(SettingsConfirmMenuPage.ConfirmReason.QuitGame, Find<SettingsConfirmMenuPage>().reason);
+    }
+
+    [Fact]
     public void QuitFromPauseQuitsTheApplication()
     {
         BootToLevel();
@@ -158,7 +176,6 @@ public class PauseMenuTests : MenuTest
         MetaPrefab.Set(mobile, "batteryToggle", MetaPrefab.Child(go, "Battery").AddComponent<ToggleSpriteSwap>());
         MetaPrefab.Set(mobile, "fbAppString", "fb://page/1");
         MetaPrefab.Set(mobile, "fbUrlString", "https://facebook.example/page");
-        go.AddComponent<IosArMeta>();
         go.SetActive(true);
 
         GameObject lgo = new GameObject("Pause Listener");            // with the pause base, kept across levels

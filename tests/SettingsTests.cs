@@ -93,6 +93,23 @@ public class SettingsTests : MenuTest
     }
 
     [Fact]
+    public void ConfirmedResolutionIsKept()
+    {
+        OpenSettings();
+        for (int i = 0; i < 3; i++) Press(KeyCode.DownArrow);
+        Press(KeyCode.LeftArrow);                                       // 1600x900
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.Return, 0.5f);                                    // Apply
+        Press(KeyCode.UpArrow);
+        Press(KeyCode.Return, 0.5f);                                    // Yes
+        Assert.False(Find<SettingsConfirmMenuPage>().GetComponent<PauseMenuPage>().IsOnThisPage());
+        Run(16f);
+        Assert.Equal(1600, Screen.width);
+        Assert.True(Find<SettingsMenuPage>().GetComponent<PauseMenuPage>().IsOnThisPage());
+    }
+
+    [Fact]
     public void ResetSettingsRestoresAndSavesTheDefaults()
     {
         PlayerPrefs.SetFloat("DATA_SAVED_MUSIC_VOL_SETTING", 0.5f);

@@ -39,7 +39,9 @@ public abstract class MenuTest : GameTest
     protected static void Boot()
     {
         GameObject prefab = MetaPrefab.Boot();
-        prefab.GetComponentInChildren<GnogLocalisation>().SupportedLanguages.AddRange(new[] { GnogLanguages.English, GnogLanguages.Russian });
+        GnogLocalisation loc = prefab.GetComponentInChildren<GnogLocalisation>();
+        loc.SupportedLanguages.Clear();
+        loc.SupportedLanguages.AddRange(new[] { GnogLanguages.English, GnogLanguages.Russian });
         Run(1.5f);
     }
 

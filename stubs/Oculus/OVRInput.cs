@@ -1,9 +1,36 @@
 // Stand-in for Oculus Utilities' OVRInput (a stand-in, not the library). No headset or Touch controller is
-// present, so every button reads as up, every axis as zero and every controller pose as the origin.
+// present, so every button reads as up (unless a test holds one with SetButton; its press and release last one
+// frame), every axis as zero and every controller pose as the origin.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class OVRInput
 {
+    static readonly HashSet<Button> held = new HashSet<Button>();
+    static HashSet<Button> now = new HashSet<Button>(), prev = new HashSet<Button>();
+
+    static OVRInput()
+    {
+        EngineLoop.FrameStarted += () =>
+        {
+            prev = now;
+            now = new HashSet<Button>(held);
+        };
+        EngineLoop.Resetting += () =>
+        {
+            held.Clear();
+            now.Clear();
+            prev.Clear();
+        };
+    }
+
+    /// <summary>Stand-in only: holds a controller button down, from the next frame.</summary>
+    public static void SetButton(Button button, bool down)
+    {
+        if (down) held.Add(button);
+        else held.Remove(button);
+    }
+
     public enum Controller
     {
         Active,
@@ -84,7 +111,7 @@ public static class OVRInput
 
     public static bool Get(Button virtualMask, Controller controllerMask = Controller.Active)
     {
-        return false;
+        return now.Contains(virtualMask);
     }
 
     public static bool Get(RawTouch rawMask, Controller controllerMask = Controller.Active)
@@ -114,7 +141,7 @@ public static class OVRInput
 
     public static bool GetDown(Button virtualMask, Controller controllerMask = Controller.Active)
     {
-        return false;
+        return now.Contains(virtualMask) && !prev.Contains(virtualMask);
     }
 
     public static bool GetDown(RawButton rawMask, Controller controllerMask = Controller.Active)
@@ -124,7 +151,7 @@ public static class OVRInput
 
     public static bool GetUp(Button virtualMask, Controller controllerMask = Controller.Active)
     {
-        return false;
+        return !now.Contains(virtualMask) && prev.Contains(virtualMask);
     }
 
     public static Vector3 GetLocalControllerPosition(Controller controllerType)

@@ -6,10 +6,21 @@ using UnityEngine;
 
 public class OVRManager : MonoBehaviour
 {
-    private static readonly OVRDisplay theDisplay = new OVRDisplay();
+    private static OVRDisplay theDisplay = new OVRDisplay();
 
     public static event Action HMDMounted;
     public static event Action HMDUnmounted;
+
+    // EngineLoop.Reset drops the handlers left by a previous run's objects.
+    static OVRManager()
+    {
+        EngineLoop.Resetting += () =>
+        {
+            theDisplay = new OVRDisplay();
+            HMDMounted = null;
+            HMDUnmounted = null;
+        };
+    }
 
     public static OVRDisplay display
     {

@@ -1,6 +1,6 @@
 // Stand-in for SteamVR (SteamVR_Render, SteamVR_Controller, SteamVR_TrackedObject) and Valve.VR (OpenVR, CVRSystem
 // and the enums the game names); a stand-in, not the library. There is no OpenVR runtime: OpenVR.System is null
-// and no device button is ever pressed.
+// until a test's headset has the OpenVR device loaded, and no device button is ever pressed.
 using UnityEngine;
 
 public class SteamVR_Render : MonoBehaviour
@@ -59,9 +59,12 @@ namespace Valve.VR
 
     public class OpenVR
     {
+        static readonly CVRSystem system = new CVRSystem();
+
+        // The runtime's system, once the OpenVR device is loaded (a headset present); null otherwise.
         public static CVRSystem System
         {
-            get { return null; }
+            get { return "OpenVR" == UnityEngine.XR.XRSettings.loadedDeviceName ? system : null; }
         }
     }
 }

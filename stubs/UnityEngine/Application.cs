@@ -24,6 +24,9 @@ namespace UnityEngine
 
         public static event Action onBeforeRender;
 
+        // Handlers left by a previous test's objects are dropped on EngineLoop.Reset.
+        static Application() { EngineLoop.Resetting += () => onBeforeRender = null; }
+
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;

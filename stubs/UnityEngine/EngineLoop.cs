@@ -1,7 +1,7 @@
 // Stand-in for the engine's player loop. Not a Unity API: the host and the tests drive frames through
 // EngineLoop.Step. It keeps the live objects, sends the engine messages in Unity's order (Awake and OnEnable
 // when an active object is created or activated, Start before the first Update, Update, Invoke, coroutines,
-// LateUpdate, end-of-frame coroutines, then destruction and scene loads at the end of the frame).
+// LateUpdate, Application.onBeforeRender, end-of-frame coroutines, then destruction and scene loads at the end of the frame).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -97,6 +97,7 @@ namespace UnityEngine
             if (Advance != null) Advance(Time.deltaTime);
             ProcessStarts();
             CallOnStarted("LateUpdate");
+            Application.RaiseBeforeRender();
             Coroutines.Run(true);
 
             EndOfFrame();

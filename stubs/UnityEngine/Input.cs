@@ -67,6 +67,9 @@ namespace UnityEngine
 
         public static void SetTouches(params Touch[] t) { touches = t; }
 
+        /// <summary>The names of the connected joysticks (VR controllers report theirs here).</summary>
+        public static void SetJoystickNames(params string[] names) { Input.joystickNames = names; }
+
         internal static void Clear()
         {
             keys.Clear();
@@ -97,6 +100,7 @@ namespace UnityEngine
             s_PrevNamedButtons.Clear();
             s_Mouse = s_PrevMouse = Vector3.zero;
             s_Touches = new Touch[0];
+            joystickNames = new string[0];
         }
 
         internal static void BeginFrame()

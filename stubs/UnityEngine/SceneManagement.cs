@@ -241,6 +241,9 @@ namespace UnityEngine.SceneManagement
             s.loaded = true;
             foreach (GameObject root in s.roots.ToArray()) EngineLoop.RefreshHierarchy(root);
             if (sceneLoaded != null) sceneLoaded(new Scene(s), mode);
+            // The older message, sent to every active object with the loaded scene's build index.
+            foreach (GameObject go in EngineLoop.AllGameObjects().ToArray())
+                if (!go.m_Destroyed && go.activeInHierarchy && go.InLoadedScene) Messages.SendTo(go, "OnLevelWasLoaded", index);
         }
     }
 

@@ -41,6 +41,7 @@ namespace UnityEngine.XR
             EngineLoop.Resetting += () =>
             {
                 isPresent = false;
+                model = "";
                 userPresence = UserPresenceState.NotPresent;
                 trackingSpaceType = TrackingSpaceType.Stationary;
             };
@@ -49,7 +50,8 @@ namespace UnityEngine.XR
         /// <summary>False: no headset. Settable by a test.</summary>
         public static bool isPresent { get; set; }
 
-        public static string model { get { return ""; } }
+        /// <summary>The headset's model name; empty with no headset. Settable by a test.</summary>
+        public static string model { get; set; } = "";
 
         /// <summary>Settable by a test.</summary>
         public static UserPresenceState userPresence { get; set; }

@@ -1,0 +1,192 @@
+/*
+ * Issue 4, J53 to J57: wheels, sliders and switches, the pump, steps and the mouth, grabbed through the cursor
+ * (WidgetScene) and turned with the pad's stick or dragged with the mouse.
+ */
+using InControl;
+using UnityEngine;
+using Xunit;
+
+public class ControlWidgetTests : GameTest
+{
+    /// <summary>Turns the stick, pushed fully, through n frames of degrees each (negative: clockwise).</summary>
+    static void Circle(InputDevice pad, ref float angle, float degrees, int n)
+    {
+        for (int i = 0; i < n; i++)
+        {
+            angle += degrees;
+            pad.LeftStickX.SetValue((float)System.Math.Cos(angle * System.Math.PI / 180));
+            pad.LeftStickY.SetValue((float)System.Math.Sin(angle * System.Math.PI / 180));
+            WidgetScene.Frames(1);
+        }
+    }
+
+    [Fact]
+    public void CirclingTheStickOnAGrabbedWheelTurnsItsValueWithinItsEnds()
+    {
+        WidgetScene.Cursor();
+        InputDevice pad = WidgetScene.Pad();
+        new GameObject("Vibration").AddComponent<Vibration>();
+        Widget widget = WidgetScene.Make("Wheel");
+        SimpleWheel wheel = widget.gameObject.AddComponent<SimpleWheel>();
+        MetaPrefab.Set(wheel, "minResultVal", 0f);
+        MetaPrefab.Set(wheel, "maxResultVal", 1f);
+        MetaPrefab.Set(wheel, "wheelTopSpeed", 0.02f);
+        MetaPrefab.Set(wheel, "slamVibrationType", VibrationType.LINEAR_DOWN_1SEC);
+        widget.gameObject.SetActive(true);
+        WidgetScene.Frames(2);
+        pad.Action1.SetValue(1f);
+        WidgetScene.Frames(1);
+
+        float angle = 90f;
+        Circle(pad, ref angle, -10f, 60);
+        float turned = wheel.interpolator.Value;
+        Assert.InRange(turned, 0.3f, 1f);
+        Assert.Equal(0f, pad.VibrationIntensity);
+
+        // Back the other way: it slows, turns down and stops at its lower end with a knock.
+        Circle(pad, ref angle, 10f, 40);
+        Assert.True(wheel.interpolator.Value < turned);
+        Circle(pad, ref angle, 10f, 40);
+        Assert.Equal(0f, wheel.interpolator.Value);
+        Assert.True(0f < pad.VibrationIntensity);
+    }
+
+    [Fact]
+    public void DraggingSlidersMovesThemWithinTheirEndsAndASwitchFlipsPastItsThreshold()
+    {
+        WidgetScene.Cursor();
+        Widget leftRight = WidgetScene.Make("LeftRight", -2f);
+        SimpleLeftRight slider = leftRight.gameObject.AddComponent<SimpleLeftRight>();
+        MetaPrefab.Set(slider, "animLerp", 1f);
+        leftRight.gameObject.SetActive(true);
+        Widget upDown = WidgetScene.Make("UpDown", 0f);
+        SimpleUpDown knob = upDown.gameObject.AddComponent<SimpleUpDown>();
+        MetaPrefab.Set(knob, "animLerp", 1f);
+        upDown.gameObject.SetActive(true);
+        Widget vertical = WidgetScene.Make("Switch", 2f);
+        VerticalOnOff onOff = vertical.gameObject.AddComponent<VerticalOnOff>();
+        onOff.interpolator = WidgetScene.Interp(vertical.gameObject);
+        MetaPrefab.Set(onOff, "affordanceObj", vertical.gameObject);
+        MetaPrefab.Set(onOff, "offLerp", 1f);
+        vertical.gameObject.SetActive(true);
+
+        // 2/100 per pixel to the right, held to 0..1.
+        WidgetScene.Point(leftRight);
+        WidgetScene.Press();
+        WidgetScene.Drag(10f, 0f, 3);
+        Assert.Equal(0.6f, slider.interpolator.Value, 3);
+        WidgetScene.Drag(40f, 0f, 3);
+        WidgetScene.Release();
+        Assert.Equal(1f, slider.interpolator.Value);
+
+        // 1/100 per pixel upward, held to 0..1.
+        WidgetScene.Point(upDown);
+        WidgetScene.Press();
+        WidgetScene.Drag(0f, 10f, 3);
+        Assert.Equal(0.3f, knob.interpolator.Value, 3);
+        WidgetScene.Drag(0f, -40f, 3);
+        WidgetScene.Release();
+        Assert.Equal(0f, knob.interpolator.Value);
+
+        // Starting on, a slow downward drag leaves it on; a quick one switches it off.
+        WidgetScene.Point(vertical);
+        WidgetScene.Press();
+        Assert.True(onOff.IsOn());
+        WidgetScene.Drag(0f, -0.4f, 10);
+        Assert.True(onOff.IsOn());
+        WidgetScene.Drag(0f, -5f, 2);
+        WidgetScene.Release();
+        Assert.False(onOff.IsOn());
+        Assert.Equal(0f, onOff.interpolator.Value);
+    }
+
+    [Fact]
+    public void PumpStrokesPushEvtPump1PastTheTopAndReArmOnlyBelowTheBottom()
+    {
+        WidgetScene.Cursor();
+        Widget widget = WidgetScene.Make("Pump");
+        VerticalPumpController pump = widget.gameObject.AddComponent<VerticalPumpController>();
+        pump.interpolator = WidgetScene.Interp(widget.gameObject);
+        MetaPrefab.Set(pump, "startValue", 0f);
+        MetaPrefab.Set(pump, "mouseMult", 0.01f);
+        MetaPrefab.Set(pump, "switchLerp", 1f);
+        widget.gameObject.SetActive(true);
+        int pumps = 0;
+        EventManager.Register(Events.EvtPump1.ToString(), args => { if (widget.gameObject == (GameObject)args[0]) pumps++; });
+
+        WidgetScene.Point(widget);
+        WidgetScene.Press();
+        WidgetScene.Drag(0f, 10f, 5);
+        Assert.Equal(1f, pump.interpolator.Value);
+        Assert.Equal(1, pumps);
+        // Half way down and up again is not a new stroke.
+        WidgetScene.Drag(0f, -10f, 7);
+        Assert.InRange(pump.interpolator.Value, 0.5f, 0.9f);
+        WidgetScene.Drag(0f, 10f, 7);
+        Assert.Equal(1, pumps);
+        // Down to the bottom re-arms it; the next stroke up pumps again.
+        WidgetScene.Drag(0f, -10f, 12);
+        Assert.Equal(0f, pump.interpolator.Value);
+        WidgetScene.Drag(0f, 10f, 12);
+        Assert.Equal(2, pumps);
+
+        WidgetScene.Release();
+        Run(1f);
+        Assert.Equal(0f, pump.interpolator.Value, 2);
+    }
+
+    [Fact]
+    public void VerticalStepsMovesOneIndexPerDragPastItsThresholdAndStopsAtItsEnds()
+    {
+        WidgetScene.Cursor();
+        Widget widget = WidgetScene.Make("Steps");
+        VerticalSteps steps = widget.gameObject.AddComponent<VerticalSteps>();
+        steps.steps = new[] { 0f, 0.25f, 0.5f, 1f };
+        steps.startStep = 1;
+        steps.animLerp = 1f;
+        widget.gameObject.SetActive(true);
+
+        WidgetScene.Point(widget);
+        Assert.Equal(0.25f, steps.interpolator.Value);
+        WidgetScene.Press();
+        // 12 pixels up is past the 10 pixel threshold: one step, whatever the speed.
+        WidgetScene.Drag(0f, 4f, 3);
+        Assert.Equal(0.5f, steps.interpolator.Value);
+        WidgetScene.Drag(0f, 30f, 1);
+        Assert.Equal(1f, steps.interpolator.Value);
+        WidgetScene.Drag(0f, 30f, 2);
+        Assert.Equal(1f, steps.interpolator.Value);
+        // Turning back drops the travel so far: 8 up then 8 down is no step.
+        WidgetScene.Drag(0f, 8f, 1);
+        WidgetScene.Drag(0f, -8f, 1);
+        Assert.Equal(1f, steps.interpolator.Value);
+        WidgetScene.Drag(0f, -30f, 5);
+        Assert.Equal(0f, steps.interpolator.Value);
+        WidgetScene.Release();
+    }
+
+    [Fact]
+    public void HoveringTheMouthLiftsItAndDraggingUpOpensIt()
+    {
+        WidgetScene.Cursor();
+        Widget widget = WidgetScene.Make("Mouth");
+        SimpleMouth mouth = widget.gameObject.AddComponent<SimpleMouth>();
+        MetaPrefab.Set(mouth, "hoverLerp", 1f);
+        MetaPrefab.Set(mouth, "bumpLerp", 1f);
+        MetaPrefab.Set(mouth, "switchLerp", 1f);
+        widget.gameObject.SetActive(true);
+        WidgetScene.Frames(1);
+
+        WidgetScene.Point(widget);
+        Assert.Equal(0.05f, mouth.interpolator.Value, 3);
+        WidgetScene.Press();
+        Assert.Equal(0.15f, mouth.interpolator.Value, 3);
+        // Down does not open it; 20 pixels a frame up opens it past 0.9 (mouse y is 1/10 of a pixel).
+        WidgetScene.Drag(0f, -20f, 3);
+        Assert.False(mouth.Opened);
+        WidgetScene.Drag(0f, 20f, 6);
+        Assert.True(mouth.Opened);
+        WidgetScene.Release();
+        Assert.True(0.9f < mouth.interpolator.Value);
+    }
+}

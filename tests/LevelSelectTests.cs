@@ -1,0 +1,318 @@
+/*
+ * Issue 9: the level select carousel (J31 intro, J32 rotate, J33 enter a level, J34 return, J40 the game's
+ * ending), the other level selects (J35) and the input hints (J36). The carousel scene holds the
+ * LevelSelectCarousel with its Animation and LevelMaster, a level root of boxes (each LevelSelectBox with its
+ * clips, highlight interpolator and a head that looks around) and a widget root whose widgets open the boxes.
+ */
+using System.Collections.Generic;
+using InControl;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
+using UnityEngine.SocialPlatforms;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class LevelSelectTests : GameTest
+{
+    internal const string Scene = "levelSelect-carousel";
+    internal static readonly GameLevel[] Boxes = { GameLevel.NightBedroom, GameLevel.Synth, GameLevel.Candy, GameLevel.Elevator };
+
+    static AnimationClip Clip(string name, float length) { return LevelTests.Clip(name, length); }
+
+    static GameObject Head(GameObject parent)
+    {
+        GameObject head = MetaPrefab.Child(parent, "Head");
+        head.tag = "Gnog";
+        head.AddComponent<GenericFacingControls>();
+        head.AddComponent<GnogCursorFollow>();
+        head.AddComponent<GnogJoystickWiggle>();
+        GnogLookTracking look = head.AddComponent<GnogLookTracking>();
+        MetaPrefab.Set(look, "vertAxis", MetaPrefab.Child(head, "Pitch").transform);
+        MetaPrefab.Set(look, "horizAxis", MetaPrefab.Child(head, "Yaw").transform);
+        return head;
+    }
+
+    /// <summary>Registers the carousel scene; setup may add to its root before it wakes.</summary>
+    internal static void AddCarousel(System.Action<GameObject> setup = null, bool stayOnLast = false)
+    {
+        EngineLoop.RegisterScene(Scene, () =>
+        {
+            GameObject root = new GameObject("LevelSelect");
+            root.SetActive(false);
+            Animation anim = root.AddComponent<Animation>();
+            foreach (AnimationClip c in new[] { Clip("intro", 1f), Clip("nth", 0.5f) }) anim.AddClip(c, c.name);
+            root.AddComponent<LevelMaster>().thisLevel = GameLevel.LevelSelectCarousel;
+            LevelSelectCarousel carousel = root.AddComponent<LevelSelectCarousel>();
+            GameObject levels = MetaPrefab.Child(root, "Levels"), widgets = MetaPrefab.Child(root, "Widgets");
+            foreach (GameLevel level in Boxes)
+            {
+                GameObject box = MetaPrefab.Child(levels, "Box " + level);
+                LevelSelectBox b = box.AddComponent<LevelSelectBox>();
+                b.level = level;
+                Animation banim = box.AddComponent<Animation>();
+                foreach (string clip in new[] { "startUnlocked", "unlock", "select", "win" })
+                {
+                    AnimationClip c = Clip(clip, clip == "startUnlocked" ? 0.1f : 0.5f);
+                    banim.AddClip(c, clip);
+                    if (clip == "win") b.levelReturnWinClip = c;
+                    else MetaPrefab.Set(b, clip == "select" ? "levelSelectClip" : clip + "Clip", c);
+                }
+                MetaPrefab.Set(b, "animComp", banim);
+                MetaPrefab.Set(b, "highlightedInterpolator", box.AddComponent<Interpolator>());
+                Head(box);
+                GameObject widget = MetaPrefab.Child(widgets, "Widget " + level);
+                widget.AddComponent<Widget>().colliderObject = MetaPrefab.Child(box, "Lid");
+                MetaPrefab.Set(b, "boxOpenInterpolator", widget.AddComponent<Interpolator>());
+            }
+            GameObject wipe = MetaPrefab.Child(root, "Wipe");
+            wipe.AddComponent<MeshRenderer>();
+            MetaPrefab.Set(carousel, "xfmLevelRoot", levels.transform);
+            MetaPrefab.Set(carousel, "xfmWidgetRoot", widgets.transform);
+            MetaPrefab.Set(carousel, "transitionSphereObj", wipe);
+            MetaPrefab.Set(carousel, "introAnimClip", anim["intro"].clip);
+            MetaPrefab.Set(carousel, "nthIntroAnimClip", anim["nth"].clip);
+            MetaPrefab.Set(carousel, "srcSwoosh", root.AddComponent<AudioSource>());
+            MetaPrefab.Set(carousel, "swooshHeadClips", new[] { AudioClip.Create("swoosh", 4410, 1, 44100, false) });
+            MetaPrefab.Set(carousel, "srcsToFadeOut", new AudioSource[0]);
+            MetaPrefab.Set(carousel, "transitionCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            MetaPrefab.Set(carousel, "returnWipeCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            MetaPrefab.Set(carousel, "stayOnLastLevelUnlocked", stayOnLast);
+            if (setup != null) setup(root);
+            root.SetActive(true);
+        });
+    }
+
+    /// <summary>Loads the carousel additively and activates it, as the title's Continue and the level end do.</summary>
+    internal static void OpenCarousel()
+    {
+        AsyncOperation op = Gnog.Utility.LoadSceneAsync(Scene);
+        while (!op.isDone) Frame();
+        Gnog.Utility.ActivateNextScene(Scene);
+    }
+
+    static LevelSelectBox Box(GameLevel level) { return GameObject.Find("Box " + level).GetComponent<LevelSelectBox>(); }
+
+    static float Yaw { get { return GameObject.Find("Levels").transform.localEulerAngles.y; } }
+
+    internal static Dictionary<string, double> Reported { get { return ((Local)Social.Active).reportedProgress; } }
+
+    /// <summary>A live Meta and the carousel opened past its nth-time intro.</summary>
+    static void ReadyCarousel()
+    {
+        LevelTests.StartMeta();
+        SaveGameSystem.Instance.SetBool("DATA_PLAYED_LVLSEL_INTRO", true);
+        AddCarousel();
+        OpenCarousel();
+        Run(1f);
+    }
+
+    [Fact]
+    public void TheFirstVisitPlaysTheIntroAndUnlocksTheFacingBoxThenLaterVisitsPlayTheShortOne()
+    {
+        LevelTests.StartMeta();
+        AddCarousel();
+        bool enabled = false;
+        EventManager.Register(Events.EvtControlsEnabled.ToString(), args => enabled = true);
+        OpenCarousel();
+        Run(0.2f);
+        Animation anim = GameObject.Find("LevelSelect").GetComponent<Animation>();
+        Assert.True(anim.IsPlaying("intro"));
+        Run(1.2f);
+        Assert.False(SaveGameSystem.Instance.GetBool("DATA_PLAYED_LVLSEL_INTRO"));
+        Assert.False(enabled);
+        Run(1f);
+        Assert.True(SaveGameSystem.Instance.GetBool("DATA_PLAYED_LVLSEL_INTRO"));
+        Assert.True(enabled);
+        Assert.Contains(GameLevel.NightBedroom, Object.FindObjectOfType<LevelProgression>().unlockedLevels);
+        Assert.Equal(GameLevel.LevelSelectCarousel, GameLevelObserver.Instance.CurrentLevel);
+
+        SceneManager.UnloadSceneAsync(Scene);
+        Frame();
+        OpenCarousel();
+        Run(0.2f);
+        Assert.True(anim == null);
+        anim = GameObject.Find("LevelSelect").GetComponent<Animation>();
+        Assert.True(anim.IsPlaying("nth"));
+        Assert.False(anim.IsPlaying("intro"));
+    }
+
+    [Fact]
+    public void AnUnknownReturnReasonLogsTheError()
+    {
+        GameObject meta = LevelTests.StartMeta();
+        meta.GetComponentInChildren<GameLevelObserver>().gameObject.AddComponent<GameLevelLeavingToken>().level = GameLevel.Synth;
+        AddCarousel();
+        OpenCarousel();
+        Frame();
+        Assert.Contains("Error: [GNOG ERROR] LevelSelectCarousel starts with Unknown return-from-level reason.", logs);
+    }
+
+    [Fact]
+    public void ArrowsPadAndWheelTurnTheCarouselOneBox()
+    {
+        ReadyCarousel();
+        int turns = 0;
+        EventManager.Register(Events.EvtLvlSelCarouselStartsRotating.ToString(), args => turns++);
+
+        EngineInput.SetKey(KeyCode.RightArrow, true);
+        Frame();
+        EngineInput.SetKey(KeyCode.RightArrow, false);
+        Run(1f);
+        Assert.Equal(270f, Yaw, 1);
+        Assert.Equal(1f, Box(GameLevel.Synth).GetComponent<Interpolator>().Value, 2);
+        Assert.Equal(0f, Box(GameLevel.NightBedroom).GetComponent<Interpolator>().Value, 2);
+
+        InputManager.ActiveDevice.DPadRight.SetValue(1f);
+        Frame();
+        InputManager.ActiveDevice.DPadRight.SetValue(0f);
+        Run(1f);
+        Assert.Equal(180f, Yaw, 1);
+
+        EngineInput.SetAxis("Mouse ScrollWheel", 0.1f);
+        Frame();
+        EngineInput.SetAxis("Mouse ScrollWheel", 0f);
+        Run(1f);
+        Assert.Equal(270f, Yaw, 1);
+        Assert.Equal(3, turns);
+    }
+
+    [Fact]
+    public void OpeningABoxFliesIntoItsLevelAndUnloadsTheLevelSelect()
+    {
+        ReadyCarousel();
+        LevelTests.LevelScene("synth", GameLevel.Synth);
+        GameObject burst = MetaPrefab.Child(Box(GameLevel.Synth).gameObject, "Burst");
+        burst.AddComponent<ParticleSystem>();
+        burst.AddComponent<ParticleSystemRenderer>();
+
+        GameObject.Find("Widget Synth").GetComponent<Interpolator>().Value = 1f;
+        Run(1f);
+        Assert.Equal(Scene, SceneManager.GetActiveScene().name);
+        Run(3f);
+        Assert.Equal("synth", SceneManager.GetActiveScene().name);
+        Assert.False(SceneManager.GetSceneByName(Scene).isLoaded);
+        Assert.Equal(GameLevel.Synth, GameLevelObserver.Instance.CurrentLevel);
+    }
+
+    [Fact]
+    public void FinishingALevelMarksItAwardsItAndUnlocksItsSequelsOneByOne()
+    {
+        ReadyCarousel();
+        SceneManager.UnloadSceneAsync(Scene);
+        LevelProgression progress = Object.FindObjectOfType<LevelProgression>();
+        progress.levelSequels.Add(new LevelProgression.LevelSequels
+        {
+            finishedLevel = GameLevel.Synth,
+            subsequentLevels = new[] { GameLevel.Candy, GameLevel.Elevator },
+        });
+        EventManager.Push(Events.EvtLevelReachedEndState.ToString(), new object[] { GameLevel.Synth });
+        Frame();
+        OpenCarousel();
+
+        List<GameLevel> unlockOrder = new List<GameLevel>();
+        for (int i = 0; i < 600; i++)
+        {
+            Frame();
+            foreach (GameLevel level in Boxes)
+                if (Box(level).GetComponent<Animation>().IsPlaying("unlock") && !unlockOrder.Contains(level)) unlockOrder.Add(level);
+        }
+        Assert.Contains(GameLevel.Synth, progress.completedLevels);
+        Assert.Equal(100.0, Reported["ACHIEVEMENT_ID_FINISHED_SYNTH"]);
+        Assert.Equal(new[] { GameLevel.Candy, GameLevel.Elevator }, unlockOrder);
+        Assert.Equal(270f, Yaw, 1);
+        Assert.Null(Object.FindObjectOfType<GameLevelLeavingToken>());
+    }
+
+    static GameOutroMaster.Anim Ending(Animation anim, string clip)
+    {
+        AnimationClip c = Clip(clip, 0.5f);
+        anim.AddClip(c, clip);
+        return new GameOutroMaster.Anim { animComp = anim, animClip = c };
+    }
+
+    /// <summary>The garage outro prefab the carousel loads from Resources: the animations the outro tiers use,
+    /// the credits interpolators and the credit blocks. Its button and credit automation is left switched off:
+    /// the test plays the credits through their interpolators.</summary>
+    static void RegisterGarageOutro(List<GameOutroMaster.Anim> endings)
+    {
+        GameObject pfb = EngineLoop.CreatePrefab("GarageOutro");
+        GarageOutro go = pfb.AddComponent<GarageOutro>();
+        go.animIntroGnog = MetaPrefab.Child(pfb, "Gnog").AddComponent<Animation>();
+        go.animBgGnogs = MetaPrefab.Child(pfb, "BgGnogs").AddComponent<Animation>();
+        go.animGarageHead = MetaPrefab.Child(pfb, "GarageHead").AddComponent<Animation>();
+        endings.Add(Ending(go.animIntroGnog, "gnog1"));
+        endings.Add(Ending(go.animIntroGnog, "gnog2"));
+        endings.Add(Ending(go.animBgGnogs, "bg"));
+        endings.Add(Ending(go.animGarageHead, "head"));
+        endings.Add(Ending(go.animIntroGnog, "gnog3"));
+        GameObject credits = MetaPrefab.Child(pfb, "Credits");
+        go.startCreditsInterp = MetaPrefab.Child(credits, "Start").AddComponent<Interpolator>();
+        go.creditsFadeAudio = MetaPrefab.Child(credits, "Fade").AddComponent<Interpolator>();
+        go.creditsComplete = MetaPrefab.Child(credits, "Complete").AddComponent<Interpolator>();
+        go.xfmSam = MetaPrefab.Child(credits, "Sam").transform;
+        go.xfmEvvidor = MetaPrefab.Child(credits, "Evvidor").transform;
+        MetaPrefab.Set(go, "xfmSonyPosition", MetaPrefab.Child(credits, "Sony").transform);
+        MetaPrefab.Set(go, "xfmAfterSonyCredits", MetaPrefab.Child(credits, "AfterSony").transform);
+        AnimationClip nonSony = Clip("creditsNoSony", 1f);
+        FireAnimationOnInterpolator fire = credits.AddComponent<FireAnimationOnInterpolator>();
+        fire.allClips = new[] { new AnimCompAndClip() };
+        go.buttonFireAnims = new[] { fire };
+        go.allButtonFireAnim = fire;
+        MetaPrefab.Set(go, "fireAnim", fire);
+        FireInterpolatorOnAnimationComp onComp = credits.AddComponent<FireInterpolatorOnAnimationComp>();
+        onComp.animations = new[] { new AnimationComponentFrame { animClip = nonSony } };
+        go.animComp = onComp;
+        MetaPrefab.Set(go, "creditMusicFade", onComp);
+        FireInterpolatorOnAnimationComplete complete = credits.AddComponent<FireInterpolatorOnAnimationComplete>();
+        MetaPrefab.Set(go, "creditComplete", complete);
+        fire.enabled = onComp.enabled = complete.enabled = false;
+        EngineLoop.RegisterResource("GarageOutro", pfb);
+    }
+
+    [Fact]
+    public void FinishingTheLastLevelRunsTheOutroCreditsAndReturnsToTheLogos()
+    {
+        LevelTests.StartMeta();
+        LevelProgression progress = Object.FindObjectOfType<LevelProgression>();
+        progress.completedLevels.AddRange(new[] { GameLevel.Candy, GameLevel.Elevator, GameLevel.ForestCabin,
+            GameLevel.ForestLog, GameLevel.NightBedroom, GameLevel.Science, GameLevel.Shuttle, GameLevel.WaterSub });
+        List<GameOutroMaster.Anim> endings = new List<GameOutroMaster.Anim>();
+        RegisterGarageOutro(endings);
+        AddCarousel(root =>
+        {
+            GameOutroMaster outro = root.AddComponent<GameOutroMaster>();
+            outro.endingAnims1.Add(Ending(root.GetComponent<Animation>(), "carouselEnd"));
+            outro.endingAnims1.AddRange(endings);
+            MetaPrefab.Set(outro, "xfmLevelRoot", root.transform.Find("Levels"));
+            AudioMixer mixer = new AudioMixer();
+            mixer.AddSnapshot("LevelSelect");
+            MetaPrefab.Set(outro, "snpEndingFadedOut", mixer.AddSnapshot("Faded"));
+            LevelSelectCarousel carousel = root.GetComponent<LevelSelectCarousel>();
+            MetaPrefab.Set(carousel, "strGameOutroObjPath", "GarageOutro");
+            MetaPrefab.Set(carousel, "objUiHint", MetaPrefab.Child(root, "Hint"));
+        });
+        LevelTests.AddLevel("synth", GameLevel.Synth);
+        EngineLoop.RegisterScene("companyLogos", () => new GameObject("Logos"));
+        LevelTests.SwapTo("synth");
+
+        LevelTests.ReachGoal();
+        Run(7f);
+        Assert.True(SaveGameSystem.Instance.GetBool("DATA_FINISHED_GAME_ONCE"));
+        Assert.Contains(GameLevel.Synth, progress.completedLevels);
+        Assert.Equal(100.0, Reported["ACHIEVEMENT_ID_FINISHED_SYNTH"]);
+        Assert.Null(GameObject.Find("Hint"));
+        GarageOutro garage = Object.FindObjectOfType<GarageOutro>();
+        Assert.Null(GameObject.Find("Sony"));
+        Assert.True(Object.FindObjectOfType<GameOutroMaster>().DoingFurbelow);
+        Assert.False(Reported.ContainsKey("ACHIEVEMENT_ID_FINISHED_GAME"));
+
+        garage.startCreditsInterp.Value = 1f;
+        Run(1f);
+        Assert.Equal(100.0, Reported["ACHIEVEMENT_ID_FINISHED_GAME"]);
+        Assert.Equal(LevelSelectTests.Scene, SceneManager.GetActiveScene().name);
+        garage.creditsComplete.Value = 1f;
+        Run(0.2f);
+        Assert.Equal("companyLogos", SceneManager.GetActiveScene().name);
+    }
+}

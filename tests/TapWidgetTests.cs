@@ -1,0 +1,95 @@
+/*
+ * Issue 4, J51 and J52: tap widgets, buttons and holds, clicked and held through the cursor (WidgetScene).
+ */
+using UnityEngine;
+using Xunit;
+
+public class TapWidgetTests : GameTest
+{
+    [Fact]
+    public void ATapTogglesSimpleTapPushesEvtTapAndUntapsByItself()
+    {
+        CursorControls cursor = WidgetScene.Cursor();
+        Widget widget = WidgetScene.Make("Tap");
+        AnimationClip press = WidgetScene.Clip(widget.animationCmp, "press", 0.2f);
+        SimpleTap tap = widget.gameObject.AddComponent<SimpleTap>();
+        tap.tapButtonClip = press;
+        tap.interpolator = WidgetScene.Interp(widget.gameObject);
+        MetaPrefab.Set(tap, "timeBeforeReturn", 1f);
+        // A counter that steps on each tap of this widget, as the scene wires it.
+        Interpolator count = new GameObject("Count").AddComponent<Interpolator>();
+        IncrementInterpolatorOnTap counter = widget.gameObject.AddComponent<IncrementInterpolatorOnTap>();
+        MetaPrefab.Set(counter, "watchedWidget", tap);
+        MetaPrefab.Set(counter, "incrementedInterpolator", count);
+        int taps = 0;
+        EventManager.Register(Events.EvtTap.ToString(), args => taps++);
+        widget.gameObject.SetActive(true);
+
+        WidgetScene.Point(widget);
+        WidgetScene.Press();
+        WidgetScene.Frames(2);
+        Assert.Equal(1f, tap.interpolator.Value);
+        Assert.Equal(1, taps);
+        Assert.Equal(1f, count.Value);
+        Assert.True(widget.animationCmp.IsPlaying("press"));
+        // The tap lets go of the cursor by itself while the button is still down.
+        Assert.Null(cursor.GetActiveObject());
+        WidgetScene.Release();
+
+        // The automatic untap comes back to 0 a second later and counts as a tap.
+        Run(1.1f);
+        Assert.Equal(0f, tap.interpolator.Value);
+        Assert.Equal(2, taps);
+
+        // Tapping on, then off again by hand, leaves it off with no untap left to come.
+        WidgetScene.Click();
+        Assert.Equal(1f, tap.interpolator.Value);
+        WidgetScene.Click();
+        Assert.Equal(0f, tap.interpolator.Value);
+        Run(1.5f);
+        Assert.Equal(0f, tap.interpolator.Value);
+        Assert.Equal(4, taps);
+        Assert.Equal(4f, count.Value);
+    }
+
+    [Fact]
+    public void AButtonTogglesOnClicksAndAHoldRisesWhileHeldThenCountsDown()
+    {
+        WidgetScene.Cursor();
+        Widget button = WidgetScene.Make("Button", -2f);
+        SimpleButton simple = button.gameObject.AddComponent<SimpleButton>();
+        MetaPrefab.Set(simple, "pressOnClip", WidgetScene.Clip(button.animationCmp, "on", 0.2f));
+        MetaPrefab.Set(simple, "releaseOffClip", WidgetScene.Clip(button.animationCmp, "off", 0.2f));
+        MetaPrefab.Set(simple, "onLerp", 1f);
+        MetaPrefab.Set(simple, "offLerp", 1f);
+        button.gameObject.SetActive(true);
+        Widget hold = WidgetScene.Make("Hold", 2f);
+        HoldActionButton holdButton = hold.gameObject.AddComponent<HoldActionButton>();
+        holdButton.interpolator = WidgetScene.Interp(hold.gameObject);
+        MetaPrefab.Set(holdButton, "animLerp", 1f);
+        CountdownOnRelease countdown = hold.gameObject.AddComponent<CountdownOnRelease>();
+        MetaPrefab.Set(countdown, "pairedComponent", holdButton);
+        MetaPrefab.Set(countdown, "timeToZero", 2f);
+        hold.gameObject.SetActive(true);
+
+        WidgetScene.Point(button);
+        WidgetScene.Click();
+        Assert.True(simple.Tapped);
+        Assert.Equal(1f, simple.interpolator.Value);
+        Assert.True(button.animationCmp.IsPlaying("on"));
+        WidgetScene.Click();
+        Assert.False(simple.Tapped);
+        Assert.Equal(0f, simple.interpolator.Value);
+
+        WidgetScene.Point(hold);
+        WidgetScene.Press();
+        Run(0.5f);
+        Assert.Equal(0.5f, holdButton.Value, 1);
+        WidgetScene.Release();
+        // Released at 0.5 with two seconds from full: it is back at 0 a second later.
+        Run(0.5f);
+        Assert.InRange(holdButton.Value, 0.2f, 0.35f);
+        Run(0.6f);
+        Assert.Equal(0f, holdButton.Value);
+    }
+}
