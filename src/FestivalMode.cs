@@ -78,6 +78,7 @@ public class FestivalMode : MonoBehaviour {
         } else {
             if(ActivityWasDetected()) {
                 activityDetected = true;
+                lastInputTime = Time.time;
             } else {
                 if(!reset && Time.time - lastInputTime > inactiveSeconds) {
                     StartCoroutine(ResetAfterInactivity());

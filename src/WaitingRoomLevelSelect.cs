@@ -243,7 +243,7 @@ public class WaitingRoomLevelSelect : MonoBehaviour {
 		while(Time.time - startTime < slideTime)
 		{
 			float along = (Time.time-startTime) / slideTime;
-			float curveAlong = swoopCurve.Evaluate(along);
+			float curveAlong = slideCurve.Evaluate(along);
 			
 			xfmWaitingRoom.position = Vector3.Lerp(roomSlideStart, roomSlideStop, curveAlong);
 			

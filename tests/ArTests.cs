@@ -13,8 +13,6 @@ using Object = UnityEngine.Object;
 
 public class ArTests : GameTest
 {
-    public ArTests() { Application.logMessageReceived += (c, st, t) => { if (t != LogType.Log) System.Console.WriteLine("EXC " + c + st); }; }
-
     static IosArMeta ArMeta { get { return SingletonMonoBehaviour<IosArMeta>.Instance; } }
 
     static string Active { get { return SceneManager.GetActiveScene().name; } }

@@ -255,13 +255,14 @@ public class LevelSelectTests : GameTest
         MetaPrefab.Set(go, "xfmSonyPosition", MetaPrefab.Child(credits, "Sony").transform);
         MetaPrefab.Set(go, "xfmAfterSonyCredits", MetaPrefab.Child(credits, "AfterSony").transform);
         AnimationClip nonSony = Clip("creditsNoSony", 1f);
+        MetaPrefab.Set(go, "nonSonyClip", nonSony);
         FireAnimationOnInterpolator fire = credits.AddComponent<FireAnimationOnInterpolator>();
         fire.allClips = new[] { new AnimCompAndClip() };
         go.buttonFireAnims = new[] { fire };
         go.allButtonFireAnim = fire;
         MetaPrefab.Set(go, "fireAnim", fire);
         FireInterpolatorOnAnimationComp onComp = credits.AddComponent<FireInterpolatorOnAnimationComp>();
-        onComp.animations = new[] { new AnimationComponentFrame { animClip = nonSony } };
+        onComp.animations = new[] { new AnimationComponentFrame() };
         go.animComp = onComp;
         MetaPrefab.Set(go, "creditMusicFade", onComp);
         FireInterpolatorOnAnimationComplete complete = credits.AddComponent<FireInterpolatorOnAnimationComplete>();
@@ -285,6 +286,7 @@ public class LevelSelectTests : GameTest
             outro.endingAnims1.Add(Ending(root.GetComponent<Animation>(), "carouselEnd"));
             outro.endingAnims1.AddRange(endings);
             MetaPrefab.Set(outro, "xfmLevelRoot", root.transform.Find("Levels"));
+            MetaPrefab.Set(outro, "mobileMitarixCreditsPos", new Vector3(1f, 2f, 3f));
             AudioMixer mixer = new AudioMixer();
             mixer.AddSnapshot("LevelSelect");
             MetaPrefab.Set(outro, "snpEndingFadedOut", mixer.AddSnapshot("Faded"));
@@ -296,6 +298,7 @@ public class LevelSelectTests : GameTest
         EngineLoop.RegisterScene("companyLogos", () => new GameObject("Logos"));
         LevelTests.SwapTo("synth");
 
+        Screen.SetResolution(1024, 768, true);
         LevelTests.ReachGoal();
         Run(7f);
         Assert.True(SaveGameSystem.Instance.GetBool("DATA_FINISHED_GAME_ONCE"));
@@ -310,9 +313,198 @@ public class LevelSelectTests : GameTest
         garage.startCreditsInterp.Value = 1f;
         Run(1f);
         Assert.Equal(100.0, Reported["ACHIEVEMENT_ID_FINISHED_GAME"]);
+        Assert.Equal(new Vector3(1f, 2f, 3f), garage.xfmSam.localPosition);
         Assert.Equal(LevelSelectTests.Scene, SceneManager.GetActiveScene().name);
         garage.creditsComplete.Value = 1f;
         Run(0.2f);
         Assert.Equal("companyLogos", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void TheWaitingRoomPlacesTheBuiltLevelsAndFliesIntoTheGrabbedOne()
+    {
+        GameObject meta = LevelTests.StartMeta();
+        BuiltLevels built = meta.GetComponentInChildren<BuiltLevels>();
+        built.synth = built.candy = true;
+        LevelTests.LevelScene("candy", GameLevel.Candy);
+        AudioMixer mixer = new AudioMixer();
+        mixer.AddSnapshot("Room");
+        AudioMixerSnapshot silent = mixer.AddSnapshot("Silent");
+        EngineLoop.RegisterScene("levelSelect-waitingRoom", () =>
+        {
+            GameObject root = new GameObject("Waiting room");
+            root.SetActive(false);
+            root.AddComponent<LevelMaster>().thisLevel = GameLevel.LevelSelectWaiting;
+            GameObject room = MetaPrefab.Child(root, "Room");
+            List<WaitingRoomLevelSelect.LevelPerson> people = new List<WaitingRoomLevelSelect.LevelPerson>();
+            foreach (GameLevel level in new[] { GameLevel.Synth, GameLevel.Elevator, GameLevel.Candy })
+            {
+                GameObject person = MetaPrefab.Child(room, "Person " + level);
+                Widget widget = MetaPrefab.Child(person, "Grab " + level).AddComponent<Widget>();
+                widget.colliderObject = widget.gameObject;
+                people.Add(new WaitingRoomLevelSelect.LevelPerson { characterObj = person, personWidget = widget, xfmTarget = person.transform, gameLevel = level });
+            }
+            GameObject rt = MetaPrefab.Child(root, "Right"), lt = MetaPrefab.Child(root, "Left");
+            lt.transform.position = new Vector3(8f, 0f, 0f);
+            Animation anim = root.AddComponent<Animation>();
+            AnimationClip intro = Clip("roomIntro", 0.5f);
+            intro.wrapMode = WrapMode.ClampForever;
+            anim.clip = intro;
+            GameObject cam = MetaPrefab.Child(root, "Camera");
+            cam.transform.position = new Vector3(0f, 0f, -10f);
+            MetaPrefab.Child(root, "Head").AddComponent<GenericFacingControls>();
+            MetaPrefab.Child(root, "Cursor").AddComponent<CursorControls>();
+            WaitingRoomLevelSelect w = root.AddComponent<WaitingRoomLevelSelect>();
+            object[] fields = { "carousel", room.AddComponent<CarouselControlsAdvanced>(), "xfmWaitingRoom", room.transform,
+                "xfmCamera", cam.transform, "people", people.ToArray(), "xfmFurthestLt", lt.transform, "xfmFurthestRt", rt.transform,
+                "animComp", anim, "introAnim", intro, "slideCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f),
+                "swoopCurve", AnimationCurve.Linear(0f, 0f, 1f, 0f), "swoopTime", 1f, "srcAudio", root.AddComponent<AudioSource>(),
+                "srcMusic", root.AddComponent<AudioSource>(), "musicCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f), "amxSilent", silent };
+            for (int i = 0; i < fields.Length; i += 2) MetaPrefab.Set(w, (string)fields[i], fields[i + 1]);
+            root.SetActive(true);
+        });
+        AsyncOperation op = Gnog.Utility.LoadSceneAsync("levelSelect-waitingRoom");
+        while (!op.isDone) Frame();
+        Gnog.Utility.ActivateNextScene("levelSelect-waitingRoom");
+        Run(1f);
+        Assert.False(GameObject.Find("Room").transform.Find("Person Elevator").gameObject.activeSelf);
+        Assert.Equal(1f, GameObject.Find("Person Candy").transform.position.x, 3);
+        Assert.True(GameObject.Find("Room").GetComponent<CarouselControlsAdvanced>().doIntroAnim);
+
+        EventManager.Push(Events.EvtGrabbedWidget.ToString(), (object)GameObject.Find("Grab Candy"));
+        Run(0.55f);
+        Assert.Equal(-0.5f, GameObject.Find("Room").transform.position.x, 1);
+        Run(1.45f);
+        Assert.Same(silent, mixer.currentSnapshot);
+        Assert.Equal(-1f, GameObject.Find("Room").transform.position.x, 3);
+        Run(1f);
+        Assert.Equal("candy", SceneManager.GetActiveScene().name);
+        Assert.False(SceneManager.GetSceneByName("levelSelect-waitingRoom").isLoaded);
+    }
+
+    [Fact]
+    public void ThePrototypeLevelSelectsSlideWithThePadAndPanAtTheScreenEdge()
+    {
+        List<string> build = new List<string>(MetaPrefab.BuildList) { "levelSelect", "levelSelect-surroundConveyor" };
+        EngineLoop.SetBuildList(build.ToArray());
+        LevelTests.EmptyScene("levelSelect");
+        new GameObject("Master").AddComponent<LevelSelectMaster>();
+        Run(0.1f);
+        Assert.Equal("levelSelect", SceneManager.GetActiveScene().name);
+
+        GameObject[] strip = new GameObject[4];
+        for (int i = 0; i < strip.Length; i++)
+        {
+            strip[i] = new GameObject("Level " + i);
+            strip[i].transform.position = new Vector3(i, 0f, 0f);
+        }
+        LevelSelectComputerUi ui = new GameObject("Computer").AddComponent<LevelSelectComputerUi>();
+        MetaPrefab.Set(ui, "orderedLevels", strip);
+        Frame();
+        Assert.Equal(-1f, strip[3].transform.position.x);
+        InputManager.ActiveDevice.DPadLeft.SetValue(1f);
+        Frame();
+        InputManager.ActiveDevice.DPadLeft.SetValue(0f);
+        Run(3f);
+        Assert.Equal(new[] { -1f, 0f, 1f, -2f }, System.Array.ConvertAll(strip, s => s.transform.position.x));
+
+        CursorControls cursor = new GameObject("Cursor").AddComponent<CursorControls>();
+        GameObject world = new GameObject("World");
+        LevelSelectCameraScreenPush push = MetaPrefab.Child(world, "Pusher").AddComponent<LevelSelectCameraScreenPush>();
+        push.maxX = 5f;
+        Frame();
+        cursor.ForceScreenPosition(new Vector3(0.3f, 0f, 0f));
+        Run(1f);
+        Assert.True(push.transform.position.x < -0.3f);
+
+        LevelTests.EmptyScene("levelSelect-surroundConveyor");
+        InputManager.ActiveDevice.Command.SetValue(1f);
+        Run(0.1f);
+        Assert.Equal("levelSelect-surroundConveyor", SceneManager.GetActiveScene().name);
+    }
+
+    static Animator HintAnimator(GameObject obj)
+    {
+        Animator a = obj.AddComponent<Animator>();
+        a.runtimeAnimatorController = new RuntimeAnimatorController();
+        return a;
+    }
+
+    [Fact]
+    public void TheDesktopKeepsTheMouseAndPadHintsAndFollowsTheLastInput()
+    {
+        LevelTests.StartMeta();
+        GameObject hints = new GameObject("Hints");
+        hints.SetActive(false);
+        LvlSelHintUi ui = hints.AddComponent<LvlSelHintUi>();
+        Animator anim = HintAnimator(hints);
+        GameObject mouse = new GameObject("Mouse hint"), pad = new GameObject("Pad hint"), pad3d = new GameObject("3D pad hint");
+        MetaPrefab.Set(ui, "objMouseHints", new[] { mouse });
+        MetaPrefab.Set(ui, "objJoystickHints", new[] { pad });
+        MetaPrefab.Set(ui, "obj3dJoystickHints", new[] { pad3d });
+        MetaPrefab.Set(ui, "animComp", anim);
+        hints.SetActive(true);
+        GameObject headset = new GameObject("Headset");
+        headset.SetActive(false);
+        VrManagerStandalone vrManager = headset.AddComponent<VrManagerStandalone>();
+        vrManager.enabled = false;
+        MetaPrefab.Set(vrManager, "m_vrLibrary", StandaloneVrLibrary.Oculus);
+        headset.SetActive(true);
+        GameObject vr = new GameObject("VR hints");
+        vr.SetActive(false);
+        LvlSelVrHintUi vrUi = vr.AddComponent<LvlSelVrHintUi>();
+        Animator vrAnim = HintAnimator(vr);
+        GameObject oculusHints = new GameObject("Oculus hints"), viveHints = new GameObject("Vive hints");
+        object[] vrFields = { "animComp", vrAnim, "objOculusHints", oculusHints, "objViveHints", viveHints, "initialAppearDelay", 0.5f };
+        for (int i = 0; i < vrFields.Length; i += 2) MetaPrefab.Set(vrUi, (string)vrFields[i], vrFields[i + 1]);
+        vr.SetActive(true);
+        GameObject go = new GameObject("Go hints");
+        HintAnimator(go);
+        go.AddComponent<LvlSelOculusGoHintUi>();
+        GameObject mobile = new GameObject("Mobile hints");
+        mobile.AddComponent<LvlSelMobileUi>();
+
+        GameObject intro = new GameObject("Intro hints");
+        IntroUiHint introUi = intro.AddComponent<IntroUiHint>();
+        GameObject introMouse = new GameObject("Intro mouse"), introPad = new GameObject("Intro pad"), introTouch = new GameObject("Intro touch");
+        MetaPrefab.Set(introUi, "objMouse", new List<GameObject> { introMouse });
+        MetaPrefab.Set(introUi, "objJoysticks", new List<GameObject> { introPad });
+        MetaPrefab.Set(introUi, "objTouch", new List<GameObject> { introTouch });
+        GameObject flaps = new GameObject("Flaps");
+        IntroFlipFlapPlatformResolver resolver = flaps.AddComponent<IntroFlipFlapPlatformResolver>();
+        Animator flap = HintAnimator(flaps);
+        GameObject vive = new GameObject("Vive flap"), mouseFlap = new GameObject("Mouse flap");
+        MetaPrefab.Set(resolver, "animFlap", flap);
+        MetaPrefab.Set(resolver, "viveFlaps", new List<GameObject> { vive });
+        MetaPrefab.Set(resolver, "mouseFlaps", new List<GameObject> { mouseFlap });
+        Run(1.2f);
+
+        Assert.True(pad3d == null);
+        Assert.True(mobile == null);
+        Assert.True(go == null);
+        Assert.True(viveHints == null && oculusHints != null);
+        Assert.True(intro == null);
+        Assert.True(mouse != null && pad != null && introMouse != null);
+        Assert.True(introPad == null && introTouch == null && vive == null && mouseFlap != null);
+        Assert.True(flap.GetBool("joystick"));
+
+        EngineInput.SetAxis("mouse x", 0.5f);
+        EventManager.Push(Events.EvtControlsEnabled.ToString(), null);
+        EngineInput.mousePosition = new Vector3(100f, 0f, 0f);
+        Frame();
+        EngineInput.SetAxis("mouse x", 0f);
+        Assert.True(anim.GetBool("showMouse") && flap.GetBool("mouse"));
+        Assert.False(vrAnim.GetBool("showUi"));
+        Run(0.6f);
+        Assert.True(vrAnim.GetBool("showUi"));
+        InputManager.ActiveDevice.DPadRight.SetValue(1f);
+        Frame();
+        InputManager.ActiveDevice.DPadRight.SetValue(0f);
+        Assert.True(anim.GetBool("showJoystick"));
+        Assert.False(anim.GetBool("showMouse"));
+        ui.GoingToLevel();
+        Frame();
+        Assert.True(ui == null);
+        Assert.False(anim.GetBool("showJoystick"));
     }
 }

@@ -91,7 +91,9 @@ public class LevelTests : GameTest
     public void ALevelSilencesThenRestoresItsMixerAndBecomesTheCurrentLevel()
     {
         GameObject meta = StartMeta(p => p.GetComponent<Meta>().forceBackPanels = true);
-        meta.GetComponentInChildren<GameSettings>().settingMusicVolLevel = 0.5f;
+        GameSettings settings = meta.GetComponentInChildren<GameSettings>();
+        settings.settingMusicVolLevel = 0.5f;
+        settings.settingSfxVolLevel = 0.75f;
         Screen.SetResolution(1024, 768, true);
 
         AudioMixer mixer = new AudioMixer();
@@ -131,6 +133,8 @@ public class LevelTests : GameTest
         float vol;
         Assert.True(mixer.GetFloat("MusicRootVol", out vol));
         Assert.Equal(-20f, vol);
+        Assert.True(mixer.GetFloat("SfxRootVol", out vol));
+        Assert.Equal(-10f, vol);
         Assert.Equal(42f, RenderSettings.fogEndDistance);
 
         EventManager.Push(Events.EvtGnogLevelActivated.ToString(), "synth");

@@ -78,6 +78,7 @@ public class VrTests : GameTest, IDisposable
         Assert.Contains("[GNOG] Command-line requests VR.", logs);
         Assert.Contains("Error: [GNOG] Unknown VR service: !", logs);
         Assert.Null(Object.FindObjectOfType<VrManagerStandalone>());
+        Assert.False(Gnog.Utility.GetVrEnabled());
     }
 
     [Fact]
@@ -138,6 +139,9 @@ public class VrTests : GameTest, IDisposable
     [Fact]
     public void TheRigMaterialsTrackerAndOffsetToolFollowVr()
     {
+        XRDevice.isPresent = true;
+        XRSettings.supportedDevices = new[] { "OpenVR" };
+        XRSettings.LoadDeviceByName("OpenVR");
         XRSettings.enabled = true;
         GameObject rig = new GameObject("Rig");
         rig.AddComponent<VrCameraOffsetPosition>().doVrOffset = true;

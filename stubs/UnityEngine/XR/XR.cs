@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.XR: no headset is present. XRSettings keeps what is set; loading a device succeeds
-// only for a supported device while XRDevice.isPresent (both settable by a test, both empty/false by default).
-// Tracking answers the origin. Everything returns to "no headset" on EngineLoop.Reset.
+// only for a supported device while XRDevice.isPresent (both settable by a test, both empty/false by default),
+// and XR turns on only with a device loaded. Tracking answers the origin. Everything returns to "no headset" on
+// EngineLoop.Reset.
 namespace UnityEngine.XR
 {
     public enum XRNode { LeftHand = 4, RightHand = 5 }
@@ -21,7 +22,14 @@ namespace UnityEngine.XR
             };
         }
 
-        public static bool enabled { get; set; }
+        static bool s_Enabled;
+
+        /// <summary>XR turns on only while a device is loaded; with none, enabling has no effect.</summary>
+        public static bool enabled
+        {
+            get { return s_Enabled; }
+            set { s_Enabled = value && "" != loadedDeviceName; }
+        }
 
         public static string loadedDeviceName { get; private set; } = "";
 
