@@ -4,6 +4,7 @@
  */
 using InControl;
 using UnityEngine;
+using UnityEngine.XR;
 using Xunit;
 
 public class ControlWidgetTests : GameTest
@@ -188,5 +189,67 @@ public class ControlWidgetTests : GameTest
         Assert.True(mouth.Opened);
         WidgetScene.Release();
         Assert.True(0.9f < mouth.interpolator.Value);
+    }
+
+    /// <summary>Holds or lets go of the right wand's trigger for two frames.</summary>
+    static void Trigger(float value)
+    {
+        EngineInput.SetAxis("GnogVrTriggerR", value);
+        WidgetScene.Frames(2);
+    }
+
+    [Fact]
+    public void ATactileWandRollingAGrabbedDialOrCirclingALogWheelTurnsIt()
+    {
+        string[] commandLine = System.Environment.GetCommandLineArgs();
+        try
+        {
+            Object.DontDestroyOnLoad(new GameObject("SteamVR").AddComponent<SteamVR_Render>().gameObject);
+            VrTests.LaunchVr("Vive MV", "OpenVR");
+            TactileDial dial = VrTests.MakeLevel(Vector3.zero).AddComponent<TactileDial>();
+            Widget log = WidgetScene.Make("LogWheel", 3f);
+            TactileLogWheel wheel = log.gameObject.AddComponent<TactileLogWheel>();
+            MetaPrefab.Set(wheel, "xfmCentrePoint", log.transform);
+            log.gameObject.SetActive(true);
+            WidgetScene.Frames(1);
+            EngineInput.SetJoystickNames("OpenVR Controller - Right");
+            Run(1.5f);
+
+            // Rolling the wand anticlockwise about its pointing axis speeds the unbounded dial up; back, down.
+            Trigger(1f);
+            for (int i = 1; i <= 30; i++)
+            {
+                InputTracking.SetLocalPose(XRNode.RightHand, Vector3.zero, Quaternion.Euler(0f, 0f, 10f * i));
+                WidgetScene.Frames(1);
+            }
+            float rolled = dial.interpolator.Value;
+            Assert.True(0.1f < rolled);
+            for (int i = 29; i >= -30; i--)
+            {
+                InputTracking.SetLocalPose(XRNode.RightHand, Vector3.zero, Quaternion.Euler(0f, 0f, 10f * i));
+                WidgetScene.Frames(1);
+            }
+            Assert.True(dial.interpolator.Value < rolled);
+            Trigger(0f);
+
+            // Touching the log wheel above its centre and circling clockwise a quarter turn takes it to a quarter.
+            Vector3 centre = log.transform.position;
+            InputTracking.SetLocalPose(XRNode.RightHand, centre + new Vector3(0f, 0.4f, 0f), Quaternion.identity);
+            WidgetScene.Frames(2);
+            Trigger(1f);
+            for (int a = 10; a <= 90; a += 10)
+            {
+                float rad = a * Mathf.Deg2Rad;
+                InputTracking.SetLocalPose(XRNode.RightHand, centre + 0.4f * new Vector3(System.MathF.Sin(rad), System.MathF.Cos(rad), 0f), Quaternion.identity);
+                WidgetScene.Frames(1);
+            }
+            Run(1f);
+            Assert.Equal(0.25f, wheel.interpolator.Value, 2);
+            Trigger(0f);
+        }
+        finally
+        {
+            VrTests.CommandLine(commandLine);
+        }
     }
 }

@@ -92,4 +92,63 @@ public class TapWidgetTests : GameTest
         Run(0.6f);
         Assert.Equal(0f, holdButton.Value);
     }
+
+    static SimpleButton Button(string name, float x)
+    {
+        Widget widget = WidgetScene.Make(name, x);
+        SimpleButton button = widget.gameObject.AddComponent<SimpleButton>();
+        MetaPrefab.Set(button, "pressOnClip", WidgetScene.Clip(widget.animationCmp, "on", 0.2f));
+        MetaPrefab.Set(button, "releaseOffClip", WidgetScene.Clip(widget.animationCmp, "off", 0.2f));
+        widget.gameObject.SetActive(true);
+        return button;
+    }
+
+    static void Click(Component widget)
+    {
+        WidgetScene.Point(widget.GetComponent<Widget>());
+        WidgetScene.Click();
+    }
+
+    [Fact]
+    public void AnExclusiveButtonUntapsWhenItsOtherIsTappedAndATapSequenceLightsInOrderOrResets()
+    {
+        WidgetScene.Cursor();
+        SimpleButton one = Button("One", -3.5f), other = Button("Other", -2f);
+        ExclusiveButtonWatcher watcher = one.gameObject.AddComponent<ExclusiveButtonWatcher>();
+        watcher.thisButton = one;
+        watcher.otherButtons = new[] { other };
+        SimpleTapOnOffSequence sequence = new GameObject("Sequence").AddComponent<SimpleTapOnOffSequence>();
+        sequence.tapSequence = new SimpleTapOnOff[3];
+        sequence.resultInterpolators = new Interpolator[3];
+        for (int i = 0; i < 3; i++)
+        {
+            Widget widget = WidgetScene.Make("Step" + i, 1.5f * i);
+            sequence.tapSequence[i] = widget.gameObject.AddComponent<SimpleTapOnOff>();
+            sequence.resultInterpolators[i] = new GameObject("Result" + i).AddComponent<Interpolator>();
+            widget.gameObject.SetActive(true);
+        }
+
+        // Tapping the other button while this one is on turns this one off.
+        Click(one);
+        Assert.True(one.Tapped);
+        Click(other);
+        Assert.True(other.Tapped);
+        Assert.False(one.Tapped);
+
+        // Out of order: the tapped steps are untapped and every result goes back to 0.
+        Click(sequence.tapSequence[0]);
+        Assert.Equal(1f, sequence.resultInterpolators[0].Value);
+        Click(sequence.tapSequence[2]);
+        WidgetScene.Frames(2);
+        Assert.All(sequence.tapSequence, t => Assert.False(t.Tapped));
+        Assert.All(sequence.resultInterpolators, r => Assert.Equal(0f, r.Value));
+
+        // In order: each result lights and the finished sequence removes itself.
+        foreach (SimpleTapOnOff step in sequence.tapSequence)
+        {
+            Click(step);
+        }
+        Assert.All(sequence.resultInterpolators, r => Assert.Equal(1f, r.Value));
+        Assert.True(sequence == null);
+    }
 }

@@ -24,13 +24,13 @@ public class VrTests : GameTest, IDisposable
         Dispose();
     }
 
-    static void CommandLine(params string[] args)
+    internal static void CommandLine(params string[] args)
     {
         typeof(Environment).GetField("s_commandLineArgs", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, args);
     }
 
     /// <summary>Boots with "launchvr" and a worn headset of that model; devices replaces the player settings' SDKs.</summary>
-    static GameObject LaunchVr(string model, params string[] devices)
+    internal static GameObject LaunchVr(string model, params string[] devices)
     {
         CommandLine("game", "launchvr");
         XRDevice.isPresent = true;
@@ -189,7 +189,7 @@ public class VrTests : GameTest, IDisposable
     }
 
     /// <summary>A pausable level around the origin: the main camera, the cursor, a widget and a head.</summary>
-    static GameObject MakeLevel(Vector3 widgetPosition)
+    internal static GameObject MakeLevel(Vector3 widgetPosition)
     {
         GameObject level = new GameObject("Level");
         level.SetActive(false);

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.XR: no headset is present. XRSettings keeps what is set; loading a device succeeds
 // only for a supported device while XRDevice.isPresent (both settable by a test, both empty/false by default),
-// and XR turns on only with a device loaded. Tracking answers the origin. Everything returns to "no headset" on
-// EngineLoop.Reset.
+// and XR turns on only with a device loaded. Tracking answers the origin unless a test puts a hand at a pose.
+// Everything returns to "no headset" on EngineLoop.Reset.
 namespace UnityEngine.XR
 {
     public enum XRNode { LeftHand = 4, RightHand = 5 }
@@ -79,10 +79,18 @@ namespace UnityEngine.XR
         /// <summary>Stand-in: how many times Recenter was called.</summary>
         public static int recenterCount { get; private set; }
 
+        static readonly System.Collections.Generic.Dictionary<XRNode, (Vector3 position, Quaternion rotation)> poses =
+            new System.Collections.Generic.Dictionary<XRNode, (Vector3 position, Quaternion rotation)>();
+
+        static InputTracking() { EngineLoop.Resetting += () => poses.Clear(); }
+
+        /// <summary>Stand-in only: a test moves a tracked hand (a person moving the controller).</summary>
+        public static void SetLocalPose(XRNode node, Vector3 position, Quaternion rotation) { poses[node] = (position, rotation); }
+
         public static void Recenter() { recenterCount++; }
 
-        public static Vector3 GetLocalPosition(XRNode node) { return Vector3.zero; }
+        public static Vector3 GetLocalPosition(XRNode node) { return poses.TryGetValue(node, out var pose) ? pose.position : Vector3.zero; }
 
-        public static Quaternion GetLocalRotation(XRNode node) { return Quaternion.identity; }
+        public static Quaternion GetLocalRotation(XRNode node) { return poses.TryGetValue(node, out var pose) ? pose.rotation : Quaternion.identity; }
     }
 }
