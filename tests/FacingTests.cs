@@ -23,25 +23,8 @@ public class FacingTests : GameTest
         return head.AddComponent<GenericFacingControls>();
     }
 
-    static Interpolator Interp() { return new GameObject("Interp").AddComponent<Interpolator>(); }
-
     /// <summary>What the inspector sets up: an event forwarded as a message to obj.</summary>
-    static void Listen(GameObject obj, Events evt, string message)
-    {
-        SendMessageOnEvent som = obj.AddComponent<SendMessageOnEvent>();
-        som.eventName = evt;
-        som.message = message;
-        som.Register();
-    }
-
     /// <summary>An inactive object, so components get their fields before Awake, as a scene loads them.</summary>
-    static GameObject Inactive(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        return go;
-    }
-
     [Fact]
     public void AFlipFiresTheEventMessageAnimationAndInterpolatorOfItsHead()
     {

@@ -35,4 +35,31 @@ public abstract class GameTest : IDisposable
     protected static void Run(float seconds) { EngineLoop.Run(seconds); }
 
     protected static void Frame() { EngineLoop.Step(1f / 60f); }
+
+    /// <summary>An interpolator on its own object, at the given value.</summary>
+    protected internal static Interpolator Interp(float value = 0f)
+    {
+        Interpolator i = new GameObject("Interp").AddComponent<Interpolator>();
+        i.Value = value;
+        return i;
+    }
+
+    protected static void Set(object target, string field, object value) { MetaPrefab.Set(target, field, value); }
+
+    protected static GameObject Inactive(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        return go;
+    }
+
+    /// <summary>The event-to-message listener a scene would hold on an object.</summary>
+    protected static SendMessageOnEvent Listen(GameObject obj, Events evt, string message)
+    {
+        SendMessageOnEvent som = obj.AddComponent<SendMessageOnEvent>();
+        som.eventName = evt;
+        som.message = message;
+        som.Register();
+        return som;
+    }
 }

@@ -7,14 +7,6 @@ using Xunit;
 
 public class InterpolatorLogicTests : GameTest
 {
-    /// <summary>An interpolator on its own object, at the given value.</summary>
-    internal static Interpolator Interp(float value)
-    {
-        Interpolator i = new GameObject("Interp").AddComponent<Interpolator>();
-        i.Value = value;
-        return i;
-    }
-
     /// <summary>A component set up as the inspector would (name, value pairs) before its object wakes.</summary>
     internal static T Make<T>(params object[] fields) where T : Component
     {

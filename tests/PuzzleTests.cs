@@ -17,25 +17,6 @@ public class PuzzleTests : GameTest
         void MsgDenyClickZit() { heard.Add("deny"); }
     }
 
-    static Interpolator Interp() { return new GameObject("Interp").AddComponent<Interpolator>(); }
-
-    static void Set(object target, string field, object value) { MetaPrefab.Set(target, field, value); }
-
-    static GameObject Inactive(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        return go;
-    }
-
-    static void Listen(GameObject obj, Events evt, string message)
-    {
-        SendMessageOnEvent som = obj.AddComponent<SendMessageOnEvent>();
-        som.eventName = evt;
-        som.message = message;
-        som.Register();
-    }
-
     /// <summary>An inactive widget object: its own collider and Animation, listening to grabs and releases.</summary>
     static GameObject WidgetObject(string name)
     {

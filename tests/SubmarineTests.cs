@@ -19,26 +19,6 @@ public class SubmarineTests : GameTest
 
     static readonly Color Red = new Color(1f, 0f, 0f, 1f);
 
-    static Interpolator Interp() { return new GameObject("Interp").AddComponent<Interpolator>(); }
-
-    static void Set(object target, string field, object value) { MetaPrefab.Set(target, field, value); }
-
-    static GameObject Inactive(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        return go;
-    }
-
-    static SendMessageOnEvent Listen(GameObject obj, Events evt, string message)
-    {
-        SendMessageOnEvent som = obj.AddComponent<SendMessageOnEvent>();
-        som.eventName = evt;
-        som.message = message;
-        som.Register();
-        return som;
-    }
-
     static GameObject WidgetObject(string name)
     {
         GameObject go = Inactive(name);
