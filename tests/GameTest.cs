@@ -53,6 +53,18 @@ public abstract class GameTest : IDisposable
         return go;
     }
 
+    /// <summary>A clip of the given length (one curve), held by the animation when one is given.</summary>
+    protected internal static AnimationClip Clip(string name, float length = 1f, Animation anim = null)
+    {
+        AnimationClip clip = new AnimationClip { name = name };
+        clip.SetCurve("", typeof(Transform), "x", AnimationCurve.Linear(0f, 0f, length, 1f));
+        if (anim)
+        {
+            anim.AddClip(clip, name);
+        }
+        return clip;
+    }
+
     /// <summary>The event-to-message listener a scene would hold on an object.</summary>
     protected static SendMessageOnEvent Listen(GameObject obj, Events evt, string message)
     {

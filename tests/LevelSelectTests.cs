@@ -18,8 +18,6 @@ public class LevelSelectTests : GameTest
     internal const string Scene = "levelSelect-carousel";
     internal static readonly GameLevel[] Boxes = { GameLevel.NightBedroom, GameLevel.Synth, GameLevel.Candy, GameLevel.Elevator };
 
-    static AnimationClip Clip(string name, float length) { return LevelTests.Clip(name, length); }
-
     static GameObject Head(GameObject parent)
     {
         GameObject head = MetaPrefab.Child(parent, "Head");

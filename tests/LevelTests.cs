@@ -24,13 +24,6 @@ public class LevelTests : GameTest
         return meta;
     }
 
-    internal static AnimationClip Clip(string name, float length)
-    {
-        AnimationClip clip = new AnimationClip { name = name };
-        clip.SetCurve("", typeof(Transform), "x", AnimationCurve.Linear(0f, 0f, length, 1f));
-        return clip;
-    }
-
     /// <summary>A level scene holding only its LevelMaster.</summary>
     internal static void LevelScene(string name, GameLevel level)
     {

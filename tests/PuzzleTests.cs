@@ -30,17 +30,6 @@ public class PuzzleTests : GameTest
         return go;
     }
 
-    static AnimationClip Clip(string name, float length = 1f, Animation anim = null)
-    {
-        AnimationClip clip = new AnimationClip { name = name };
-        clip.SetCurve("", typeof(Transform), "x", AnimationCurve.Linear(0f, 0f, length, 1f));
-        if (anim)
-        {
-            anim.AddClip(clip, name);
-        }
-        return clip;
-    }
-
     static void Grab(GameObject obj) { EventManager.Push(Events.EvtGrabbedWidget.ToString(), obj); }
 
     static void Release() { EventManager.Push(Events.EvtReleasedWidget.ToString(), null); }

@@ -30,17 +30,6 @@ public class SubmarineTests : GameTest
         return go;
     }
 
-    static AnimationClip Clip(string name, float length = 1f, Animation anim = null)
-    {
-        AnimationClip clip = new AnimationClip { name = name };
-        clip.SetCurve("", typeof(Transform), "x", AnimationCurve.Linear(0f, 0f, length, 1f));
-        if (anim)
-        {
-            anim.AddClip(clip, name);
-        }
-        return clip;
-    }
-
     /// <summary>A private [Serializable] settings class of owner, as the inspector fills it.</summary>
     static object Settings(object owner, string type, params object[] fields)
     {

@@ -19,8 +19,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -193,11 +191,6 @@ namespace UnityEngine
         internal static void Cancel(MonoBehaviour owner, string method)
         {
             s_Calls.RemoveAll(c => ReferenceEquals(c.owner, owner) && (method == null || c.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Calls.Exists(c => ReferenceEquals(c.owner, owner) && (method == null || c.method == method));
         }
 
         internal static void Run()

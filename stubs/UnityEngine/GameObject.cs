@@ -98,21 +98,9 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-                if (Usable(c) && c.GetType().Name == type) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             return m_Components.Where(c => Usable(c) && c is T).Cast<T>().ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return m_Components.Where(c => Usable(c) && type.IsInstanceOfType(c)).ToArray();
         }
 
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
@@ -136,16 +124,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            foreach (GameObject go in SelfAndDescendants(false))
-            {
-                Component c = go.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -162,16 +140,6 @@ namespace UnityEngine
                 if (c != null && !c.Equals(null)) return c;
             }
             return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> res = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) res.AddRange(t.gameObject.GetComponents<T>());
-            return res.ToArray();
         }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -224,18 +192,6 @@ namespace UnityEngine
                 foreach (GameObject go in root.SelfAndDescendants(false))
                     if (go.name == name) return go;
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineLoop.LiveRoots().SelectMany(r => r.SelfAndDescendants(false)).Where(g => g.tag == tag).ToArray();
         }
 
         internal override Object CloneForInstantiate() { throw new InvalidOperationException(); }

@@ -155,7 +155,6 @@ namespace UnityEngine
 
         public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
         public static int touchCount { get { return s_Touches.Length; } }
-        public static Touch GetTouch(int index) { return s_Touches[index]; }
 
         /// <summary>No joystick is connected unless a test says so.</summary>
         public static string[] GetJoystickNames() { return joystickNames; }

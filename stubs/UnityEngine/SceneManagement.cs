@@ -30,7 +30,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get { return m_Data != null ? m_Data.buildIndex : -1; } }
         public bool isLoaded { get { return m_Data != null && m_Data.loaded; } }
         public int handle { get { return m_Data != null ? m_Data.handle : 0; } }
-        public int rootCount { get { return m_Data != null ? m_Data.roots.Count(r => !r.m_Destroyed) : 0; } }
         public bool IsValid() { return m_Data != null; }
 
         public GameObject[] GetRootGameObjects()
@@ -63,7 +62,6 @@ namespace UnityEngine.SceneManagement
         static SceneData s_Building;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
 
         internal static void ResetScenes()
@@ -77,7 +75,6 @@ namespace UnityEngine.SceneManagement
             s_Active = new SceneData { name = "Untitled", loaded = true };
             s_Loaded.Add(s_Active);
             sceneLoaded = null;
-            sceneUnloaded = null;
             activeSceneChanged = null;
         }
 
@@ -102,12 +99,7 @@ namespace UnityEngine.SceneManagement
             s_DontDestroy.roots.Add(root);
         }
 
-        public static int sceneCount { get { return s_Loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return s_BuildList.Length; } }
-
         public static Scene GetActiveScene() { return new Scene(s_Active); }
-
-        public static Scene GetSceneAt(int index) { return new Scene(s_Loaded[index]); }
 
         public static Scene GetSceneByName(string name)
         {
@@ -215,7 +207,6 @@ namespace UnityEngine.SceneManagement
                     s_Loaded.Add(s_Active);
                 }
             }
-            if (sceneUnloaded != null) sceneUnloaded(new Scene(s));
         }
 
         static void DoLoad(string name, LoadSceneMode mode)
