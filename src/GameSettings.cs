@@ -59,15 +59,20 @@ public class GameSettings : MonoBehaviour {
         ) {
             gotSavedData = true;
         }
-        // If only one of the two keys is saved, the other is still read with GetFloat, and
-        // whatever that returns is used.
+        // Each volume is read only when its own key is saved; the other keeps its default.
         if(gotSavedData) {
-            settingMusicVolLevel = SingletonMonoBehaviour<SaveGameSystem>.Instance.GetFloat(
-                "DATA_SAVED_MUSIC_VOL_SETTING"
-            );
-            settingSfxVolLevel = SingletonMonoBehaviour<SaveGameSystem>.Instance.GetFloat(
-                "DATA_SAVED_SFX_VOL_SETTING"
-            );
+            settingMusicVolLevel = DEFAULT_MUSIC_VOL_LEVEL;
+            settingSfxVolLevel = DEFAULT_SFX_VOL_LEVEL;
+            if(SingletonMonoBehaviour<SaveGameSystem>.Instance.HasData("DATA_SAVED_MUSIC_VOL_SETTING")) {
+                settingMusicVolLevel = SingletonMonoBehaviour<SaveGameSystem>.Instance.GetFloat(
+                    "DATA_SAVED_MUSIC_VOL_SETTING"
+                );
+            }
+            if(SingletonMonoBehaviour<SaveGameSystem>.Instance.HasData("DATA_SAVED_SFX_VOL_SETTING")) {
+                settingSfxVolLevel = SingletonMonoBehaviour<SaveGameSystem>.Instance.GetFloat(
+                    "DATA_SAVED_SFX_VOL_SETTING"
+                );
+            }
 
             Debug.Log("[GNOG] Loading saved audio levels (MUS: " + settingMusicVolLevel + ", SFX: " + settingSfxVolLevel + ")...");
 

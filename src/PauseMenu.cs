@@ -666,7 +666,10 @@ public class PauseMenu : AbstractMenuBase
         StartCoroutine(DoResumeButtonImpl());
     }
 
-    public void PressSettings() { }
+    public void PressSettings()
+    {
+        StartCoroutine(DoSettings());
+    }
 
     public void PressLevelSelect()
     { // This method should no longer be called. See SelectMenuChoice().

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -10,9 +11,9 @@ public class ReactToHover : WidgetControlBase
 
 	bool grabbed;
 
-	void MsgHoverWidget(GameObject obj)
+	void MsgHoverWidget(List<Widget> w)
 	{
-		if(obj == widget.colliderObject)
+		if(w.Contains(widget))
 		{
 			Grab();
 		}

@@ -24,7 +24,7 @@ public class SettingsMenuPage : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns the display name for the system language; an unlisted language yields "Unknown",
+	/// Returns the saved name for the system language; an unlisted language yields "Unknown",
 	/// which ResolveStartingLanguage then turns into English unless that name parses to a supported
 	/// language.
 	/// </summary>
@@ -53,7 +53,7 @@ public class SettingsMenuPage : MonoBehaviour
 			retVal = "French";
 			break;
 		case GnogLanguages.FrenchCanadian:
-			retVal = "French Canadian";
+			retVal = "FrenchCanadian";
 			break;
 		case GnogLanguages.German:
 			retVal = "German";
@@ -71,10 +71,10 @@ public class SettingsMenuPage : MonoBehaviour
 			retVal = "Polish";
 			break;
 		case GnogLanguages.PortugueseBrazil:
-			retVal = "Brazilian Portuguese";
+			retVal = "PortugueseBrazil";
 			break;
 		case GnogLanguages.PortugueseEuro:
-			retVal = "Portuguese";
+			retVal = "PortugueseEuro";
 			break;
 		case GnogLanguages.Russian:
 			retVal = "Russian";
@@ -83,7 +83,7 @@ public class SettingsMenuPage : MonoBehaviour
 			retVal = "Spanish";
 			break;
 		case GnogLanguages.SpanishLatinAmerica:
-			retVal = "Spanish (Americas)";
+			retVal = "SpanishLatinAmerica";
 			break;
 		case GnogLanguages.Swedish:
 			retVal = "Swedish";

@@ -10,7 +10,7 @@ public class SubPump : MonoBehaviour
 
 	private void MsgPump(GameObject obj)
     {
-		// Reacts only to pump events for this object, and only once an AudioSource is assigned.
+		// Reacts only to pump events for this object, and only when it has an AudioSource.
 		if (obj == gameObject && srcAudio)
 		{
             // Below a water lerpAmount of -0.18, the empty stroke sound plays instead of the
@@ -29,5 +29,6 @@ public class SubPump : MonoBehaviour
     void Start()
     {
         waterController = GameObject.FindObjectOfType<SubWaterController>();
+        srcAudio = GetComponent<AudioSource>();
     }
 }

@@ -242,13 +242,11 @@ public class CursorTests : GameTest
         Assert.Null(devices.GetComponent<EyeGazeManager>());
         Assert.False(sm.EyeGazeEnabled);
 
-        // What the argument leads to, through the same method: the manager on Devices shows the eye-gaze
+        // What the argument leads to, through the same method: the manager on Devices shows Meta's eye-gaze
         // overlay when the cursor spawns, and a click grabs until the next click.
         typeof(StandaloneMeta).GetMethod("SetupEyeGaze", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sm, null);
         Assert.NotNull(devices.GetComponent<EyeGazeManager>());
         Assert.True(sm.EyeGazeEnabled);
-        GameObject overlay = EngineLoop.CreatePrefab("EyeGazeUi");
-        MetaPrefab.Set(sm, "pfbEyeGazeUi", overlay);
         Frame();
         MakeCursor();
         Animation widget = MakeWidget(new Vector3(0f, 0f, 5f));

@@ -56,6 +56,23 @@ public class HoverGrabTests : GameTest
     }
 
     [Fact]
+    public void ReactToHoverEasesToItsValueWhenTheCursorLeaves()
+    {
+        WidgetScene.Cursor();
+        Widget widget = WidgetScene.Make("Widget");
+        ReactToHover react = widget.gameObject.AddComponent<ReactToHover>();
+        react.interpolator = WidgetScene.Interp(widget.gameObject);
+        MetaPrefab.Set(react, "animLerp", 1f);
+        MetaPrefab.Set(react, "gotoVal", 0.7f);
+        widget.gameObject.SetActive(true);
+
+        WidgetScene.Point(widget);
+        Assert.Equal(0f, react.interpolator.Value);                    // hovering changes nothing
+        PointAway();
+        Assert.Equal(0.7f, react.interpolator.Value, 3);
+    }
+
+    [Fact]
     public void AWatcherFollowsTheGrabAnInterpolatorRetagsTheWidgetAndAnotherForcesARelease()
     {
         CursorControls cursor = WidgetScene.Cursor();

@@ -128,6 +128,19 @@ public class PauseMenuTests : MenuTest
     }
 
     [Fact]
+    public void SettingsItemWithItsResponseOpensTheSettingsPage()
+    {
+        BootToLevel();
+        Press(KeyCode.Escape, 1f);
+        MenuItem("Settings").gameObject.AddComponent<PauseMenuSettings>();
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.Return, 0.5f);
+        Assert.True(Find<SettingsMenuPage>().GetComponent<PauseMenuPage>().IsOnThisPage());
+        Assert.True(Selected("Music"));
+    }
+
+    [Fact]
     public void KeysTakeOverFromTheMouseAndKeepTheirSelection()
     {
         BootToLevel();

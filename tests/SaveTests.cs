@@ -187,13 +187,17 @@ public class SaveTests : GameTest
     }
 
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void SettingsStartWithTheSavedVolumesElseTheDefaults(bool saved)
+    [InlineData(true, true)]
+    [InlineData(true, false)]
+    [InlineData(false, false)]
+    public void SettingsStartWithEachSavedVolumeElseItsDefault(bool musicSaved, bool sfxSaved)
     {
-        if (saved)
+        if (musicSaved)
         {
             PlayerPrefs.SetFloat(SaveGameSystem.DATA_SAVED_MUSIC_VOL_SETTING, 0.5f);
+        }
+        if (sfxSaved)
+        {
             PlayerPrefs.SetFloat(SaveGameSystem.DATA_SAVED_SFX_VOL_SETTING, 0.75f);
         }
         Boot();
@@ -201,10 +205,10 @@ public class SaveTests : GameTest
         GameSettings settings = Object.FindObjectOfType<GameSettings>();
         float musicDb;
         bool mixerSet = Object.FindObjectOfType<GlobalMixerLevels>().amxGlobalMixer.GetFloat("MusicRootVol", out musicDb);
-        if (saved)
+        if (musicSaved)
         {
-            Assert.Equal(0.75f, settings.settingSfxVolLevel);
-            Assert.Contains("[GNOG] Loading saved audio levels (MUS: 0.5, SFX: 0.75)...", logs);
+            Assert.Equal(sfxSaved ? 0.75f : 1f, settings.settingSfxVolLevel);
+            Assert.Contains("[GNOG] Loading saved audio levels (MUS: 0.5, SFX: " + (sfxSaved ? "0.75" : "1") + ")...", logs);
             Assert.Equal(-20f, musicDb);
         }
         else

@@ -4,13 +4,19 @@
 using UnityEngine;
 using Xunit;
 
-public class SettingsTests : MenuTest
+public class SettingsTests : MenuTest, System.IDisposable
 {
+    void System.IDisposable.Dispose()
+    {
+        Application.systemLanguage = SystemLanguage.English;
+        Dispose();
+    }
+
     static SaveGameSystem Save { get { return SingletonMonoBehaviour<SaveGameSystem>.Instance; } }
 
-    static void OpenSettings()
+    static void OpenSettings(params GnogLanguages[] languages)
     {
-        BootToTitle();
+        BootToTitle(languages);
         Press(KeyCode.DownArrow);
         Press(KeyCode.DownArrow);
         Press(KeyCode.Return, 0.5f);
@@ -110,13 +116,14 @@ public class SettingsTests : MenuTest
     }
 
     [Fact]
-    public void ResetSettingsRestoresAndSavesTheDefaults()
+    public void ResetSettingsRestoresAndSavesTheDefaultsWithTheSystemLanguage()
     {
         PlayerPrefs.SetFloat("DATA_SAVED_MUSIC_VOL_SETTING", 0.5f);
         PlayerPrefs.SetFloat("DATA_SAVED_SFX_VOL_SETTING", 0.25f);
         PlayerPrefs.SetString("DATA_SAVED_LANGUAGE_SETTING", "Russian");
         Screen.SetResolution(1280, 720, false);
-        OpenSettings();
+        Application.systemLanguage = SystemLanguage.Portuguese;
+        OpenSettings(GnogLanguages.English, GnogLanguages.Russian, GnogLanguages.PortugueseEuro);
         Assert.Equal("ru", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
         Press(KeyCode.UpArrow);
         Press(KeyCode.UpArrow);
@@ -128,8 +135,9 @@ public class SettingsTests : MenuTest
 
         Assert.Equal(1f, Save.GetFloat("DATA_SAVED_MUSIC_VOL_SETTING"));
         Assert.Equal(1f, Save.GetFloat("DATA_SAVED_SFX_VOL_SETTING"));
-        Assert.Equal("English", Save.GetString("DATA_SAVED_LANGUAGE_SETTING"));
-        Assert.Equal("en", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+        Assert.Equal("PortugueseEuro", Save.GetString("DATA_SAVED_LANGUAGE_SETTING"));
+        Assert.Equal("pt-PT", SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+        Assert.Equal("Português (Portugal)", MenuItem("Language").GetComponentInChildren<TextMesh>().text);
         Assert.Equal(1f, Find<GameSettings>().settingSfxVolLevel);
         Assert.Equal(1920, Screen.width);
         Assert.Equal(1080, Screen.height);

@@ -374,8 +374,10 @@ public class SubmarineTests : GameTest
     {
         Interpolator intake = Interp();
         GameObject pump = Inactive("Pump");
-        pump.AddComponent<AudioSource>();
-        pump.AddComponent<SubPump>();
+        AudioSource pumpAudio = pump.AddComponent<AudioSource>();
+        SubPump subPump = pump.AddComponent<SubPump>();
+        Set(subPump, "sfxStroke", new SoundEffectBasic { snd = AudioClip.Create("stroke", 4410, 1, 44100, false) });
+        Set(subPump, "sfxEmptyStroke", new SoundEffectBasic { snd = AudioClip.Create("empty", 4410, 1, 44100, false) });
         Listen(pump, Events.EvtPump1, "MsgPump");
         pump.SetActive(true);
         SubWaterController water = Water(-0.3f, intake, pump);
@@ -397,9 +399,11 @@ public class SubmarineTests : GameTest
         EventManager.Push(Events.EvtPump1.ToString(), new object[] { surface.gameObject });
         Run(0.5f);
         Assert.Equal(level, water.lerpAmount);
+        Assert.Equal(0, pumpAudio.oneShotCount);
         EventManager.Push(Events.EvtPump1.ToString(), new object[] { pump });
         Run(0.5f);
         Assert.True(water.lerpAmount < level - 0.04f);
+        Assert.Equal(1, pumpAudio.oneShotCount);                        // the stroke's sound
         for (int i = 0; i < 15; i++)
         {
             EventManager.Push(Events.EvtPump1.ToString(), new object[] { pump });

@@ -35,21 +35,22 @@ public abstract class MenuTest : GameTest
         }
     }
 
-    /// <summary>Boots as the host does (boot scene, staging, logos, title), with English and Russian supported.</summary>
-    protected static void Boot()
+    /// <summary>Boots as the host does (boot scene, staging, logos, title), with the given languages supported,
+    /// English and Russian when none are given.</summary>
+    protected static void Boot(params GnogLanguages[] languages)
     {
         GameObject prefab = MetaPrefab.Boot();
         GnogLocalisation loc = prefab.GetComponentInChildren<GnogLocalisation>();
         loc.SupportedLanguages.Clear();
-        loc.SupportedLanguages.AddRange(new[] { GnogLanguages.English, GnogLanguages.Russian });
+        loc.SupportedLanguages.AddRange(languages.Length > 0 ? languages : new[] { GnogLanguages.English, GnogLanguages.Russian });
         Run(1.5f);
     }
 
     /// <summary>Boots up to the built title, its intro played.</summary>
-    protected static void BootToTitle()
+    protected static void BootToTitle(params GnogLanguages[] languages)
     {
         EngineLoop.RegisterScene("titleScreen-standard", () => BuildMenu(false));
-        Boot();
+        Boot(languages);
     }
 
     protected static Animator Anim(GameObject go, params string[] states)
