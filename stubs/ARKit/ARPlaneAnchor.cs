@@ -34,14 +34,9 @@ namespace UnityEngine.XR.iOS
 
     public class UnityARUtility
     {
-        /// <summary>
-        /// The prefab detected planes are shown with; kept for whoever places plane objects.
-        /// </summary>
-        public static GameObject planePrefab { get; private set; }
-
+        /// <summary>The prefab detected planes are shown with; nothing places plane objects here.</summary>
         public static void InitializePlanePrefab(GameObject go)
         {
-            planePrefab = go;
         }
     }
 }

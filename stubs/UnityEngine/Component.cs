@@ -45,14 +45,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_GameObject.SendMessageUpwards(methodName, value, options);
-        }
 
         internal override Object CloneForInstantiate() { throw new InvalidOperationException(); }
     }
@@ -101,10 +94,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, null, routine, null); }
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, null, null, methodName); }
 
-        public void Invoke(string methodName, float time) { Invoker.Add(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Invoker.Add(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Invoker.Cancel(this, null); }
-        public void CancelInvoke(string methodName) { Invoker.Cancel(this, methodName); }
+        public void Invoke(string methodName, float time) { Invoker.Add(this, methodName, time); }
 
         public static void print(object message) { Debug.Log(message); }
     }

@@ -1,8 +1,7 @@
 // Stand-in for the engine's coroutine scheduler and yield instructions, and for MonoBehaviour.Invoke.
 // A coroutine runs to its first yield at once, then resumes after Update each frame once its wait is over:
-// null (next frame), WaitForSeconds (scaled time), WaitForSecondsRealtime, WaitForEndOfFrame (after LateUpdate),
-// WaitUntil/WaitWhile, a nested IEnumerator or Coroutine, an AsyncOperation. It stops when its object is
-// deactivated or destroyed.
+// null (next frame), WaitForSeconds (scaled time), WaitForEndOfFrame (after LateUpdate), a nested IEnumerator
+// or Coroutine, an AsyncOperation. It stops when its object is deactivated or destroyed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,35 +17,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_Until;
-        public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_Until; } }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return !m_Predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -106,7 +76,7 @@ namespace UnityEngine
                     continue;
                 }
                 object cur = top.Current;
-                if (cur is IEnumerator && !(cur is CustomYieldInstruction))
+                if (cur is IEnumerator)
                 {
                     co.stack.Push((IEnumerator)cur);
                     continue;
@@ -131,7 +101,6 @@ namespace UnityEngine
             if (w is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame) return false;
             if (w is WaitForSeconds) return Time.time >= co.resumeAt - 1e-5f;
-            if (w is CustomYieldInstruction) return !((CustomYieldInstruction)w).keepWaiting;
             if (w is Coroutine) return ((Coroutine)w).done;
             if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
             return Time.frameCount > co.yieldFrame;
@@ -176,21 +145,21 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public float at;
-            public float repeat;
         }
 
         static readonly List<Call> s_Calls = new List<Call>();
 
         internal static void Clear() { s_Calls.Clear(); }
 
-        internal static void Add(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void Add(MonoBehaviour owner, string method, float time)
         {
-            s_Calls.Add(new Call { owner = owner, method = method, at = Time.time + time, repeat = repeat });
+            s_Calls.Add(new Call { owner = owner, method = method, at = Time.time + time });
         }
 
-        internal static void Cancel(MonoBehaviour owner, string method)
+        /// <summary>Drops the owner's pending calls (when it is destroyed).</summary>
+        internal static void Cancel(MonoBehaviour owner)
         {
-            s_Calls.RemoveAll(c => ReferenceEquals(c.owner, owner) && (method == null || c.method == method));
+            s_Calls.RemoveAll(c => ReferenceEquals(c.owner, owner));
         }
 
         internal static void Run()
@@ -203,8 +172,7 @@ namespace UnityEngine
                     s_Calls.Remove(c);
                     continue;
                 }
-                if (c.repeat > 0f) c.at += c.repeat;
-                else s_Calls.Remove(c);
+                s_Calls.Remove(c);
                 if (EngineLoop.IsLive(c.owner)) Messages.Invoke(c.owner, c.method, null);
             }
         }

@@ -15,17 +15,9 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
-
-        public static void AssertFormat(bool condition, string format, params object[] args)
-        {
-            if (!condition) Write(LogType.Assert, string.Format(format, args));
-        }
 
         public static void AssertFormat(bool condition, Object context, string format, params object[] args)
         {

@@ -173,9 +173,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && go.GetComponent(t) == null && !(go.transform != null && t == typeof(Transform)))
-                        go.AddComponent(t);
+                Type t = req.m_Type0;
+                if (go.GetComponent(t) == null && !(go.transform != null && t == typeof(Transform)))
+                    go.AddComponent(t);
             }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = go;
@@ -297,7 +297,7 @@ namespace UnityEngine
             if (mb != null)
             {
                 Coroutines.StopAll(mb);
-                Invoker.Cancel(mb, null);
+                Invoker.Cancel(mb);
             }
         }
     }

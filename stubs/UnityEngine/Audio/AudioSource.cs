@@ -44,9 +44,8 @@ namespace UnityEngine
             set { m_Time = clip != null && clip.frequency > 0 ? (float)value / clip.frequency : 0f; }
         }
 
-        /// <summary>Stand-in: how many PlayOneShot calls this source had, and the clip of the last one.</summary>
+        /// <summary>Stand-in: how many PlayOneShot calls this source had.</summary>
         public int oneShotCount { get; private set; }
-        public AudioClip lastOneShotClip { get; private set; }
 
         public void Play()
         {
@@ -76,7 +75,6 @@ namespace UnityEngine
         {
             if (clip == null) return;
             oneShotCount++;
-            lastOneShotClip = clip;
         }
 
         void OnEnable()

@@ -50,24 +50,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => m_Keys.Count;
-
-        // Index of the new key, or -1 when a key already sits at that time.
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < m_Keys.Count && m_Keys[i].time < key.time)
-            {
-                i++;
-            }
-            if (i < m_Keys.Count && m_Keys[i].time == key.time)
-            {
-                return -1;
-            }
-            m_Keys.Insert(i, key);
-            return i;
-        }
-
         public float Evaluate(float time)
         {
             int n = m_Keys.Count;

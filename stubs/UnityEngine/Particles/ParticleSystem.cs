@@ -93,20 +93,15 @@ namespace UnityEngine
         {
             float m_Min;
             float m_Max;
-            float m_Multiplier;
-            AnimationCurve m_CurveMin;
-            AnimationCurve m_CurveMax;
 
             public MinMaxCurve(float constant) : this()
             {
                 m_Max = constant;
             }
 
+            /// <summary>Two curves and a multiplier; nothing reads the curves here.</summary>
             public MinMaxCurve(float multiplier, AnimationCurve min, AnimationCurve max) : this()
             {
-                m_Multiplier = multiplier;
-                m_CurveMin = min;
-                m_CurveMax = max;
             }
 
             public float constant

@@ -51,7 +51,6 @@ namespace UnityEngine.XR
                 isPresent = false;
                 model = "";
                 userPresence = UserPresenceState.NotPresent;
-                trackingSpaceType = TrackingSpaceType.Stationary;
             };
         }
 
@@ -64,21 +63,14 @@ namespace UnityEngine.XR
         /// <summary>Settable by a test.</summary>
         public static UserPresenceState userPresence { get; set; }
 
-        /// <summary>Stand-in: the last tracking space set.</summary>
-        public static TrackingSpaceType trackingSpaceType { get; private set; }
-
         public static bool SetTrackingSpaceType(TrackingSpaceType type)
         {
-            trackingSpaceType = type;
             return isPresent;
         }
     }
 
     public static class InputTracking
     {
-        /// <summary>Stand-in: how many times Recenter was called.</summary>
-        public static int recenterCount { get; private set; }
-
         static readonly System.Collections.Generic.Dictionary<XRNode, (Vector3 position, Quaternion rotation)> poses =
             new System.Collections.Generic.Dictionary<XRNode, (Vector3 position, Quaternion rotation)>();
 
@@ -87,7 +79,8 @@ namespace UnityEngine.XR
         /// <summary>Stand-in only: a test moves a tracked hand (a person moving the controller).</summary>
         public static void SetLocalPose(XRNode node, Vector3 position, Quaternion rotation) { poses[node] = (position, rotation); }
 
-        public static void Recenter() { recenterCount++; }
+        /// <summary>The poses here are set by a test and have no origin to re-centre.</summary>
+        public static void Recenter() { }
 
         public static Vector3 GetLocalPosition(XRNode node) { return poses.TryGetValue(node, out var pose) ? pose.position : Vector3.zero; }
 
