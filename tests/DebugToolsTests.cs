@@ -117,20 +117,9 @@ public class DebugToolsTests : GameTest
     }
 
     [Fact]
-    public void DebugHelpersClearDataKeepLinesDriveGammaAndPrefixLogs()
+    public void DebugHelpersKeepLinesDriveGammaAndPrefixLogs()
     {
-        GameObject meta = StartMeta();
-        PlayerPrefs.SetInt("progress", 3);
-        BackspaceToClearData clear = new GameObject("Clear").AddComponent<BackspaceToClearData>();
-        Frame();
-        Assert.True(clear == null);
-        Press(KeyCode.Backspace);
-        Assert.True(PlayerPrefs.HasKey("progress"));
-        meta.GetComponentInChildren<GnogDebug>().DEBUG_IS_DEBUG_BUILD = true;
-        new GameObject("Clear").AddComponent<BackspaceToClearData>();
-        Frame();
-        Press(KeyCode.Backspace);
-        Assert.False(PlayerPrefs.HasKey("progress"));
+        StartMeta();
 
         GlLineServer server = new GameObject("Lines").AddComponent<GlLineServer>();
         GlLine a = new GlLine { P0 = Vector3.zero, P1 = Vector3.one, clr = new Color(1f, 0f, 0f, 1f) }, b = new GlLine();

@@ -20,8 +20,8 @@ public class HoverGrabTests : GameTest
         new GameObject("Vibration").AddComponent<Vibration>();
         Widget widget = WidgetScene.Make("Widget");
         WidgetHoverOnOff hoverAnim = widget.gameObject.AddComponent<WidgetHoverOnOff>();
-        hoverAnim.hoverClip = WidgetScene.Clip(widget.animationCmp, "hover", 3f);
-        hoverAnim.unhoverClip = WidgetScene.Clip(widget.animationCmp, "unhover", 1f);
+        hoverAnim.hoverClip = Clip("hover", 3f, widget.animationCmp);
+        hoverAnim.unhoverClip = Clip("unhover", 1f, widget.animationCmp);
         WidgetHoverOnOffInterp hoverInterp = widget.gameObject.AddComponent<WidgetHoverOnOffInterp>();
         Interpolator hovered = WidgetScene.Interp(widget.gameObject);
         MetaPrefab.Set(hoverInterp, "interpolator", hovered);

@@ -8,20 +8,12 @@ using static InterpolatorLogicTests;
 
 public class InterpolatorResponseTests : GameTest
 {
-    static AnimationClip Clip(Animation anim, string name, float length)
-    {
-        AnimationClip clip = new AnimationClip { name = name };
-        clip.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0, 0, length, 1));
-        anim.AddClip(clip, name);
-        return clip;
-    }
-
     [Fact]
     public void AnimationsAndAnimatorsFollowTheInterpolator()
     {
         Interpolator i = Interp(0);
         Animation anim = new GameObject("Anim").AddComponent<Animation>();
-        AnimationClip on = Clip(anim, "on", 1), off = Clip(anim, "off", 1), scrub = Clip(anim, "scrub", 2);
+        AnimationClip on = Clip("on", 1, anim), off = Clip("off", 1, anim), scrub = Clip("scrub", 2, anim);
         Make<FireAnimationOnInterpolator>("interpolator", i,
             "allClips", new[] { new AnimCompAndClip { animationComp = anim, animationClip = on, fadeLength = 0 } },
             "allClipsOff", new[] { new AnimCompAndClip { animationComp = anim, animationClip = off, fadeLength = 0 } });

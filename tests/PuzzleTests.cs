@@ -585,7 +585,7 @@ public class PuzzleTests : GameTest
         Assert.Equal(1f, taps[0].interpolator.Value);
         Run(0.1f);
         Assert.Equal(0f, taps[0].interpolator.Value);
-        Assert.NotNull(branches[0].wormIdle);
+        Assert.True(branches[0].wormIdle != null);
 
         branches[3].wormIsOut.Value = 1f;
         Grab(branches[3].branch);
@@ -593,7 +593,7 @@ public class PuzzleTests : GameTest
         Assert.True(branches[3].wormIdle == null);
         Assert.True(branches[3].fireFailAnimComp == null);
         Assert.Equal(0f, taps[3].interpolator.Value);
-        Assert.NotNull(branches[0].wormIdle);
+        Assert.True(branches[0].wormIdle != null);
     }
 
     // ---- J72 deer ----

@@ -18,18 +18,25 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void BootCreatesMetaOnceAndLoadsTheNextScene()
+    public void BootCreatesMetaOnceSkipsTheStagingAreaAndStartsWithoutVr()
     {
         List<string> loaded = new List<string>();
         SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
         GameObject prefab = MetaPrefab.Boot();
-        Run(0.1f);
+        Run(0.5f);
 
-        Assert.Equal(new[] { MetaPrefab.BootScene, "VrStagingArea" }, loaded.Take(2));
+        Assert.Equal(new[] { MetaPrefab.BootScene, "VrStagingArea", "companyLogos" }, loaded.Take(3));
+        Assert.Null(Object.FindObjectOfType<VrStagingArea>());
         Meta meta = Assert.Single(Object.FindObjectsOfType<Meta>());
         Assert.Null(meta.transform.Find("Platform iOS"));
         Assert.Null(meta.transform.Find("Platform PS4"));
         Assert.NotNull(meta.transform.Find("Platform Standalone"));
+
+        // Without "launchvr" the desktop VR manager removes itself.
+        Assert.Contains("[GNOG] Supported standalone VR devices: Oculus, OpenVR.", logs);
+        Assert.Contains("[GNOG] No VR required, proceeding to standard mode.", logs);
+        Assert.Null(Object.FindObjectOfType<VrManagerStandalone>());
+        Assert.False(UnityEngine.XR.XRSettings.enabled);
 
         // A second Meta destroys itself.
         Object.Instantiate(prefab);

@@ -11,7 +11,7 @@ public class TapWidgetTests : GameTest
     {
         CursorControls cursor = WidgetScene.Cursor();
         Widget widget = WidgetScene.Make("Tap");
-        AnimationClip press = WidgetScene.Clip(widget.animationCmp, "press", 0.2f);
+        AnimationClip press = Clip("press", 0.2f, widget.animationCmp);
         SimpleTap tap = widget.gameObject.AddComponent<SimpleTap>();
         tap.tapButtonClip = press;
         tap.interpolator = WidgetScene.Interp(widget.gameObject);
@@ -58,8 +58,8 @@ public class TapWidgetTests : GameTest
         WidgetScene.Cursor();
         Widget button = WidgetScene.Make("Button", -2f);
         SimpleButton simple = button.gameObject.AddComponent<SimpleButton>();
-        MetaPrefab.Set(simple, "pressOnClip", WidgetScene.Clip(button.animationCmp, "on", 0.2f));
-        MetaPrefab.Set(simple, "releaseOffClip", WidgetScene.Clip(button.animationCmp, "off", 0.2f));
+        MetaPrefab.Set(simple, "pressOnClip", Clip("on", 0.2f, button.animationCmp));
+        MetaPrefab.Set(simple, "releaseOffClip", Clip("off", 0.2f, button.animationCmp));
         MetaPrefab.Set(simple, "onLerp", 1f);
         MetaPrefab.Set(simple, "offLerp", 1f);
         button.gameObject.SetActive(true);
@@ -97,8 +97,8 @@ public class TapWidgetTests : GameTest
     {
         Widget widget = WidgetScene.Make(name, x);
         SimpleButton button = widget.gameObject.AddComponent<SimpleButton>();
-        MetaPrefab.Set(button, "pressOnClip", WidgetScene.Clip(widget.animationCmp, "on", 0.2f));
-        MetaPrefab.Set(button, "releaseOffClip", WidgetScene.Clip(widget.animationCmp, "off", 0.2f));
+        MetaPrefab.Set(button, "pressOnClip", Clip("on", 0.2f, widget.animationCmp));
+        MetaPrefab.Set(button, "releaseOffClip", Clip("off", 0.2f, widget.animationCmp));
         widget.gameObject.SetActive(true);
         return button;
     }

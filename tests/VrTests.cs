@@ -4,7 +4,6 @@
  * names and buttons, and the "launchvr" argument on this process's command line.
  */
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -44,29 +43,6 @@ public class VrTests : GameTest, IDisposable
         prefab.GetComponentInChildren<GnogVrManager>().allowDismountVr = true;
         Run(0.5f);
         return prefab;
-    }
-
-    [Fact]
-    public void StagingAreaSkipsItselfAndLoadsTheNextScene()
-    {
-        List<string> loaded = new List<string>();
-        SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
-        MetaPrefab.Boot();
-        Run(0.2f);
-        Assert.Equal(new[] { MetaPrefab.BootScene, "VrStagingArea", "companyLogos" }, loaded.Take(3));
-        Assert.Null(Object.FindObjectOfType<VrStagingArea>());
-        Assert.Single(Object.FindObjectsOfType<Meta>());
-    }
-
-    [Fact]
-    public void WithoutLaunchVrTheDesktopManagerRemovesItself()
-    {
-        MetaPrefab.Boot();
-        Run(0.5f);
-        Assert.Contains("[GNOG] Supported standalone VR devices: Oculus, OpenVR.", logs);
-        Assert.Contains("[GNOG] No VR required, proceeding to standard mode.", logs);
-        Assert.Null(Object.FindObjectOfType<VrManagerStandalone>());
-        Assert.False(XRSettings.enabled);
     }
 
     [Fact]

@@ -42,15 +42,6 @@ public static class WidgetScene
         return widget;
     }
 
-    /// <summary>A clip of the given length held by the animation.</summary>
-    public static AnimationClip Clip(Animation anim, string name, float length = 1f, WrapMode wrap = WrapMode.Default)
-    {
-        AnimationClip clip = new AnimationClip { name = name, wrapMode = wrap };
-        clip.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0f, 0f, length, 1f));
-        anim.AddClip(clip, name);
-        return clip;
-    }
-
     public static Interpolator Interp(GameObject obj) { return obj.AddComponent<Interpolator>(); }
 
     static void Frame() { EngineLoop.Step(1f / 60f); }
