@@ -138,6 +138,10 @@ public class DebugToolsTests : GameTest
         server.AddLine(b);
         server.RemoveLine(b);
         Assert.Same(a, Assert.Single(SingletonMonoBehaviour<GlLineServer>.Instance.Lines));
+        new GameObject("Camera").AddComponent<Camera>().gameObject.AddComponent<GlLineRenderer>();
+        Frame();
+        Assert.Equal(new[] { a.P0, a.P1 }, GL.lastShape);                 // drawn after the camera renders
+        Assert.Equal(a.clr, GL.color);
 
         Logging.LogError("no camera");
         Assert.Equal("Error: " + Active + ": no camera", logs.Last());
@@ -172,15 +176,16 @@ public class DebugToolsTests : GameTest
         Assert.Equal(0.3f, slider.currentValue, 3);
         Assert.Equal(0.3f, gamma.brightnessAmount, 3);
 
-        // The alpha banner's box fits its text, centred 20 pixels under the top.
+        // The alpha banner's GUI box fits its text, centred 20 pixels under the top.
         GameObject bannerObj = new GameObject("Banner");
         bannerObj.SetActive(false);
         UnfinishedLevel banner = bannerObj.AddComponent<UnfinishedLevel>();
         banner.dbgStyle = new GUIStyle();
         bannerObj.SetActive(true);
-        Rect box = (Rect)typeof(UnfinishedLevel).GetField("dbgRect", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(banner);
+        Frame();
         Vector2 size = banner.dbgStyle.CalcSize(new GUIContent { text = "Alpha Build (Space to advance)" });
-        Assert.Equal(new Rect(Screen.width / 2 - size.x / 2f, 20f, size.x, size.y), box);
+        Assert.Equal("Alpha Build (Space to advance)", GUI.lastBoxText);
+        Assert.Equal(new Rect(Screen.width / 2 - size.x / 2f, 20f, size.x, size.y), GUI.lastBoxPosition);
     }
 
     static Camera MainCamera()
@@ -294,9 +299,13 @@ public class DebugToolsTests : GameTest
         obj.SetActive(true);
         Run(0.1f);
 
+        // Each render of the camera colours the fades' material and draws their quad in that colour.
         Assert.Equal(forced, fade.colour);
-        Assert.Equal("Oculus/Unlit Transparent Color", ((Material)typeof(CameraFade).GetField("fadeMaterial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(fade)).shader.name);
+        Material fadeMaterial = (Material)typeof(CameraFade).GetField("fadeMaterial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(fade);
+        Assert.Equal("Oculus/Unlit Transparent Color", fadeMaterial.shader.name);
+        Assert.Equal(forced, fadeMaterial.color);
         Assert.Equal(forced, scripted.colour);
+        Assert.Equal(forced, GL.color);
         Material m = mask.GetComponent<Renderer>().sharedMaterial;
         Assert.NotSame(wall, m);
         Assert.Equal("Custom/Stencil/Mask", m.shader.name);

@@ -408,20 +408,17 @@ public class PuzzleTests : GameTest
         Run(1f);
         Assert.True(surface.GetFloat("_Ampl") < 0.1f);
 
-        // The engine renders the camera through OnRenderImage: the crest follows the curve while the wave runs.
-        System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-        System.Reflection.MethodInfo render = typeof(SynthScreenWobble).GetMethod("OnRenderImage", hidden);
-        Material mat = (Material)typeof(UnityStandardAssets.ImageEffects.ImageEffectBase).GetProperty("material", hidden).GetValue(wobble);
-        RenderTexture screen = new RenderTexture(8, 8, 0);
+        // The engine renders the camera through OnRenderImage: the crest follows the curve while the wave runs and
+        // stays where the last rendered frame left it.
+        Material mat = (Material)typeof(UnityStandardAssets.ImageEffects.ImageEffectBase)
+            .GetProperty("material", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(wobble);
         EngineInput.SetKey(KeyCode.B, true);
         Frame();
         EngineInput.SetKey(KeyCode.B, false);
         Run(0.5f);
-        render.Invoke(wobble, new object[] { screen, screen });
         Assert.Equal(0.5f, mat.GetFloat("_CrestDist"), 1);
         Run(0.6f);
-        render.Invoke(wobble, new object[] { screen, screen });
-        Assert.Equal(0.5f, mat.GetFloat("_CrestDist"), 1);
+        Assert.Equal(1f, mat.GetFloat("_CrestDist"), 1);
     }
 
     // ---- J70 elevator ----

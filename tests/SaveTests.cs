@@ -218,7 +218,9 @@ public class SaveTests : GameTest
     [Fact]
     public void GammaDpadStepsBrightnessAndSaturationClampedIntoItsMaterial()
     {
-        GammaControl gamma = new GameObject("Camera").AddComponent<GammaControl>();
+        GameObject cam = new GameObject("Camera");
+        cam.AddComponent<Camera>();
+        GammaControl gamma = cam.AddComponent<GammaControl>();
         gamma.curShader = Shader.Find("Gamma");
         for (int i = 0; i < 6; i++)
         {
@@ -228,12 +230,11 @@ public class SaveTests : GameTest
         Assert.Equal(1.5f, gamma.brightnessAmount);
         Assert.Equal(0.9f, gamma.saturationAmount, 4);
 
-        // The camera's render hands its image through the effect.
-        typeof(GammaControl).GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(gamma, new object[] { null, null });
+        // Each frame the camera's render hands its image through the effect.
         Material material = (Material)typeof(GammaControl).GetField("curMaterial", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gamma);
         Assert.Equal(1.5f, material.GetFloat("_BrightnessAmount"));
         Assert.Equal(0.9f, material.GetFloat("_SaturationAmount"), 4);
+        Assert.Equal(1f, material.GetFloat("_ContrastAmount"));
     }
 
     [Fact]

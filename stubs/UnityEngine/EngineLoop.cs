@@ -1,7 +1,8 @@
 // Stand-in for the engine's player loop. Not a Unity API: the host and the tests drive frames through
 // EngineLoop.Step. It keeps the live objects, sends the engine messages in Unity's order (Awake and OnEnable
 // when an active object is created or activated, Start before the first Update, Update, Invoke, coroutines,
-// LateUpdate, Application.onBeforeRender, end-of-frame coroutines, then destruction and scene loads at the end of the frame).
+// LateUpdate, Application.onBeforeRender, each enabled camera's OnPreRender, OnPostRender and OnRenderImage on its object,
+// OnGUI, end-of-frame coroutines, then destruction and scene loads at the end of the frame).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -98,6 +99,8 @@ namespace UnityEngine
             ProcessStarts();
             CallOnStarted("LateUpdate");
             Application.RaiseBeforeRender();
+            Render();
+            CallOnStarted("OnGUI");
             Coroutines.Run(true);
 
             EndOfFrame();
@@ -149,12 +152,36 @@ namespace UnityEngine
             }
         }
 
-        static void CallOnStarted(string message)
+        static void CallOnStarted(string message) { CallOn(s_Awoken.ToArray(), message); }
+
+        static void CallOn(IEnumerable<Component> components, string message)
         {
-            foreach (Component c in s_Awoken.ToArray())
+            foreach (Component c in components)
             {
                 if (c.m_Started && IsLiveAndEnabled(c) && Messages.Has(c.GetType(), message))
                     Messages.Invoke(c, message, null);
+            }
+        }
+
+        /// <summary>Nothing is drawn, but each enabled camera sends its render messages to the scripts on its object.
+        /// Image effects run in component order, each one's destination the next one's source; the last writes the
+        /// camera's target texture (null: the screen).</summary>
+        static void Render()
+        {
+            foreach (Camera cam in LiveObjects(typeof(Camera)).ToArray())
+            {
+                if (!IsLiveAndEnabled(cam)) continue;
+                Component[] scripts = cam.gameObject.m_Components.Where(c => c is MonoBehaviour).ToArray();
+                CallOn(scripts, "OnPreRender");
+                CallOn(scripts, "OnPostRender");
+                Component[] effects = scripts.Where(c => c.m_Started && IsLiveAndEnabled(c) && Messages.Has(c.GetType(), "OnRenderImage", true)).ToArray();
+                RenderTexture source = new RenderTexture(Screen.width, Screen.height, 24);
+                for (int i = 0; i < effects.Length; i++)
+                {
+                    RenderTexture destination = i == effects.Length - 1 ? cam.targetTexture : new RenderTexture(Screen.width, Screen.height, 24);
+                    Messages.Invoke(effects[i], "OnRenderImage", source, destination);
+                    source = destination;
+                }
             }
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the engine's message dispatch: methods are found by name through reflection (any visibility,
-// the most derived first), as SendMessage and the player loop do. An exception in a receiver is logged and the
+// the most derived first), as SendMessage and the player loop do; OnRenderImage takes two. An exception in a receiver is logged and the
 // frame goes on, as in the engine.
 using System;
 using System.Collections.Generic;
@@ -12,16 +12,16 @@ namespace UnityEngine
         static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> s_Cache =
             new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
 
-        static MethodInfo[] Find(Type type, string name)
+        static MethodInfo[] Find(Type type, string name, bool twoArgs = false)
         {
-            KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
+            KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, twoArgs ? name + "/2" : name);
             MethodInfo[] res;
             if (s_Cache.TryGetValue(key, out res)) return res;
             List<MethodInfo> found = new List<MethodInfo>();
             for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition) found.Add(m);
+                    if (m.Name == name && (twoArgs ? m.GetParameters().Length == 2 : m.GetParameters().Length <= 1) && !m.IsGenericMethodDefinition) found.Add(m);
                 if (found.Count > 0) break;
             }
             res = found.ToArray();
@@ -29,7 +29,7 @@ namespace UnityEngine
             return res;
         }
 
-        internal static bool Has(Type type, string name) { return Find(type, name).Length > 0; }
+        internal static bool Has(Type type, string name, bool twoArgs = false) { return Find(type, name, twoArgs).Length > 0; }
 
         static MethodInfo Pick(MethodInfo[] methods, object arg)
         {
@@ -53,6 +53,13 @@ namespace UnityEngine
             return Call(c, m, arg);
         }
 
+        /// <summary>Calls the named two-parameter method (OnRenderImage) on the component, when it has one.</summary>
+        internal static void Invoke(Component c, string name, object arg0, object arg1)
+        {
+            MethodInfo[] found = Find(c.GetType(), name, true);
+            if (found.Length > 0) Run(c, found[0], new[] { arg0, arg1 });
+        }
+
         static object Call(Component c, MethodInfo m, object arg)
         {
             ParameterInfo[] ps = m.GetParameters();
@@ -66,6 +73,11 @@ namespace UnityEngine
                 return null;
             }
             else args = new[] { arg };
+            return Run(c, m, args);
+        }
+
+        static object Run(Component c, MethodInfo m, object[] args)
+        {
             try
             {
                 return m.Invoke(c, args);

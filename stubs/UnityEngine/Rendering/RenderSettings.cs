@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.RenderSettings (fog values keep what is set; back to the defaults on
-// EngineLoop.Reset), QualitySettings, SystemInfo, Graphics and GL. Nothing is drawn: Blit and the GL calls do
-// nothing.
+// EngineLoop.Reset), QualitySettings, SystemInfo, Graphics and GL. Nothing is drawn: Blit does nothing, and GL keeps
+// the colour and the vertices of the last shape it was given.
 namespace UnityEngine
 {
     public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
@@ -53,14 +53,31 @@ namespace UnityEngine
         public const int LINES = 1;
         public const int QUADS = 7;
 
+        static readonly System.Collections.Generic.List<Vector3> s_Shape = new System.Collections.Generic.List<Vector3>();
+
+        static GL()
+        {
+            EngineLoop.Resetting += () =>
+            {
+                color = new Color();
+                lastShape = new Vector3[0];
+            };
+        }
+
+        /// <summary>Stand-in: the colour last given.</summary>
+        public static Color color { get; private set; }
+
+        /// <summary>Stand-in: the vertices given between the last Begin and End (nothing is drawn).</summary>
+        public static Vector3[] lastShape { get; private set; } = new Vector3[0];
+
         public static void PushMatrix() { }
         public static void PopMatrix() { }
         public static void LoadOrtho() { }
-        public static void Begin(int mode) { }
-        public static void End() { }
-        public static void Color(Color c) { }
-        public static void Vertex(Vector3 v) { }
-        public static void Vertex3(float x, float y, float z) { }
+        public static void Begin(int mode) { s_Shape.Clear(); }
+        public static void End() { lastShape = s_Shape.ToArray(); }
+        public static void Color(Color c) { color = c; }
+        public static void Vertex(Vector3 v) { s_Shape.Add(v); }
+        public static void Vertex3(float x, float y, float z) { s_Shape.Add(new Vector3(x, y, z)); }
     }
 }
 
