@@ -203,6 +203,11 @@ public class PauseMenuTests : MenuTest
         Assert.Equal("fb://page/1", Application.lastOpenedUrl);
         Run(1.1f);                                                      // then the web page when the app did not open
         Assert.Equal("https://facebook.example/page", Application.lastOpenedUrl);
+        mobile.PressFacebook();                                         // the app opens this time and pauses the game
+        Frame();
+        EngineInput.SetPause(true);
+        Run(1.1f);
+        Assert.Equal("fb://page/1", Application.lastOpenedUrl);
 
         mobile.PressReturnButton();
         Run(0.2f);

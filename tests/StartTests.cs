@@ -1,5 +1,5 @@
 /*
- * Issue 2: the start (J01), Meta's self-heal (J02), the scene swap (J07) and the event hub.
+ * Issue 2: the start (J01), the platform meta's cursor, Meta's self-heal (J02), the scene swap (J07) and the event hub.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +35,20 @@ public class StartTests : GameTest
         Object.Instantiate(prefab);
         Frame();
         Assert.Same(meta, Assert.Single(Object.FindObjectsOfType<Meta>()));
+    }
+
+    [Fact]
+    public void TheStandalonePlayerLocksTheCursorAgainWhenTheWindowRegainsFocus()
+    {
+        MetaPrefab.Boot();
+        Run(0.1f);
+        Assert.True(Cursor.lockState == CursorLockMode.Locked && !Cursor.visible);
+        EngineInput.SetFocus(false);
+        Frame();
+        Assert.True(Cursor.lockState == CursorLockMode.None && Cursor.visible);
+        EngineInput.SetFocus(true);
+        Frame();
+        Assert.True(Cursor.lockState == CursorLockMode.Locked && !Cursor.visible);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for the engine's player loop. Not a Unity API: the host and the tests drive frames through
 // EngineLoop.Step. It keeps the live objects, sends the engine messages in Unity's order (Awake and OnEnable
-// when an active object is created or activated, Start before the first Update, Update, Invoke, coroutines,
+// when an active object is created or activated, OnApplicationFocus/OnApplicationPause when the host said so (see
+// EngineInput), Start before the first Update, Update, Invoke, coroutines,
 // LateUpdate, Application.onBeforeRender, each enabled camera's OnPreRender, OnPostRender and OnRenderImage on its object,
 // OnGUI, end-of-frame coroutines, then destruction and scene loads at the end of the frame).
 using System;
@@ -88,6 +89,16 @@ namespace UnityEngine
             Time.BeginFrame(deltaTime);
             Input.BeginFrame();
             if (FrameStarted != null) FrameStarted();
+            foreach (KeyValuePair<string, bool> change in EngineInput.TakeApplicationChanges())
+            {
+                // Switching to another application frees a locked cursor, as the player does.
+                if (change.Key == "OnApplicationFocus" && !change.Value)
+                {
+                    Cursor.lockState = CursorLockMode.None;
+                    Cursor.visible = true;
+                }
+                CallOnStarted(change.Key, change.Value);
+            }
 
             ProcessStarts();
             CallOnStarted("FixedUpdate");
@@ -152,14 +163,14 @@ namespace UnityEngine
             }
         }
 
-        static void CallOnStarted(string message) { CallOn(s_Awoken.ToArray(), message); }
+        static void CallOnStarted(string message, object arg = null) { CallOn(s_Awoken.ToArray(), message, arg); }
 
-        static void CallOn(IEnumerable<Component> components, string message)
+        static void CallOn(IEnumerable<Component> components, string message, object arg = null)
         {
             foreach (Component c in components)
             {
                 if (c.m_Started && IsLiveAndEnabled(c) && Messages.Has(c.GetType(), message))
-                    Messages.Invoke(c, message, null);
+                    Messages.Invoke(c, message, arg);
             }
         }
 

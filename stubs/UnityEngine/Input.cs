@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Input and Cursor. The host or a test sets the state through EngineInput; it is
 // applied at the start of the next frame, so GetKeyDown/GetKeyUp and the mouse button edges hold for one frame.
 // "mouse x"/"mouse y" follow the mouse's movement (pixels x 0.1, the engine's default sensitivity). The first touch
-// also drives the mouse, as the engine does by default.
+// also drives the mouse, as the engine does by default. The window's focus and the application's pause, as the host
+// reports them, reach the live behaviours at the start of the next frame.
 using System;
 using System.Collections.Generic;
 
@@ -44,6 +45,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>(StringComparer.OrdinalIgnoreCase);
         internal static readonly HashSet<string> pressedButtons = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         internal static Touch[] touches = new Touch[0];
+        static readonly List<KeyValuePair<string, bool>> applicationChanges = new List<KeyValuePair<string, bool>>();
 
         public static Vector3 mousePosition { get; set; }
 
@@ -70,8 +72,22 @@ namespace UnityEngine
         /// <summary>The names of the connected joysticks (VR controllers report theirs here).</summary>
         public static void SetJoystickNames(params string[] names) { Input.joystickNames = names; }
 
+        /// <summary>The window lost or regained focus: OnApplicationFocus(hasFocus).</summary>
+        public static void SetFocus(bool hasFocus) { applicationChanges.Add(new KeyValuePair<string, bool>("OnApplicationFocus", hasFocus)); }
+
+        /// <summary>The application was paused or resumed: OnApplicationPause(paused).</summary>
+        public static void SetPause(bool paused) { applicationChanges.Add(new KeyValuePair<string, bool>("OnApplicationPause", paused)); }
+
+        internal static KeyValuePair<string, bool>[] TakeApplicationChanges()
+        {
+            KeyValuePair<string, bool>[] taken = applicationChanges.ToArray();
+            applicationChanges.Clear();
+            return taken;
+        }
+
         internal static void Clear()
         {
+            applicationChanges.Clear();
             keys.Clear();
             Array.Clear(buttons, 0, buttons.Length);
             axes.Clear();
