@@ -173,6 +173,18 @@ public class LevelSelectTests : GameTest
         Run(1f);
         Assert.Equal(270f, Yaw, 1);
         Assert.Equal(3, turns);
+
+        // An Oculus remote's stick pushed aside turns it once until it comes back to the centre.
+        UnityEngine.XR.XRDevice.isPresent = true;
+        GameObject remote = new GameObject("Remote");
+        remote.AddComponent<OculusWandControls>();
+        remote.AddComponent<OVRTrackedRemote>().isActive = true;
+        Frame();
+        OVRInput.SetAxis(OVRInput.RawAxis2D.LThumbstick, new Vector2(-1f, 0f));
+        Run(1f);
+        OVRInput.SetAxis(OVRInput.RawAxis2D.LThumbstick, Vector2.zero);
+        Assert.Equal(0f, Yaw, 1);
+        Assert.Equal(4, turns);
     }
 
     [Fact]

@@ -104,6 +104,18 @@ public class VrTests : GameTest, IDisposable
         Assert.Equal(VrHand.Right, Assert.Single(Object.FindObjectsOfType<TactileVrControls>()).Hand);
     }
 
+    [Fact]
+    public void TakingTheHeadsetOffStopsTimeAndPuttingItBackOnRestartsIt()
+    {
+        LaunchVr("Oculus Rift CV1");
+        XRDevice.userPresence = UserPresenceState.NotPresent;
+        Frame();
+        Assert.Equal(0f, Time.timeScale);
+        XRDevice.userPresence = UserPresenceState.Present;
+        Frame();
+        Assert.Equal(1f, Time.timeScale);
+    }
+
     static Camera MakeCamera(string name, Transform parent = null)
     {
         GameObject cam = new GameObject(name);
@@ -221,6 +233,7 @@ public class VrTests : GameTest, IDisposable
         Object.DontDestroyOnLoad(new GameObject("SteamVR").AddComponent<SteamVR_Render>().gameObject);
         LaunchVr("Vive MV", "OpenVR");
         Assert.Equal(Valve.VR.ETrackingUniverseOrigin.TrackingUniverseSeated, SteamVR_Render.instance.trackingSpace);
+        Assert.True(Object.FindObjectOfType<VrManagerStandalone>().Mounted);           // its proximity sensor is covered
         GameObject widget = MakeLevel(Vector3.zero);
         Frame();
         EngineInput.SetJoystickNames("OpenVR Controller - Right");
@@ -249,6 +262,40 @@ public class VrTests : GameTest, IDisposable
         EngineInput.SetButton("GnogVrPauseR", true);
         Frame();
         Assert.True(Paused);
+    }
+
+    [Fact]
+    public void TouchControllerWakesWhenTouchedGrabsWithItsTriggerAndFlipsWithItsStick()
+    {
+        LaunchVr("Oculus Rift CV1");
+        Vector3 at = new Vector3(0.3f, -0.2f, 0.5f);
+        GameObject widget = MakeLevel(at);
+        Frame();
+        EngineInput.SetJoystickNames("Oculus Touch - Right");
+        Run(1.5f);
+        TactileVrControls wand = Object.FindObjectOfType<TactileVrControls>();
+        CursorControls cursor = Object.FindObjectOfType<CursorControls>();
+        Assert.True(wand.IsIdle);
+
+        // A finger on the trigger wakes the wand; the hand takes it to the widget and pulls the trigger.
+        OVRInput.SetTouch(OVRInput.RawTouch.RIndexTrigger, true);
+        OVRInput.SetControllerPose(OVRInput.Controller.RTouch, at, Quaternion.identity);
+        Run(0.6f);
+        Assert.False(wand.IsIdle);
+        Assert.Same(widget, wand.TrackedObject);
+        OVRInput.SetAxis(OVRInput.RawAxis1D.RIndexTrigger, 1f);
+        Frame();
+        Frame();
+        Assert.True(wand.IsGrabbing);
+        Assert.Same(widget, cursor.GetActiveObject());
+        OVRInput.SetAxis(OVRInput.RawAxis1D.RIndexTrigger, 0f);
+        Frame();
+        Frame();
+        Assert.False(wand.IsGrabbing);
+
+        OVRInput.SetAxis(OVRInput.RawAxis2D.RThumbstick, new Vector2(1f, 0f));
+        Frame();
+        Assert.True(Object.FindObjectOfType<GenericFacingControls>().Flipping);
     }
 
     [Fact]

@@ -1,6 +1,8 @@
 // Stand-in for Oculus Utilities' OVRInput (a stand-in, not the library). No headset or Touch controller is
-// present, so every button reads as up (unless a test holds one with SetButton; its press and release last one
-// frame), every axis as zero and every controller pose as the origin.
+// present: a test plays the hands. Buttons read as up unless held with SetButton (their press and release last one
+// frame); touches, the raw trigger and stick axes and the controller poses read what SetTouch, SetAxis and
+// SetControllerPose last gave (else false, zero and the origin). The virtual axes read a Touch pair's raw ones:
+// Primary is the left controller, Secondary the right (a Touch has no touchpad).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,6 +10,16 @@ public static class OVRInput
 {
     static readonly HashSet<Button> held = new HashSet<Button>();
     static HashSet<Button> now = new HashSet<Button>(), prev = new HashSet<Button>();
+    static readonly HashSet<RawTouch> touched = new HashSet<RawTouch>();
+    static readonly Dictionary<RawAxis1D, float> axes1D = new Dictionary<RawAxis1D, float>();
+    static readonly Dictionary<RawAxis2D, Vector2> axes2D = new Dictionary<RawAxis2D, Vector2>();
+    static readonly Dictionary<Controller, KeyValuePair<Vector3, Quaternion>> poses = new Dictionary<Controller, KeyValuePair<Vector3, Quaternion>>();
+
+    // Indexed by Axis1D: the Touch pair's raw trigger behind each virtual one.
+    static readonly RawAxis1D[] touchAxis1D =
+    {
+        RawAxis1D.LIndexTrigger, RawAxis1D.LHandTrigger, RawAxis1D.RIndexTrigger, RawAxis1D.RHandTrigger
+    };
 
     static OVRInput()
     {
@@ -21,6 +33,10 @@ public static class OVRInput
             held.Clear();
             now.Clear();
             prev.Clear();
+            touched.Clear();
+            axes1D.Clear();
+            axes2D.Clear();
+            poses.Clear();
         };
     }
 
@@ -29,6 +45,31 @@ public static class OVRInput
     {
         if (down) held.Add(button);
         else held.Remove(button);
+    }
+
+    /// <summary>Stand-in only: a finger rests on that capacitive sensor, or leaves it.</summary>
+    public static void SetTouch(RawTouch touch, bool touching)
+    {
+        if (touching) touched.Add(touch);
+        else touched.Remove(touch);
+    }
+
+    /// <summary>Stand-in only: how far a trigger is pulled (0 to 1).</summary>
+    public static void SetAxis(RawAxis1D axis, float value)
+    {
+        axes1D[axis] = value;
+    }
+
+    /// <summary>Stand-in only: where a thumbstick is pushed (-1 to 1 on each axis).</summary>
+    public static void SetAxis(RawAxis2D axis, Vector2 value)
+    {
+        axes2D[axis] = value;
+    }
+
+    /// <summary>Stand-in only: a person moves the controller to that local pose.</summary>
+    public static void SetControllerPose(Controller controller, Vector3 position, Quaternion rotation)
+    {
+        poses[controller] = new KeyValuePair<Vector3, Quaternion>(position, rotation);
     }
 
     public enum Controller
@@ -116,27 +157,37 @@ public static class OVRInput
 
     public static bool Get(RawTouch rawMask, Controller controllerMask = Controller.Active)
     {
-        return false;
+        return RawTouch.Any == rawMask ? touched.Count > 0 : touched.Contains(rawMask);
     }
 
     public static float Get(Axis1D virtualMask, Controller controllerMask = Controller.Active)
     {
-        return 0f;
+        return Get(touchAxis1D[(int)virtualMask], controllerMask);
     }
 
     public static float Get(RawAxis1D rawMask, Controller controllerMask = Controller.Active)
     {
-        return 0f;
+        float value;
+        return axes1D.TryGetValue(rawMask, out value) ? value : 0f;
     }
 
     public static Vector2 Get(Axis2D virtualMask, Controller controllerMask = Controller.Active)
     {
-        return Vector2.zero;
+        switch (virtualMask)
+        {
+            case Axis2D.PrimaryThumbstick:
+                return Get(RawAxis2D.LThumbstick, controllerMask);
+            case Axis2D.SecondaryThumbstick:
+                return Get(RawAxis2D.RThumbstick, controllerMask);
+            default:
+                return Vector2.zero;
+        }
     }
 
     public static Vector2 Get(RawAxis2D rawMask, Controller controllerMask = Controller.Active)
     {
-        return Vector2.zero;
+        Vector2 value;
+        return axes2D.TryGetValue(rawMask, out value) ? value : Vector2.zero;
     }
 
     public static bool GetDown(Button virtualMask, Controller controllerMask = Controller.Active)
@@ -156,12 +207,14 @@ public static class OVRInput
 
     public static Vector3 GetLocalControllerPosition(Controller controllerType)
     {
-        return Vector3.zero;
+        KeyValuePair<Vector3, Quaternion> pose;
+        return poses.TryGetValue(controllerType, out pose) ? pose.Key : Vector3.zero;
     }
 
     public static Quaternion GetLocalControllerRotation(Controller controllerType)
     {
-        return Quaternion.identity;
+        KeyValuePair<Vector3, Quaternion> pose;
+        return poses.TryGetValue(controllerType, out pose) ? pose.Value : Quaternion.identity;
     }
 
     public static void SetControllerVibration(float frequency, float amplitude, Controller controllerMask = Controller.Active)

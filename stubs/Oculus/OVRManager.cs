@@ -1,12 +1,15 @@
 // Stand-in for Oculus Utilities' OVRManager, OVRDisplay and OVRTrackedRemote (a stand-in, not the library).
-// No headset is present: the mount events are never raised by the stand-in, and a remote is inactive unless a
-// test sets isActive.
+// A live manager raises HMDMounted/HMDUnmounted each time the wearer's presence (XRDevice.userPresence) changes
+// while the Oculus device is loaded; a remote is inactive unless a test sets isActive.
 using System;
 using UnityEngine;
+using UnityEngine.XR;
 
 public class OVRManager : MonoBehaviour
 {
     private static OVRDisplay theDisplay = new OVRDisplay();
+
+    private bool wasUserPresent;
 
     public static event Action HMDMounted;
     public static event Action HMDUnmounted;
@@ -25,6 +28,30 @@ public class OVRManager : MonoBehaviour
     public static OVRDisplay display
     {
         get { return theDisplay; }
+    }
+
+    private static bool IsUserPresent
+    {
+        get { return XRDevice.userPresence == UserPresenceState.Present; }
+    }
+
+    private void Awake()
+    {
+        wasUserPresent = IsUserPresent;
+    }
+
+    private void Update()
+    {
+        if ("Oculus" != XRSettings.loadedDeviceName || IsUserPresent == wasUserPresent)
+        {
+            return;
+        }
+        wasUserPresent = IsUserPresent;
+        Action raised = wasUserPresent ? HMDMounted : HMDUnmounted;
+        if (null != raised)
+        {
+            raised();
+        }
     }
 
     public static void PlatformUIConfirmQuit()

@@ -1,6 +1,7 @@
 // Stand-in for SteamVR (SteamVR_Render, SteamVR_Controller, SteamVR_TrackedObject) and Valve.VR (OpenVR, CVRSystem
 // and the enums the game names); a stand-in, not the library. There is no OpenVR runtime: OpenVR.System is null
-// until a test's headset has the OpenVR device loaded, and no device button is ever pressed.
+// until a test's headset has the OpenVR device loaded. The headset's proximity sensor reads as pressed while the
+// OpenVR device is loaded and someone wears it (XRDevice.userPresence); no other button is ever pressed.
 using UnityEngine;
 
 public class SteamVR_Render : MonoBehaviour
@@ -18,15 +19,25 @@ public class SteamVR_Controller
 {
     public class Device
     {
+        readonly int index;
+
+        public Device(int i)
+        {
+            index = i;
+        }
+
         public bool GetPress(Valve.VR.EVRButtonId buttonId)
         {
-            return false;
+            return Valve.VR.EVRButtonId.k_EButton_ProximitySensor == buttonId &&
+                (int)SteamVR_TrackedObject.EIndex.Hmd == index &&
+                "OpenVR" == UnityEngine.XR.XRSettings.loadedDeviceName &&
+                UnityEngine.XR.UserPresenceState.Present == UnityEngine.XR.XRDevice.userPresence;
         }
     }
 
     public static Device Input(int deviceIndex)
     {
-        return new Device();
+        return new Device(deviceIndex);
     }
 }
 
