@@ -1,8 +1,8 @@
 // Stand-in for the engine's player loop. Not a Unity API: the host and the tests drive frames through
 // EngineLoop.Step. It keeps the live objects, sends the engine messages in Unity's order (Awake and OnEnable
-// when an active object is created or activated, OnApplicationFocus/OnApplicationPause when the host said so (see
-// EngineInput), Start before the first Update, Update, Invoke, coroutines,
-// LateUpdate, Application.onBeforeRender, each enabled camera's OnPreRender, OnPostRender and OnRenderImage on its object,
+// when an active object is created or activated, OnApplicationFocus/OnApplicationPause when the host said so
+// (see EngineInput), Start before the first Update, Update, Invoke, coroutines, LateUpdate,
+// Application.onBeforeRender, each enabled camera's OnPreRender, OnPostRender and OnRenderImage on its object,
 // OnGUI, end-of-frame coroutines, then destruction and scene loads at the end of the frame).
 using System;
 using System.Collections;

@@ -1,6 +1,6 @@
 // Stand-in for the engine's message dispatch: methods are found by name through reflection (any visibility,
-// the most derived first), as SendMessage and the player loop do; OnRenderImage takes two. An exception in a receiver is logged and the
-// frame goes on, as in the engine.
+// the most derived first), as SendMessage and the player loop do; OnRenderImage takes two arguments. An exception
+// in a receiver is logged and the frame goes on, as in the engine.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
