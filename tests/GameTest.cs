@@ -65,6 +65,12 @@ public abstract class GameTest : IDisposable
         return clip;
     }
 
+    /// <summary>An event a clip holds: the engine calls the function on the playing object at that time.</summary>
+    protected internal static AnimationEvent At(float time, string function, string parameter = null)
+    {
+        return new AnimationEvent { time = time, functionName = function, stringParameter = parameter };
+    }
+
     /// <summary>The event-to-message listener a scene would hold on an object.</summary>
     protected static SendMessageOnEvent Listen(GameObject obj, Events evt, string message)
     {

@@ -57,6 +57,24 @@ public class InterpolatorResponseTests : GameTest
     }
 
     [Fact]
+    public void ClipEventValuesSwitchObjectsOnWhileAtTheirTarget()
+    {
+        Animation anim = new GameObject("Anim").AddComponent<Animation>();
+        SetAnimationEventValue value = anim.gameObject.AddComponent<SetAnimationEventValue>();
+        anim.clip = Clip(anim, "frames", 1);                            // its events set the value, then move it on
+        anim.clip.AddEvent(new AnimationEvent { time = 0.25f, functionName = "SetValue", intParameter = 1 });
+        anim.clip.AddEvent(new AnimationEvent { time = 0.75f, functionName = "SetValue", intParameter = 2 });
+        GameObject lamp = Inactive("Lamp");
+        Make<EnableGameObjectsOnAnimationValues>("gameObjects", new[] { lamp }, "animatorFrames",
+            new[] { new EnableGameObjectsOnAnimationValues.AnimationEventThing { watchedComponent = value, targetValue = 1 } });
+
+        Run(0.5f);
+        Assert.True(lamp.activeSelf);
+        Run(0.5f);
+        Assert.False(lamp.activeSelf);
+    }
+
+    [Fact]
     public void VisualAndAudioResponsesFollowTheInterpolator()
     {
         Interpolator i = Interp(0);

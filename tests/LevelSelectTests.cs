@@ -52,6 +52,7 @@ public class LevelSelectTests : GameTest
                 foreach (string clip in new[] { "startUnlocked", "unlock", "select", "win" })
                 {
                     AnimationClip c = Clip(clip, clip == "startUnlocked" ? 0.1f : 0.5f);
+                    if (clip == "select") c.AddEvent(At(0.5f, "LevelSelectedAnimEnded"));
                     banim.AddClip(c, clip);
                     if (clip == "win") b.levelReturnWinClip = c;
                     else MetaPrefab.Set(b, clip == "select" ? "levelSelectClip" : clip + "Clip", c);

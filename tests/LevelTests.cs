@@ -303,6 +303,10 @@ public class LevelTests : GameTest
         StartMeta();
         SaveGameSystem.Instance.SetFinishedLevel(GameLevel.Synth, true);
         RuntimeAnimatorController ctl = new RuntimeAnimatorController();
+        AnimationClip tunnel = Clip("psvrDemoTunnelToText", 1f);      // its end event opens the choice
+        tunnel.AddEvent(At(1f, "AnimTunnelToTextEnds"));
+        ctl.AddState("psvrDemoTunnelToText", tunnel);
+        ctl.AddTransition("psvrDemoTunnelToText", null, "psvrDemoIdle");
         ctl.AddState("psvrDemoIdle");
         ctl.AddState("psvrDemoBuy", 1f);
         ctl.AddState("psvrDemoQuit", 1f);
@@ -321,10 +325,9 @@ public class LevelTests : GameTest
         button.SetValue(1f);
         Frame();
         button.SetValue(0f);
-        Run(1.5f);
+        Run(1.5f);                                                      // pressed during the tunnel: ignored
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("psvrDemoIdle"));
 
-        ending.AnimTunnelToTextEnds();
         button.SetValue(1f);
         Frame();
         button.SetValue(0f);

@@ -164,7 +164,14 @@ public class PauseMenuTests : MenuTest
         GameObject go = new GameObject("Pause Mobile");
         go.SetActive(false);
         PauseMenuMobile mobile = go.AddComponent<PauseMenuMobile>();
-        Anim(go);
+        Animator anim = Anim(go, "Idle");                               // its quit and resume clips end in events
+        foreach (string trigger in new[] { "quitToMain", "resumeGame" })
+        {
+            AnimationClip clip = Clip(trigger, 0.5f);
+            clip.AddEvent(At(0.5f, trigger == "quitToMain" ? "AnimQuitToMainFinished" : "AnimResumeGameFinished"));
+            anim.runtimeAnimatorController.AddState(trigger, clip);
+            anim.runtimeAnimatorController.AddTransition("Idle", trigger, trigger);
+        }
         foreach (string canvas in new[] { "pauseCanvas", "mainCanvas", "confirmCanvas" })
         {
             GameObject c = MetaPrefab.Child(go, canvas);
@@ -206,11 +213,10 @@ public class PauseMenuTests : MenuTest
 
         mobile.PressReturnButton();
         Run(0.2f);
-        mobile.PressYes();
-        Run(0.2f);
-        Assert.True(mobile.GetComponent<Animator>().GetBool("quitToMain"));
         Listen(Events.EvtUnpause);
-        mobile.AnimQuitToMainFinished();                                // the quit animation's end event
+        mobile.PressYes();
+        Run(0.4f);
+        Assert.Equal("candy", SceneManager.GetActiveScene().name);     // until the quit clip ends
         Run(0.5f);
         Assert.Equal("levelSelect-carousel", SceneManager.GetActiveScene().name);
         Assert.False(SceneManager.GetSceneByName("candy").isLoaded);
@@ -233,10 +239,9 @@ public class PauseMenuTests : MenuTest
         Run(0.5f);
         Listen(Events.EvtControlsEnabled, Events.EvtUnpause);
         mobile.PressResume();
-        Frame();
-        Assert.True(mobile.GetComponent<Animator>().GetBool("resumeGame"));
-        mobile.AnimResumeGameFinished();                                // the resume animation's end event
-        Frame();
+        Run(0.4f);
+        Assert.Empty(pushed);                                           // until the resume clip ends
+        Run(0.2f);
         Assert.Equal(new[] { "EvtControlsEnabled", "EvtUnpause" }, pushed);
         Assert.True(mobile == null);
 

@@ -327,20 +327,24 @@ public class PuzzleTests : GameTest
         seq.onWires2 = Interp();
         seq.onWires3 = Interp();
         seq.onWires1.Value = 1f;
-        FireMessageFromAnimation notes = obj.AddComponent<FireMessageFromAnimation>();
-        Frame();
+        obj.AddComponent<FireMessageFromAnimation>();
+        AnimationClip loop = Clip("Sequence", 1f);                      // the looping clip's events push the notes
+        loop.wrapMode = WrapMode.Loop;
+        loop.AddEvent(At(0.1f, "FireCustomMessage", "Note1"));
+        loop.AddEvent(At(0.6f, "FireCustomMessage", "Note2"));
+        obj.AddComponent<Animation>().clip = loop;
 
-        notes.FireCustomMessage("Note1");
+        Run(0.2f);
         Assert.True(pads[0].GetComponent<AudioSource>().isPlaying);
-        Assert.Equal(1, pads[0].synthParticles.particleCount);
+        Assert.Equal(pads[1].synthParticles.particleCount + 1, pads[0].synthParticles.particleCount);
         Assert.False(pads[1].GetComponent<AudioSource>().isPlaying);
         Assert.False(pads[2].GetComponent<AudioSource>().isPlaying);
-        notes.FireCustomMessage("Note2");
+        Run(0.5f);
         Assert.False(pads[2].GetComponent<AudioSource>().isPlaying);
 
         seq.onWires1.Value = 0f;
         seq.onWires2.Value = 1f;
-        notes.FireCustomMessage("Note1");
+        Run(0.5f);                                                      // Note1 again on the next loop
         Assert.True(pads[2].GetComponent<AudioSource>().isPlaying);
     }
 

@@ -163,8 +163,9 @@ public class SaveTests : GameTest
         EngineLoop.SetBuildList(MetaPrefab.BuildList);
         EngineLoop.RegisterScene("SaveLoadIcon", () =>
         {
-            AnimationClip clip = new AnimationClip { name = "SaveIcon" };
-            clip.SetCurve("", typeof(Transform), "localScale.x", AnimationCurve.Linear(0f, 0f, 2f, 1f));
+            AnimationClip clip = Clip("SaveIcon", 2f);                 // its two events loop its middle
+            clip.AddEvent(At(0.5f, "FirstMarker"));
+            clip.AddEvent(At(1.5f, "SecondMarker"));
             GameObject go = new GameObject("SaveIcon");
             go.AddComponent<Animation>().clip = clip;
             icon = go.AddComponent<SaveLoadInstantaneous>();
@@ -172,15 +173,10 @@ public class SaveTests : GameTest
         });
         SceneManager.LoadScene("SaveLoadIcon", LoadSceneMode.Additive);
 
-        // The clip's two events, a quarter and three quarters in, loop its middle.
-        Run(0.5f);
-        icon.SendMessage("FirstMarker");
-        Run(1f);
-        icon.SendMessage("SecondMarker");
-        Run(1f);
-        icon.ended = true;
-        icon.SendMessage("SecondMarker");
-        Run(0.25f);
+        Run(3f);
+        Assert.True(icon.GetComponent<Animation>().isPlaying);
+        icon.ended = true;                                              // at 1 s into the clip: it plays out to 2 s
+        Run(0.75f);
         Assert.True(SceneManager.GetSceneByName("SaveLoadIcon").isLoaded);
         Run(0.5f);
         Assert.False(SceneManager.GetSceneByName("SaveLoadIcon").isLoaded);

@@ -405,7 +405,12 @@ public class TitleMenuTests : MenuTest
         {
             GameObject go = new GameObject("Mobile Title");
             TitleScreenMobile title = go.AddComponent<TitleScreenMobile>();
-            MetaPrefab.Set(title, "animComp", Anim(go));
+            Animator anim = Anim(go, "Idle");                           // the start clip's end event goes on
+            AnimationClip start = Clip("StartGame", 0.5f);
+            start.AddEvent(At(0.5f, "AnimStartGameFinished"));
+            anim.runtimeAnimatorController.AddState("StartGame", start);
+            anim.runtimeAnimatorController.AddTransition("Idle", "start", "StartGame");
+            MetaPrefab.Set(title, "animComp", anim);
             MetaPrefab.Set(title, "strAnimStartButton", "start");
             MetaPrefab.Set(title, "objDemoUiText", MetaPrefab.Child(go, "Demo Text"));
         });
@@ -418,10 +423,9 @@ public class TitleMenuTests : MenuTest
         Assert.Equal(GameLevel.TitleScreenMobile, GameLevelObserver.Instance.CurrentLevel);
 
         mobile.PressStartButton();                                      // the Start button's click
-        Run(0.5f);
-        Assert.True(mobile.GetComponent<Animator>().GetBool("start"));
-        mobile.AnimStartGameFinished();                                 // the start animation's end event
-        Run(0.5f);
+        Run(0.4f);
+        Assert.Equal("titleScreen-mobile", SceneManager.GetActiveScene().name);
+        Run(0.2f);
         Assert.Equal("levelSelect-carousel", SceneManager.GetActiveScene().name);
         Assert.False(SceneManager.GetSceneByName("titleScreen-mobile").isLoaded);
     }

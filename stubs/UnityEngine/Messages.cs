@@ -1,6 +1,6 @@
 // Stand-in for the engine's message dispatch: methods are found by name through reflection (any visibility,
-// the most derived first), as SendMessage and the player loop do. An exception in a receiver is logged and the
-// frame goes on, as in the engine.
+// the most derived first), as SendMessage, animation events and the player loop do. An exception in a receiver
+// is logged and the frame goes on, as in the engine.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -75,6 +75,29 @@ namespace UnityEngine
                 Debug.LogException(e.InnerException ?? e);
                 return null;
             }
+        }
+
+        /// <summary>An animation event on one GameObject: every component with the function receives it, with the
+        /// event's parameter of the type the function takes.</summary>
+        internal static bool SendEvent(GameObject go, AnimationEvent e)
+        {
+            bool received = false;
+            foreach (Component c in go.m_Components.ToArray())
+            {
+                MethodInfo[] methods = c.m_Destroyed ? new MethodInfo[0] : Find(c.GetType(), e.functionName);
+                if (methods.Length == 0) continue;
+                received = true;
+                ParameterInfo[] ps = methods[0].GetParameters();
+                Type t = ps.Length == 1 ? ps[0].ParameterType : null;
+                object arg = e.objectReferenceParameter;
+                if (t == null) arg = null;
+                else if (t == typeof(float)) arg = e.floatParameter;
+                else if (t == typeof(int)) arg = e.intParameter;
+                else if (t == typeof(string)) arg = e.stringParameter;
+                else if (t == typeof(AnimationEvent)) arg = e;
+                Call(c, methods[0], arg);
+            }
+            return received;
         }
 
         /// <summary>SendMessage on one GameObject: every component with the method receives it.</summary>

@@ -1,7 +1,9 @@
 // Stand-in for the legacy UnityEngine.Animation component and AnimationState: clips held by name, each with a
 // state whose time advances with speed every frame while it is enabled. A Once clip stops (and rewinds) at its
 // end; Loop, PingPong and ClampForever keep playing, their time running on past the length as in the engine.
-// Blend fades a state's weight over time. Nothing moves on the objects: clips carry no sampled values here.
+// Blend fades a state's weight over time. A playing state sends its clip's events (AnimationClip) to the
+// GameObject as its time passes them, on every pass of a looping clip. Nothing moves on the objects: clips carry
+// no sampled values here.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -58,7 +60,9 @@ namespace UnityEngine
             set { m_WrapMode = value; }
         }
 
-        internal void Advance(float dt)
+        /// <summary>Moves the time on, sending the clip's events it passes to the object until a receiver moves or
+        /// stops the play.</summary>
+        internal void Advance(float dt, GameObject go)
         {
             if (m_FadeRate > 0f)
             {
@@ -70,7 +74,15 @@ namespace UnityEngine
                 }
                 else weight += weight < m_TargetWeight ? step : -step;
             }
+            float from = time;
             time += speed * dt;
+            float to = time;
+            if (m_Clip != null)
+                foreach (AnimationEvent e in m_Clip.Passed(from, to, wrapMode == WrapMode.Loop))
+                {
+                    e.Send(go, m_Clip);
+                    if (time != to || !enabled) break;
+                }
             if (wrapMode == WrapMode.Once && ((speed > 0f && time >= length) || (speed < 0f && time <= 0f)))
             {
                 enabled = false;
@@ -206,7 +218,7 @@ namespace UnityEngine
             {
                 if (!EngineLoop.IsLiveAndEnabled(a)) continue;
                 foreach (AnimationState s in a.m_States.ToArray())
-                    if (s.enabled) s.Advance(dt);
+                    if (s.enabled) s.Advance(dt, a.gameObject);
             }
         }
     }

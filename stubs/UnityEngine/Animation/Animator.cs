@@ -2,7 +2,8 @@
 // state list with transitions that a host or test fills (AddState/AddTransition are stand-in members, the real
 // asset comes from the editor). The Animator keeps its parameters, its current state and the time spent in it;
 // each frame it takes the first transition whose condition holds (a true bool or a set trigger, which is
-// consumed, or the end of the state when no parameter is named).
+// consumed, or the end of the state when no parameter is named). A state may play a clip, whose events it sends
+// to its GameObject.
 using System.Collections.Generic;
 using System.Text;
 
@@ -14,6 +15,7 @@ namespace UnityEngine
         {
             internal string name;
             internal float length;
+            internal AnimationClip clip;
         }
 
         internal sealed class Transition
@@ -30,6 +32,13 @@ namespace UnityEngine
         public void AddState(string name, float length = 1f)
         {
             m_States.Add(new State { name = name, length = length });
+        }
+
+        /// <summary>Stand-in: adds a state that plays the clip: it lasts the clip's length, and the clip's events go to
+        /// the Animator's object as the state's time passes them (on every pass when the clip loops).</summary>
+        public void AddState(string name, AnimationClip clip)
+        {
+            m_States.Add(new State { name = name, length = clip.length, clip = clip });
         }
 
         /// <summary>Stand-in: from the state (null: any state) to another when the bool or trigger parameter is set,
@@ -169,7 +178,14 @@ namespace UnityEngine
         void Advance(float dt)
         {
             if (m_Controller == null || m_State == null) return;
-            m_StateTime += dt;
+            float from = m_StateTime, to = m_StateTime += dt;
+            RuntimeAnimatorController.State state = m_Controller.Find(m_State);
+            if (state != null && state.clip != null)
+                foreach (AnimationEvent e in state.clip.Passed(from, to, state.clip.wrapMode == WrapMode.Loop))
+                {
+                    e.Send(gameObject, state.clip);
+                    if (m_State != state.name || m_StateTime != to) break;
+                }
             foreach (RuntimeAnimatorController.Transition t in m_Controller.m_Transitions)
             {
                 if (t.from != null && t.from != m_State) continue;
