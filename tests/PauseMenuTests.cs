@@ -153,6 +153,11 @@ public class PauseMenuTests : MenuTest
         Press(KeyCode.UpArrow);                                         // wraps to Quit
         Press(KeyCode.Return, 0.5f);
         Assert.Equal(SettingsConfirmMenuPage.ConfirmReason.QuitGame, Find<SettingsConfirmMenuPage>().reason);
+        PauseMenuPage confirm = Find<SettingsConfirmMenuPage>().GetComponent<PauseMenuPage>();
+        Press(KeyCode.Return, 1f);                                      // No
+        Assert.False(confirm.IsOnThisPage());
+        Press(KeyCode.Return, 0.5f);                                    // Quit again: asks again
+        Assert.True(confirm.IsOnThisPage());
         Press(KeyCode.UpArrow);
         Press(KeyCode.Return, 1f);
         Assert.True(EngineLoop.QuitRequested);

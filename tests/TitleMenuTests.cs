@@ -77,9 +77,10 @@ public abstract class MenuTest : GameTest
         }
         else
         {
-            // A nested page plays its intro once it is put on screen, then idles.
+            // A nested page plays its intro once it is put on screen, then idles until it is left.
             page.animComp = Anim(go, "PageSecondaryHidden", "PageSecondaryIdle");
             page.animComp.runtimeAnimatorController.AddTransition("PageSecondaryHidden", "onThisPage", "PageSecondaryIdle");
+            page.animComp.runtimeAnimatorController.AddTransition("PageSecondaryIdle", "onThisPage", "PageSecondaryHidden", false);
         }
         return page;
     }
@@ -189,6 +190,7 @@ public abstract class MenuTest : GameTest
             anim.runtimeAnimatorController.AddTransition("PauseMenuIntro", null, "Menu Base");
             anim.runtimeAnimatorController.AddTransition("Menu Base", "pauseResumeGame", "PauseResumeGame");
             anim.runtimeAnimatorController.AddTransition("Menu Base", "gotoConfirm", "Confirm");
+            anim.runtimeAnimatorController.AddTransition("Confirm", "gotoConfirm", "Menu Base", false);
             anim.runtimeAnimatorController.AddTransition("Confirm", "pauseSceneOutro", "PauseLeavingScene");
             anim.runtimeAnimatorController.AddTransition("Menu Base", "pauseSceneOutro", "TitleOutroNewGame");
             pause.pauseSounds = Sounds(root);
@@ -307,7 +309,11 @@ public class TitleMenuTests : MenuTest
         Save.SetBool("DATA_PLAYED_GARAGE_INTRO", true);
         Press(KeyCode.Return, 0.5f);
         Press(KeyCode.Return, 1f);                                      // No
-        Assert.False(Find<SettingsConfirmMenuPage>().GetComponent<PauseMenuPage>().IsOnThisPage());
+        PauseMenuPage confirm = Find<SettingsConfirmMenuPage>().GetComponent<PauseMenuPage>();
+        Assert.False(confirm.IsOnThisPage());
+        Press(KeyCode.Return, 0.5f);                                    // New game again: asks again
+        Assert.True(confirm.IsOnThisPage());
+        Press(KeyCode.Return, 1f);                                      // No
         Press(KeyCode.DownArrow);
         Assert.True(Selected("Continue"));
         Assert.Equal("titleScreen-standard", SceneManager.GetActiveScene().name);

@@ -2,7 +2,7 @@
 // state list with transitions that a host or test fills (AddState/AddTransition are stand-in members, the real
 // asset comes from the editor). The Animator keeps its parameters, its current state and the time spent in it;
 // each frame it takes the first transition whose condition holds (a true bool or a set trigger, which is
-// consumed, or the end of the state when no parameter is named). A state may play a clip, whose events it sends
+// consumed; a false bool; or the end of the state when no parameter is named). A state may play a clip, whose events it sends
 // to its GameObject.
 using System.Collections.Generic;
 using System.Text;
@@ -22,6 +22,7 @@ namespace UnityEngine
         {
             internal string from;
             internal string parameter;
+            internal bool whenSet;
             internal string to;
         }
 
@@ -41,11 +42,12 @@ namespace UnityEngine
             m_States.Add(new State { name = name, length = clip.length, clip = clip });
         }
 
-        /// <summary>Stand-in: from the state (null: any state) to another when the bool or trigger parameter is set,
-        /// or at the end of the state when parameter is null.</summary>
-        public void AddTransition(string from, string parameter, string to)
+        /// <summary>Stand-in: from the state (null: any state) to another when the bool or trigger parameter is set
+        /// (when whenSet is false: when the bool is false, the engine's IfNot), or at the end of the state when
+        /// parameter is null.</summary>
+        public void AddTransition(string from, string parameter, string to, bool whenSet = true)
         {
-            m_Transitions.Add(new Transition { from = from, parameter = parameter, to = to });
+            m_Transitions.Add(new Transition { from = from, parameter = parameter, to = to, whenSet = whenSet });
         }
 
         internal State Find(string name)
@@ -197,7 +199,7 @@ namespace UnityEngine
                 else
                 {
                     Parameter p = Param(t.parameter);
-                    if (p.value == 0f) continue;
+                    if ((p.value != 0f) != t.whenSet) continue;
                     if (p.trigger) p.value = 0f;
                 }
                 m_State = t.to;
