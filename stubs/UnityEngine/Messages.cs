@@ -84,7 +84,8 @@ namespace UnityEngine
             bool received = false;
             foreach (Component c in go.m_Components.ToArray())
             {
-                MethodInfo[] methods = c.m_Destroyed ? new MethodInfo[0] : Find(c.GetType(), e.functionName);
+                if (c.m_Destroyed) continue;
+                MethodInfo[] methods = Find(c.GetType(), e.functionName);
                 if (methods.Length == 0) continue;
                 received = true;
                 ParameterInfo[] ps = methods[0].GetParameters();

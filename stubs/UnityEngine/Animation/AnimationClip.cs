@@ -54,17 +54,7 @@ namespace UnityEngine
             foreach (Keyframe k in curve.keys) m_Length = Math.Max(m_Length, k.time);
         }
 
-        /// <summary>The events in time order; setting them replaces them.</summary>
-        public AnimationEvent[] events
-        {
-            get { return m_Events.ToArray(); }
-            set
-            {
-                m_Events.Clear();
-                foreach (AnimationEvent e in value) AddEvent(e);
-            }
-        }
-
+        /// <summary>Adds the event in time order.</summary>
         public void AddEvent(AnimationEvent evt)
         {
             int i = 0;

@@ -2,8 +2,8 @@
 // state list with transitions that a host or test fills (AddState/AddTransition are stand-in members, the real
 // asset comes from the editor). The Animator keeps its parameters, its current state and the time spent in it;
 // each frame it takes the first transition whose condition holds (a true bool or a set trigger, which is
-// consumed; a false bool; or the end of the state when no parameter is named). A state may play a clip, whose events it sends
-// to its GameObject.
+// consumed; a false bool; or the end of the state when no parameter is named). A state may play a clip, whose
+// events it sends to its GameObject.
 using System.Collections.Generic;
 using System.Text;
 
