@@ -175,7 +175,7 @@ public class SaveTests : GameTest
 
         Run(3f);
         Assert.True(icon.GetComponent<Animation>().isPlaying);
-        icon.ended = true;                                              // at 1 s into the clip: it plays out to 2 s
+        icon.ended = true;                                              // about 1 s into the clip: it plays out to 2 s
         Run(0.75f);
         Assert.True(SceneManager.GetSceneByName("SaveLoadIcon").isLoaded);
         Run(0.5f);

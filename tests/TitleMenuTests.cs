@@ -411,7 +411,7 @@ public class TitleMenuTests : MenuTest
         {
             GameObject go = new GameObject("Mobile Title");
             TitleScreenMobile title = go.AddComponent<TitleScreenMobile>();
-            Animator anim = Anim(go, "Idle");                           // the start clip's end event goes on
+            Animator anim = Anim(go, "Idle");                           // its start clip ends in an event
             AnimationClip start = Clip("StartGame", 0.5f);
             start.AddEvent(At(0.5f, "AnimStartGameFinished"));
             anim.runtimeAnimatorController.AddState("StartGame", start);
