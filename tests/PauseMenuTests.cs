@@ -166,6 +166,11 @@ public class PauseMenuTests : MenuTest
         Press(KeyCode.UpArrow);                                         // wraps to Quit
         Press(KeyCode.Return, 0.5f);
         Assert.Equal(SettingsConfirmMenuPage.ConfirmReason.QuitGame, Find<SettingsConfirmMenuPage>().reason);
+        PauseMenuPage confirm = Find<SettingsConfirmMenuPage>().GetComponent<PauseMenuPage>();
+        Press(KeyCode.Return, 1f);                                      // No
+        Assert.False(confirm.IsOnThisPage());
+        Press(KeyCode.Return, 0.5f);                                    // Quit again: asks again
+        Assert.True(confirm.IsOnThisPage());
         Press(KeyCode.UpArrow);
         Press(KeyCode.Return, 1f);
         Assert.True(EngineLoop.QuitRequested);
@@ -177,7 +182,14 @@ public class PauseMenuTests : MenuTest
         GameObject go = new GameObject("Pause Mobile");
         go.SetActive(false);
         PauseMenuMobile mobile = go.AddComponent<PauseMenuMobile>();
-        Anim(go);
+        Animator anim = Anim(go, "Idle");                               // its quit and resume clips end in events
+        foreach (string trigger in new[] { "quitToMain", "resumeGame" })
+        {
+            AnimationClip clip = Clip(trigger, 0.5f);
+            clip.AddEvent(At(0.5f, trigger == "quitToMain" ? "AnimQuitToMainFinished" : "AnimResumeGameFinished"));
+            anim.runtimeAnimatorController.AddState(trigger, clip);
+            anim.runtimeAnimatorController.AddTransition("Idle", trigger, trigger);
+        }
         foreach (string canvas in new[] { "pauseCanvas", "mainCanvas", "confirmCanvas" })
         {
             GameObject c = MetaPrefab.Child(go, canvas);
@@ -224,11 +236,10 @@ public class PauseMenuTests : MenuTest
 
         mobile.PressReturnButton();
         Run(0.2f);
-        mobile.PressYes();
-        Run(0.2f);
-        Assert.True(mobile.GetComponent<Animator>().GetBool("quitToMain"));
         Listen(Events.EvtUnpause);
-        mobile.AnimQuitToMainFinished();                                // the quit animation's end event
+        mobile.PressYes();
+        Run(0.4f);
+        Assert.Equal("candy", SceneManager.GetActiveScene().name);     // until the quit clip ends
         Run(0.5f);
         Assert.Equal("levelSelect-carousel", SceneManager.GetActiveScene().name);
         Assert.False(SceneManager.GetSceneByName("candy").isLoaded);
@@ -251,10 +262,9 @@ public class PauseMenuTests : MenuTest
         Run(0.5f);
         Listen(Events.EvtControlsEnabled, Events.EvtUnpause);
         mobile.PressResume();
-        Frame();
-        Assert.True(mobile.GetComponent<Animator>().GetBool("resumeGame"));
-        mobile.AnimResumeGameFinished();                                // the resume animation's end event
-        Frame();
+        Run(0.4f);
+        Assert.Empty(pushed);                                           // until the resume clip ends
+        Run(0.2f);
         Assert.Equal(new[] { "EvtControlsEnabled", "EvtUnpause" }, pushed);
         Assert.True(mobile == null);
 

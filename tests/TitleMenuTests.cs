@@ -78,9 +78,10 @@ public abstract class MenuTest : GameTest
         }
         else
         {
-            // A nested page plays its intro once it is put on screen, then idles.
+            // A nested page plays its intro once it is put on screen, then idles until it is left.
             page.animComp = Anim(go, "PageSecondaryHidden", "PageSecondaryIdle");
             page.animComp.runtimeAnimatorController.AddTransition("PageSecondaryHidden", "onThisPage", "PageSecondaryIdle");
+            page.animComp.runtimeAnimatorController.AddTransition("PageSecondaryIdle", "onThisPage", "PageSecondaryHidden", false);
         }
         return page;
     }
@@ -190,6 +191,7 @@ public abstract class MenuTest : GameTest
             anim.runtimeAnimatorController.AddTransition("PauseMenuIntro", null, "Menu Base");
             anim.runtimeAnimatorController.AddTransition("Menu Base", "pauseResumeGame", "PauseResumeGame");
             anim.runtimeAnimatorController.AddTransition("Menu Base", "gotoConfirm", "Confirm");
+            anim.runtimeAnimatorController.AddTransition("Confirm", "gotoConfirm", "Menu Base", false);
             anim.runtimeAnimatorController.AddTransition("Confirm", "pauseSceneOutro", "PauseLeavingScene");
             anim.runtimeAnimatorController.AddTransition("Menu Base", "pauseSceneOutro", "TitleOutroNewGame");
             pause.pauseSounds = Sounds(root);
@@ -308,7 +310,11 @@ public class TitleMenuTests : MenuTest
         Save.SetBool("DATA_PLAYED_GARAGE_INTRO", true);
         Press(KeyCode.Return, 0.5f);
         Press(KeyCode.Return, 1f);                                      // No
-        Assert.False(Find<SettingsConfirmMenuPage>().GetComponent<PauseMenuPage>().IsOnThisPage());
+        PauseMenuPage confirm = Find<SettingsConfirmMenuPage>().GetComponent<PauseMenuPage>();
+        Assert.False(confirm.IsOnThisPage());
+        Press(KeyCode.Return, 0.5f);                                    // New game again: asks again
+        Assert.True(confirm.IsOnThisPage());
+        Press(KeyCode.Return, 1f);                                      // No
         Press(KeyCode.DownArrow);
         Assert.True(Selected("Continue"));
         Assert.Equal("titleScreen-standard", SceneManager.GetActiveScene().name);
@@ -406,7 +412,12 @@ public class TitleMenuTests : MenuTest
         {
             GameObject go = new GameObject("Mobile Title");
             TitleScreenMobile title = go.AddComponent<TitleScreenMobile>();
-            MetaPrefab.Set(title, "animComp", Anim(go));
+            Animator anim = Anim(go, "Idle");                           // its start clip ends in an event
+            AnimationClip start = Clip("StartGame", 0.5f);
+            start.AddEvent(At(0.5f, "AnimStartGameFinished"));
+            anim.runtimeAnimatorController.AddState("StartGame", start);
+            anim.runtimeAnimatorController.AddTransition("Idle", "start", "StartGame");
+            MetaPrefab.Set(title, "animComp", anim);
             MetaPrefab.Set(title, "strAnimStartButton", "start");
             MetaPrefab.Set(title, "objDemoUiText", MetaPrefab.Child(go, "Demo Text"));
         });
@@ -419,10 +430,9 @@ public class TitleMenuTests : MenuTest
         Assert.Equal(GameLevel.TitleScreenMobile, GameLevelObserver.Instance.CurrentLevel);
 
         mobile.PressStartButton();                                      // the Start button's click
-        Run(0.5f);
-        Assert.True(mobile.GetComponent<Animator>().GetBool("start"));
-        mobile.AnimStartGameFinished();                                 // the start animation's end event
-        Run(0.5f);
+        Run(0.4f);
+        Assert.Equal("titleScreen-mobile", SceneManager.GetActiveScene().name);
+        Run(0.2f);
         Assert.Equal("levelSelect-carousel", SceneManager.GetActiveScene().name);
         Assert.False(SceneManager.GetSceneByName("titleScreen-mobile").isLoaded);
     }

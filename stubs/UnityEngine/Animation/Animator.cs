@@ -2,7 +2,8 @@
 // state list with transitions that a host or test fills (AddState/AddTransition are stand-in members, the real
 // asset comes from the editor). The Animator keeps its parameters, its current state and the time spent in it;
 // each frame it takes the first transition whose condition holds (a true bool or a set trigger, which is
-// consumed, or the end of the state when no parameter is named).
+// consumed; a false bool; or the end of the state when no parameter is named). A state may play a clip, whose
+// events it sends to its GameObject.
 using System.Collections.Generic;
 using System.Text;
 
@@ -14,12 +15,14 @@ namespace UnityEngine
         {
             internal string name;
             internal float length;
+            internal AnimationClip clip;
         }
 
         internal sealed class Transition
         {
             internal string from;
             internal string parameter;
+            internal bool whenSet;
             internal string to;
         }
 
@@ -32,11 +35,19 @@ namespace UnityEngine
             m_States.Add(new State { name = name, length = length });
         }
 
-        /// <summary>Stand-in: from the state (null: any state) to another when the bool or trigger parameter is set,
-        /// or at the end of the state when parameter is null.</summary>
-        public void AddTransition(string from, string parameter, string to)
+        /// <summary>Stand-in: adds a state that plays the clip: it lasts the clip's length, and the clip's events go to
+        /// the Animator's object as the state's time passes them (on every pass when the clip loops).</summary>
+        public void AddState(string name, AnimationClip clip)
         {
-            m_Transitions.Add(new Transition { from = from, parameter = parameter, to = to });
+            m_States.Add(new State { name = name, length = clip.length, clip = clip });
+        }
+
+        /// <summary>Stand-in: from the state (null: any state) to another when the bool or trigger parameter is set
+        /// (when whenSet is false: when the bool is false, the engine's IfNot), or at the end of the state when
+        /// parameter is null.</summary>
+        public void AddTransition(string from, string parameter, string to, bool whenSet = true)
+        {
+            m_Transitions.Add(new Transition { from = from, parameter = parameter, to = to, whenSet = whenSet });
         }
 
         internal State Find(string name)
@@ -169,7 +180,14 @@ namespace UnityEngine
         void Advance(float dt)
         {
             if (m_Controller == null || m_State == null) return;
-            m_StateTime += dt;
+            float from = m_StateTime, to = m_StateTime += dt;
+            RuntimeAnimatorController.State state = m_Controller.Find(m_State);
+            if (state != null && state.clip != null)
+                foreach (AnimationEvent e in state.clip.Passed(from, to, state.clip.wrapMode == WrapMode.Loop))
+                {
+                    e.Send(gameObject, state.clip);
+                    if (m_State != state.name || m_StateTime != to) break;
+                }
             foreach (RuntimeAnimatorController.Transition t in m_Controller.m_Transitions)
             {
                 if (t.from != null && t.from != m_State) continue;
@@ -181,7 +199,7 @@ namespace UnityEngine
                 else
                 {
                     Parameter p = Param(t.parameter);
-                    if (p.value == 0f) continue;
+                    if ((p.value != 0f) != t.whenSet) continue;
                     if (p.trigger) p.value = 0f;
                 }
                 m_State = t.to;
