@@ -147,7 +147,13 @@ public class ArTests : GameTest
         setup.AddComponent<GnogArCameraManager>().m_camera = cam;
         GameObject go = Level("AR Carousel", GameLevel.ArLvlSelCarousel);
         carousel = go.AddComponent<LevelSelectCarouselAr>();
-        go.AddComponent<Animation>();
+        Animation anim = go.AddComponent<Animation>();
+        AnimationClip intro = Clip("nth intro", 0.5f, anim);           // it shows the boxes, then tells the carousel
+        intro.AddEvent(At(0.5f, "NotifyLvlSelIntroAnimFinished"));
+        MetaPrefab.Set(carousel, "nthIntroAnimClip", intro);
+        AnimationClip fade = Clip("fly to level", 0.3f, anim);          // the fade over the boxes, then the same
+        fade.AddEvent(At(0.3f, "FadeToLevelFinished"));
+        MetaPrefab.Set(carousel, "clipsFlyToLevel", new System.Collections.Generic.List<AnimationClip> { fade });
         MetaPrefab.Set(carousel, "srcSwoosh", go.AddComponent<AudioSource>());
         MetaPrefab.Set(carousel, "srcsToFadeOut", new AudioSource[0]);
         levelRoot = MetaPrefab.Child(go, "Levels");
@@ -249,12 +255,11 @@ public class ArTests : GameTest
 
         // The intro clip shows the boxes and tells the carousel it has ended.
         levelRoot.SetActive(true);
-        carousel.NotifyLvlSelIntroAnimFinished();
+        Run(0.5f);
         EngineLoop.RegisterScene("candy", () => new GameObject("candy root"));
         carousel.levels[0].boxOpenInterpolator.GoTo(new SmoothingData(1f, 0.3f), Smoothing.LowPass);
         Run(0.5f);
-        Assert.True(carousel.animating);
-        carousel.FadeToLevelFinished();
+        Assert.True(carousel.animating);                               // until the fade's clip ends
         Run(0.5f);
         Assert.Equal("candy", Active);
         Assert.False(SceneManager.GetSceneByName("levelSelect-carousel-ar").isLoaded);

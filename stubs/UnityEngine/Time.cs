@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
 
@@ -19,7 +18,7 @@ namespace UnityEngine
 
         internal static void ResetTime()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            time = deltaTime = unscaledDeltaTime = 0f;
             frameCount = 0;
             s_TimeScale = 1f;
         }
@@ -28,7 +27,6 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            unscaledTime += dt;
             deltaTime = dt * s_TimeScale;
             time += deltaTime;
         }

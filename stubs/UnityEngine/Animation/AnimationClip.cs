@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.AnimationClip, AnimationEvent and WrapMode: a clip asset whose length comes from its
 // curves (SetCurve; the last key's time) and that holds its events in time order. Animation and Animator send an
-// event's function to their GameObject when the playing clip passes its time. Nothing is animated on objects;
-// SampleAnimation only records the call.
+// event's function to their GameObject when the playing clip passes its time. Nothing is animated on objects.
 using System;
 using System.Collections.Generic;
 
@@ -76,14 +75,9 @@ namespace UnityEngine
                 }
         }
 
-        /// <summary>Stand-in: the object and time of the last SampleAnimation call.</summary>
-        public GameObject lastSampledObject { get; private set; }
-        public float lastSampledTime { get; private set; }
-
+        /// <summary>Poses the object at that time of the clip; clips carry no sampled values here.</summary>
         public void SampleAnimation(GameObject go, float time)
         {
-            lastSampledObject = go;
-            lastSampledTime = time;
         }
     }
 }
