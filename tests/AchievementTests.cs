@@ -1,6 +1,6 @@
 /*
- * Issue 10: reporting through Social.Active (J42), the progress achievements the level select awards (J43) and
- * the secret watchers each level holds (J44). The watchers read interpolators the level's widgets drive and the
+ * Achievements: reporting through Social.Active, the progress achievements the level select awards and
+ * the secret watchers each level holds. The watchers read interpolators the level's widgets drive and the
  * grab and release events the cursor pushes.
  */
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 /*
- * Issue 14, AR (J81): the ARKit meta, its plane anchors and camera rig, the AR button's flows and the AR level
+ * AR: the ARKit meta, its plane anchors and camera rig, the AR button's flows and the AR level
  * select. No AR device exists here: a test switches world tracking on (SimulateSupported), raises the plane
  * anchors the device would report, and answers the camera-permission callback.
  */

@@ -1,5 +1,5 @@
 /*
- * Issue 9's carousel turns (J63): an interpolator past its threshold plays a carousel animation or cycles the
+ * Carousel turns: an interpolator past its threshold plays a carousel animation or cycles the
  * carousel one position, and each finished turn is reported.
  */
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 /*
- * Issue 4, J53 to J57: wheels, sliders and switches, the pump, steps and the mouth, grabbed through the cursor
+ * Control widgets: wheels, sliders and switches, the pump, steps and the mouth, grabbed through the cursor
  * (WidgetScene) and turned with the pad's stick or dragged with the mouse.
  */
 using InControl;

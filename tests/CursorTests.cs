@@ -1,6 +1,6 @@
 /*
- * Issue 3: the cursor and its input modes (J45 mouse, J46 pad and keys, J47 touch, J49 eye gaze), the cursor
- * followers (J50) and the head flip (J65). A scene holds a main camera, the cursor (CursorControls), the input
+ * The cursor and its input modes (mouse, pad and keys, touch, eye gaze), the cursor followers and the head
+ * flip. A scene holds a main camera, the cursor (CursorControls), the input
  * controller, widgets (an Interactive collider with a Widget and a PlayAnimOnGrab that plays its clip while
  * grabbed) and heads (GenericFacingControls with GnogCursorFollow on the same object, as the look scripts need).
  */

@@ -1,7 +1,6 @@
 /*
- * Issue 15: the inactivity restart (J82), kiosk mode (J83), the debug tools (J84), the dev tools (J85), fades and
- * stencils (J86) and the camera and screen helpers (J87). Meta is built as the host builds it; the helpers sit on
- * the objects a scene would hold them on.
+ * The inactivity restart, kiosk mode, the debug tools, the dev tools, fades and stencils and the camera and
+ * screen helpers. Meta is built as the host builds it; the helpers sit on the objects a scene would hold them on.
  */
 using System.Collections.Generic;
 using System.Linq;

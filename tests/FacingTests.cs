@@ -1,5 +1,5 @@
 /*
- * Issue 11, J66: what reacts to the head's facing. The head is a GenericFacingControls tagged "Gnog"; a
+ * What reacts to the head's facing. The head is a GenericFacingControls tagged "Gnog"; a
  * flip is its Flip(), as the controls call it. Listeners a scene holds in the inspector are
  * SendMessageOnEvent components with their event and message set.
  */

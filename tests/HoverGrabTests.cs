@@ -1,6 +1,5 @@
 /*
- * Issue 4, J58 and J59: hover and bump feedback, and what watches and routes grabs, through the cursor
- * (WidgetScene).
+ * Hover and bump feedback, and what watches and routes grabs, through the cursor (WidgetScene).
  */
 using UnityEngine;
 using Xunit;

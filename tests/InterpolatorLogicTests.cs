@@ -1,5 +1,5 @@
 /*
- * Issue 5: interpolator logic (J60), enable/disable/destroy on an interpolator (J62) and timing (J63).
+ * Interpolator logic, enabling, disabling and destroying on an interpolator, and timing.
  */
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,5 @@
 /*
- * Issue 5: animation responses (J61) and visual and audio responses (J64) to an interpolator.
+ * Animation responses and visual and audio responses to an interpolator.
  */
 using UnityEngine;
 using UnityEngine.U2D;

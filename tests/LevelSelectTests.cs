@@ -1,6 +1,6 @@
 /*
- * Issue 9: the level select carousel (J31 intro, J32 rotate, J33 enter a level, J34 return, J40 the game's
- * ending), the other level selects (J35) and the input hints (J36). The carousel scene holds the
+ * The level select carousel (its intro, rotating, entering a level, the return from one, the game's
+ * ending), the other level selects and the input hints. The carousel scene holds the
  * LevelSelectCarousel with its Animation and LevelMaster, a level root of boxes (each LevelSelectBox with its
  * clips, highlight interpolator and a head that looks around) and a widget root whose widgets open the boxes.
  */

@@ -1,6 +1,6 @@
 /*
- * Issue 9: the logos (J05), a level's bootstrap (J06), the garage intro (J37), the level end (J38) and its
- * routing (J39), and the demo endings (J41). A level scene holds a LevelMaster and the level-end component on
+ * The logos, a level's bootstrap, the garage intro, the level end and its routing, and the demo endings.
+ * A level scene holds a LevelMaster and the level-end component on
  * an interpolator; the host's Meta prefab is live, and the next scenes are registered builders.
  */
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 /*
- * Pause menu jobs (J25-J30): a level scene with its LevelMaster and mixer, the pauseMenu-standard scene built
+ * The pause menu: a level scene with its LevelMaster and mixer, the pauseMenu-standard scene built
  * by the menu base, and Meta booted as the host boots it.
  */
 using UnityEngine;

@@ -1,6 +1,6 @@
 /*
- * Issue 11: the bedroom (J67), synth (J69), elevator (J70), log (J71), deer (J72) and telescope (J73)
- * puzzles and the demo and test content (J75). Widgets are grabbed and released by pushing the cursor's
+ * The bedroom, synth, elevator, log, deer and telescope puzzles and the demo and test content.
+ * Widgets are grabbed and released by pushing the cursor's
  * events; listeners a scene holds in the inspector are SendMessageOnEvent components.
  */
 using System.Collections.Generic;
@@ -40,7 +40,7 @@ public class PuzzleTests : GameTest
         InputManager.ActiveDevice.LeftStickY.SetValue(y);
     }
 
-    // ---- J67 bedroom ----
+    // ---- bedroom ----
 
     [Fact]
     public void TheBedroomLampsFollowTheMouseAndSnapWhenLetGo()
@@ -298,7 +298,7 @@ public class PuzzleTests : GameTest
         Assert.Equal(new[] { "deny", "click" }, constellations.heard);
     }
 
-    // ---- J69 synth ----
+    // ---- synth ----
 
     static SynthSequencerButtonResponse Pad(string name, bool on)
     {
@@ -425,7 +425,7 @@ public class PuzzleTests : GameTest
         Assert.Equal(1f, mat.GetFloat("_CrestDist"), 1);
     }
 
-    // ---- J70 elevator ----
+    // ---- elevator ----
 
     static SimpleTap Key(string name, float timeBeforeReturn)
     {
@@ -547,7 +547,7 @@ public class PuzzleTests : GameTest
         Assert.Equal(1f, seq.failInterpolator.Value);
     }
 
-    // ---- J71 log ----
+    // ---- log ----
 
     [Fact]
     public void ATapOnABranchWhileTheWormIsOutFeedsTheBirdAndAMissResets()
@@ -597,7 +597,7 @@ public class PuzzleTests : GameTest
         Assert.True(branches[0].wormIdle != null);
     }
 
-    // ---- J72 deer ----
+    // ---- deer ----
 
     [Fact]
     public void TheDeerSegmentsUnlockInOrder()
@@ -660,7 +660,7 @@ public class PuzzleTests : GameTest
         Assert.Equal(0f, result.Value);
     }
 
-    // ---- J73 telescope ----
+    // ---- telescope ----
 
     [Fact]
     public void UpAndDownCycleTheTelescopeCamerasAndTheTrackballDrivesXAndY()
@@ -732,7 +732,7 @@ public class PuzzleTests : GameTest
         Assert.Equal(0f, trackball.xInterpolator.Value);
     }
 
-    // ---- J75 demo and test content ----
+    // ---- demo and test content ----
 
     [Fact]
     public void TheDemoCarouselSpawnsRisingHeadsAndTheKidTestFiresItsTriggers()

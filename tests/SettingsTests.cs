@@ -1,5 +1,5 @@
 /*
- * Settings page jobs (J13-J16), opened from the built title screen with the keys a person would press.
+ * The settings page, opened from the built title screen with the keys a person would press.
  */
 using UnityEngine;
 using Xunit;

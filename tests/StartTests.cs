@@ -1,5 +1,5 @@
 /*
- * Issue 2: the start (J01), the platform meta's cursor, Meta's self-heal (J02), the scene swap (J07) and the event hub.
+ * The start, the platform meta's cursor, Meta's self-heal, the scene swap and the event hub.
  */
 using System.Collections.Generic;
 using System.Linq;

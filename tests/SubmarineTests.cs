@@ -1,5 +1,5 @@
 /*
- * Issue 12, J68: the submarine, coin and whale puzzles. Widgets are grabbed and released by pushing the
+ * The submarine, coin and whale puzzles. Widgets are grabbed and released by pushing the
  * cursor's events; listeners a scene holds in the inspector are SendMessageOnEvent components.
  */
 using System;

@@ -1,5 +1,5 @@
 /*
- * Issue 4, J51 and J52: tap widgets, buttons and holds, clicked and held through the cursor (WidgetScene).
+ * Tap widgets, buttons and holds, clicked and held through the cursor (WidgetScene).
  */
 using UnityEngine;
 using Xunit;

@@ -1,5 +1,5 @@
 /*
- * Title screen jobs (J19-J24), and the base the menu tests share: it builds the objects the title and
+ * The title screen, and the base the menu tests share: it builds the objects the title and
  * pause scenes hold from the game's own classes (pages, items, confirm and settings pages, animators with
  * the states the code waits for) and presses keys as a person would.
  */

@@ -1,6 +1,6 @@
 /*
- * Issue 14, VR: the staging scene (J04), the desktop VR start (J79), the recenter and the VR presentation (J80)
- * and the wands (J48). No headset exists here: a test sets one present (XRDevice), its controllers' joystick
+ * VR: the desktop VR start and the headset's mount, the recenter and the VR presentation, and the wands.
+ * No headset exists here: a test sets one present (XRDevice), its controllers' joystick
  * names and buttons, and the "launchvr" argument on this process's command line.
  */
 using System;

@@ -1,5 +1,5 @@
 /*
- * Issue 4: the scene the widget tests share. A main camera looks along +z from the origin; the cursor
+ * The scene the widget tests share. A main camera looks along +z from the origin; the cursor
  * (CursorControls with CursorFading) is fed by MouseControls; a widget is an Interactive box 5 units in front
  * of the camera with a Widget and an Animation. A person points the mouse at it, presses, drags and lets go.
  */
