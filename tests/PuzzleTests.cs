@@ -349,6 +349,24 @@ public class PuzzleTests : GameTest
     }
 
     [Fact]
+    public void AClipsFireMessageEventPushesTheEventItNames()
+    {
+        List<string> pushed = new List<string>();
+        foreach (string name in System.Enum.GetNames(typeof(Events)))
+        {
+            EventManager.Register(name, args => pushed.Add(name));
+        }
+        GameObject obj = new GameObject("Clip");
+        obj.AddComponent<FireMessageFromAnimation>();
+        AnimationClip clip = Clip("Pause", 1f);
+        clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "FireMessage", intParameter = (int)Events.EvtPause });
+        obj.AddComponent<Animation>().clip = clip;
+
+        Run(0.7f);
+        Assert.Equal(new[] { "EvtPause" }, pushed);
+    }
+
+    [Fact]
     public void AnEffectWaitsForTheBeatAndTheButtonsAllTurnOff()
     {
         GameObject obj = new GameObject("Beat");

@@ -90,7 +90,7 @@ namespace UnityEngine
         }
 
         /// <summary>An animation event on one GameObject: every component with the function receives it, with the
-        /// event's parameter of the type the function takes.</summary>
+        /// event's parameter of the type the function takes (an enum from the int parameter).</summary>
         internal static bool SendEvent(GameObject go, AnimationEvent e)
         {
             bool received = false;
@@ -106,6 +106,7 @@ namespace UnityEngine
                 if (t == null) arg = null;
                 else if (t == typeof(float)) arg = e.floatParameter;
                 else if (t == typeof(int)) arg = e.intParameter;
+                else if (t.IsEnum) arg = Enum.ToObject(t, e.intParameter);
                 else if (t == typeof(string)) arg = e.stringParameter;
                 else if (t == typeof(AnimationEvent)) arg = e;
                 Call(c, methods[0], arg);
