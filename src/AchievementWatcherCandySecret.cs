@@ -30,8 +30,7 @@ public class AchievementWatcherCandySecret : MonoBehaviour {
 
 	/// <summary>
 	/// startTime is sampled once and each pass yields one frame, so with the default 8 the win
-	/// check runs every frame until 8 seconds after the first tap; destroying the component stops
-	/// this coroutine after an award.
+	/// check runs every frame until 8 seconds after the first tap; an award ends it.
 	/// </summary>
 	IEnumerator WatchForWin() {
 		float startTime = Time.time;
@@ -39,6 +38,7 @@ public class AchievementWatcherCandySecret : MonoBehaviour {
 		while (Time.time - startTime < secondsBeforeFail) {
 			if (0.1f < chocoWinInterp.Value) {
 				AwardAchievement();
+				yield break;
 			}
 			yield return null;
 		}

@@ -25,6 +25,7 @@ public class AchievementWatcherLabSecret : MonoBehaviour {
 	/// </summary>
 	float[] valBuffer;
 
+	bool done;
 	bool grabbed;
 	float prevVal;
 	float cumulative;
@@ -57,6 +58,7 @@ public class AchievementWatcherLabSecret : MonoBehaviour {
 	}
 
 	void AwardAchievement() {
+		done = true;
 		SingletonMonoBehaviour<GnogAchievements>.Instance.AwardAchievement("ACHIEVEMENT_ID_LAB_SECRET");
 		DestroySelf();
 	}
@@ -89,7 +91,7 @@ public class AchievementWatcherLabSecret : MonoBehaviour {
 	}
 
 	void LateUpdate() {
-		if (grabbed) {
+		if (grabbed && !done) {
 			float val = chalkboardInterp.Value;
 			float diff = Mathf.Abs(val - prevVal);
 			float average = 0.0f;
