@@ -51,6 +51,7 @@ public class AchievementWatcherLabSecret : MonoBehaviour {
 	void Grab() {
 		grabbed = true;
 		cumulative = 0.0f;
+		prevVal = chalkboardInterp.Value;
 	}
 
 	void Release() {
@@ -111,7 +112,7 @@ public class AchievementWatcherLabSecret : MonoBehaviour {
 			}
 			else {
 				// prevVal is updated only when no award happens; the first grabbed frame is
-				// measured against whatever prevVal last held, which starts at 0.
+				// measured against the value taken when the grab began.
 				prevVal = val;
 			}
 		}
