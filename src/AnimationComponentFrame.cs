@@ -112,7 +112,7 @@ public class AnimationComponentFrame
 				}
 				else
 				{
-					retVal = tm < (_targetValue + _targetThreshold) && _targetThreshold > Mathf.Abs(1f - tm - _targetValue);
+					retVal = (1f - tm) < (_targetValue + _targetThreshold) && _targetThreshold > Mathf.Abs(1f - tm - _targetValue);
 				}
 				break;
 			default:
