@@ -109,10 +109,9 @@ public class DemoEndingMaster : MonoBehaviour {
     }
 
     void CheckControls() {
-        // Buy is checked before cancel. If both are pressed in the same frame, two DoEnd
-        // coroutines start.
+        // Buy is checked before cancel. If both are pressed in the same frame, buy is taken.
         if(allowBuyingGame && JoystickControls.ActionButton.WasPressed) { StartCoroutine(DoEnd(true)); }
-        if(JoystickControls.CancelButton.WasPressed) { StartCoroutine(DoEnd(false)); }
+        else if(JoystickControls.CancelButton.WasPressed) { StartCoroutine(DoEnd(false)); }
     }
 
     void Update() {
