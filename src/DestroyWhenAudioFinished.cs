@@ -25,6 +25,9 @@ public class DestroyWhenAudioFinished : MonoBehaviour {
             Destroy(this);
             return;
         }
+        if (null == clip) {
+            clip = srcAudio.clip;
+        }
     }
 
     IEnumerator Start() {
