@@ -94,6 +94,7 @@ public class ElevatorPasswordWatcher : MonoBehaviour {
 	{
 		this.powered = false;
 		this.DBG_status = "powerd off";
+		this.pressedButtons.Clear ();
 		foreach (var a in this.pwLightAnimComps) {
 			a.SetBool (PARAM_IS_POWERED, false);
 			a.SetBool (PARAM_IS_PRESSED, false);

@@ -529,6 +529,18 @@ public class PuzzleTests : GameTest
         Assert.False(lights[0].GetBool("isPressed"));
         Assert.Equal(0f, solved.Value);
 
+        // A tap made before the power dropped does not count once it is back.
+        press(new[] { 2 });
+        electricity.Value = 0f;
+        Frame();
+        electricity.Value = 1f;
+        Frame();
+        press(new[] { 0, 1 });
+        Run(0.5f);
+        Assert.Equal(0f, solved.Value);
+        press(new[] { 2 });
+        Run(1.2f);
+
         press(new[] { 2, 0, 1 });
         Run(0.5f);
         Assert.Equal(1f, solved.Value);
