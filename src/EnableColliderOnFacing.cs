@@ -19,13 +19,17 @@ public class EnableColliderOnFacing : MonoBehaviour {
 
     void CheckEnabled() {
         if (enabledDirection == FacingDirection.Both) {
-            // This acts on GetComponent and not on myCollider.
-            GetComponent<Collider>().enabled = true;
+            // This acts on myCollider.
+            myCollider.enabled = true;
+            return;
+        }
+        // Without facingObserver the collider is left as it is.
+        if (null == facingObserver) {
             return;
         }
         // Each flip stop re-evaluates this, and the collider is off while the head faces neither
         // way.
-        GetComponent<Collider>().enabled = (facingObserver.FacingCamera && FacingDirection.Front == enabledDirection)
+        myCollider.enabled = (facingObserver.FacingCamera && FacingDirection.Front == enabledDirection)
             || (facingObserver.FacingBackground && FacingDirection.Back == enabledDirection);
     }
 
@@ -34,8 +38,7 @@ public class EnableColliderOnFacing : MonoBehaviour {
             myCollider = GetComponent<Collider>();
         }
         if (null == facingObserver) {
-            // The destroy is deferred, so CheckEnabled still runs and will throw if facingObserver
-            // is null.
+            // The destroy is deferred, so CheckEnabled still runs this once.
             Destroy(this);
         }
         CheckEnabled();
