@@ -23,6 +23,10 @@ public class EnableCollidersOnFacing : MonoBehaviour {
         if (enabledDirection == FacingDirection.Both) {
             enabledState = true;
         }
+        else if (null == facingObserver) {
+            // Without facingObserver the colliders are left as they are.
+            return;
+        }
         else {
             enabledState = (facingObserver.FacingCamera && FacingDirection.Front == enabledDirection)
             || (facingObserver.FacingBackground && FacingDirection.Back == enabledDirection);
