@@ -60,10 +60,10 @@ public static class EventManager
             CreateEvent(eventName);
         }
 
-        List<EventHandler> callbacks = events[eventName];
+        List<EventHandler> callbacks = new List<EventHandler>(events[eventName]);
 
-        // A handler that registers or deregisters during a push changes this list and makes the
-        // foreach throw.
+        // A handler that registers or deregisters during a push changes the stored list, not this
+        // copy, so the push calls the handlers present when it began.
         foreach (EventHandler callback in callbacks)
         {
             callback(args);

@@ -16,6 +16,12 @@ public class FacingTests : GameTest
         void MsgHeard(string arg) { heard.Add(arg); }
     }
 
+    /// <summary>A listener that stops listening when it hears its event.</summary>
+    class OnceListener : MonoBehaviour
+    {
+        void MsgHeard(string arg) { GetComponent<SendMessageOnEvent>().Deregister(); }
+    }
+
     static GenericFacingControls Head()
     {
         GameObject head = new GameObject("Head");
@@ -227,5 +233,18 @@ public class FacingTests : GameTest
         Run(1.5f);
         Assert.True(head.FacingCamera);
         Assert.False(controlsOff);
+    }
+
+    [Fact]
+    public void AListenerThatStopsListeningOnAnEventLetsTheNextOneHearIt()
+    {
+        GameObject once = new GameObject("Once");
+        once.AddComponent<OnceListener>();
+        Listen(once, Events.EvtPause, "MsgHeard");
+        Listener next = new GameObject("Next").AddComponent<Listener>();
+        Listen(next.gameObject, Events.EvtPause, "MsgHeard");
+        EventManager.Push(Events.EvtPause.ToString(), "pause");
+        EventManager.Push(Events.EvtPause.ToString(), "again");
+        Assert.Equal(new[] { "pause", "again" }, next.heard);
     }
 }
