@@ -262,6 +262,7 @@ public class FireAnimationOnFlip : MonoBehaviour
             // Sampling at time 0 snaps the object to the first frame before blending, so the
             // restart has no visible jump.
             animClip.SampleAnimation(animationComponent.gameObject, 0f);     // ensure state of anim at time of start. since this applies a new level of abstraction onto animations, we'd like to sample the animation before we toggle back to its beginning, if we do (ignore animationbehaviours when we sample it here, side effects, etc...tricky situation)
+            animationComponent[animClip.name].time = 0f;
         }
 
         // Clips listed here are stopped before the new blend starts, so they do not mix with it.
