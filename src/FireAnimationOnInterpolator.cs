@@ -155,7 +155,7 @@ public class FireAnimationOnInterpolator : LogicResponse
 				bool nowOn = allClips[i].animationComp.gameObject.activeInHierarchy;
 				// Only a change from inactive to active in the hierarchy resumes a clip, not every
 				// active frame.
-				if (nowOn && !prevCompOnWasOn[i])
+				if (nowOn && !prevCompOnWasOn[i] && isActive)
 				{
 					ResumeOneActive(i);
 				}
@@ -194,7 +194,7 @@ public class FireAnimationOnInterpolator : LogicResponse
 			bool isPlaying = false;
 			// Waits on the off clips when they play; with reversed on clips it waits on those;
 			// otherwise nothing is playing and controls return at once.
-			if (offClipsAreAnimated || !stopOnClips)
+			if (offClipsAreAnimated)
 			{
 				for (int i = 0, len = allClipsOff.Length; i < len; i++)
 				{
