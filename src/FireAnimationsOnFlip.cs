@@ -274,6 +274,7 @@ public class FireAnimationsOnFlip : MonoBehaviour
                 // Sampling each clip at time 0 snaps the object to its first frame; with several
                 // clips, later samples overwrite properties shared with earlier ones.
                 animClip.SampleAnimation(animationComponent.gameObject, 0f);     // ensure state of anim at time of start. since this applies a new level of abstraction onto animations, we'd like to sample the animation before we toggle back to its beginning, if we do (ignore animationbehaviours when we sample it here, side effects, etc...tricky situation)
+                animationComponent[animClip.name].time = 0f;
             }
         }
 
