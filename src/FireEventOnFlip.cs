@@ -65,8 +65,8 @@ public class FireEventOnFlip : MonoBehaviour {
     }
 
     private void FireEvent() {
-        // The event name is the enum's name, and eventArg is not passed.
-        EventManager.Push(eventType.ToString(), null);
+        // The event name is the enum's name, and eventArg is passed along when one is set.
+        EventManager.Push(eventType.ToString(), string.IsNullOrEmpty(eventArg) ? null : new object[] { eventArg });
 
         if (doOnce) {
             Destroy(this);

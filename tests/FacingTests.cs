@@ -14,6 +14,7 @@ public class FacingTests : GameTest
     {
         public readonly List<string> heard = new List<string>();
         void MsgHeard(string arg) { heard.Add(arg); }
+        void MsgControlsDisabled(bool recentre) { heard.Add("disabled " + recentre); }
     }
 
     /// <summary>A listener that stops listening when it hears its event.</summary>
@@ -80,6 +81,30 @@ public class FacingTests : GameTest
         Assert.True(head.FacingBackground);
         Assert.Equal(new[] { "back" }, listener.heard);
         Assert.True(anim.IsPlaying("turn"));
+    }
+
+    [Fact]
+    public void AFlipEventCarriesTheArgumentSetOnItsComponent()
+    {
+        GenericFacingControls head = Head();
+        GameObject obj = Inactive("Reactions");
+        Listener listener = obj.AddComponent<Listener>();
+        Listen(obj, Events.EvtGnogLevelActivated, "MsgHeard");
+        Listen(obj, Events.EvtControlsDisabled, "MsgControlsDisabled");
+        FireEventOnFlip withArg = obj.AddComponent<FireEventOnFlip>();
+        withArg.watchedHead = head;
+        withArg.eventType = Events.EvtGnogLevelActivated;
+        withArg.eventArg = "synth";
+        FireEventOnFlip withoutArg = obj.AddComponent<FireEventOnFlip>();
+        withoutArg.watchedHead = head;
+        withoutArg.eventType = Events.EvtControlsDisabled;
+        withoutArg.eventArg = "";                                       // an unset string field, as the inspector keeps it
+        obj.SetActive(true);
+        Frame();
+
+        head.Flip();
+        Frame();
+        Assert.Equal(new[] { "synth", "disabled False" }, listener.heard);
     }
 
     [Fact]
