@@ -39,7 +39,10 @@ public class FireLevelEndingOnInterpolator : LogicResponse
 
     public override void TriggerOn()
     {
-        Fire();
+        if (false == firing)
+        {
+            Fire();
+        }
     }
 
     public override void TriggerOff()

@@ -46,7 +46,10 @@ public class FireLevelEndingOnInterpolatorMobile : LogicResponse
 
     public override void TriggerOn()
     {
-        Fire();
+        if (false == firing)
+        {
+            Fire();
+        }
     }
 
     public override void TriggerOff()

@@ -208,6 +208,25 @@ public class LevelTests : GameTest
         Assert.Single(ends);
     }
 
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ALogicTriggerDuringTheEndingStartsNoSecondOne(bool mobile)
+    {
+        StartMeta();
+        AddLevel("synth", GameLevel.Synth, null, mobile);
+        EmptyScene("levelSelect-carousel");
+        SwapTo("synth");
+        int ends = 0;
+        EventManager.Register(Events.EvtLevelReachedEndState.ToString(), args => ends++);
+
+        ReachGoal();
+        Run(0.1f);
+        LogicResponse end = mobile ? Object.FindObjectOfType<FireLevelEndingOnInterpolatorMobile>() : Object.FindObjectOfType<FireLevelEndingOnInterpolator>();
+        end.TriggerOn();
+        Assert.Equal(1, ends);
+    }
+
     [Fact]
     public void TheMobileLevelEndDisablesControlsAndSendsTheDemoBackToTheTitle()
     {
