@@ -65,7 +65,7 @@ public class FireQueuedAnimation : MonoBehaviour
   {
     // Unity still delivers SendMessage calls to disabled components, so this check makes a
     // disabled component ignore arrivals.
-    if( !enabled )
+    if( !enabled || sender != watchedHead )
     {
       return;
     }
@@ -79,7 +79,7 @@ public class FireQueuedAnimation : MonoBehaviour
   // We pass against this the same as normal, only we play our animation before finishing up.
   private void MsgGnogArrivesFace( GenericFacingControls sender )
   {
-    if( !enabled )
+    if( !enabled || sender != watchedHead )
     {
       return;
     }

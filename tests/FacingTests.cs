@@ -108,6 +108,33 @@ public class FacingTests : GameTest
     }
 
     [Fact]
+    public void AQueuedAnimationWaitsForItsOwnHeadToArrive()
+    {
+        WidgetScene.Cursor();
+        GenericFacingControls head = Head();
+        GenericFacingControls otherHead = Head();
+        int locked = 0;
+        EventManager.Register(Events.EvtControlsDisabled.ToString(), args => locked++);
+        GameObject obj = Inactive("Queued");
+        Animation anim = obj.AddComponent<Animation>();
+        FireQueuedAnimation queued = obj.AddComponent<FireQueuedAnimation>();
+        queued.watchedHead = head;
+        queued.animationComponent = anim;
+        queued.animClip = Clip("nod", 1f, anim);
+        obj.SetActive(true);
+        Frame();
+
+        otherHead.Flip();
+        Run(1f);
+        Assert.Equal(0, locked);
+        Assert.False(anim.IsPlaying("nod"));
+        head.Flip();
+        Run(1f);
+        Assert.Equal(1, locked);
+        Assert.True(anim.IsPlaying("nod"));
+    }
+
+    [Fact]
     public void ObserversFollowTheSideNowFacing()
     {
         GenericFacingControls head = Head();
