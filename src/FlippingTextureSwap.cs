@@ -25,6 +25,11 @@ public class FlippingTextureSwap : MonoBehaviour
 			textureBucket.Add(t);
 		}
 
+		if (randomiseTextures)
+		{
+			Gnog.TypedUtility<Texture>.FisherYatesShuffle(textureBucket);
+		}
+
 		// Keeps the texture already shown from being dealt first. This needs at least two
 		// incorrect textures.
 		if (textureBucket[0] == currentTexture)
@@ -32,11 +37,6 @@ public class FlippingTextureSwap : MonoBehaviour
 			Texture temp = textureBucket[0];
 			textureBucket[0] = textureBucket[1];
 			textureBucket[1] = temp;
-		}
-
-		if (randomiseTextures)
-		{
-			Gnog.TypedUtility<Texture>.FisherYatesShuffle(textureBucket);
 		}
 	}
 
@@ -123,11 +123,15 @@ public class FlippingTextureSwap : MonoBehaviour
 		if (0 != driveInterpolator.Value)
 		{
 			// Starting partway through removes textures from the bucket. With a value of 5 and 3
-			// incorrect textures, 5 % 3 + 2 = 4 are removed, so the bucket must hold at least that
-			// many or RemoveAt throws.
+			// incorrect textures, 5 % 3 + 2 = 4 are removed, so the bucket is refilled whenever it
+			// runs out.
 			int amountToPop = ((int)driveInterpolator.Value % incorrectTextures.Length) + 2;
 			for (int i = 0; i < amountToPop; i++)
 			{
+				if (0 == textureBucket.Count)
+				{
+					RefillTextureBucket();
+				}
 				textureBucket.RemoveAt(0);
 			}
 		}

@@ -35,13 +35,13 @@ public class SubWhaleTail : MonoBehaviour
         {
             textureBucket.Add(tex);
         }
+        Gnog.TypedUtility<Texture>.FisherYatesShuffle(textureBucket);
         if (textureBucket[0] == firstTexture)
         {
             var temp = textureBucket[0];
             textureBucket[0] = textureBucket[1];
             textureBucket[1] = temp;
         }
-        Gnog.TypedUtility<Texture>.FisherYatesShuffle(textureBucket);
     }
 
     void GetNewTexture()

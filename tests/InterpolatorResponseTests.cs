@@ -118,4 +118,16 @@ public class InterpolatorResponseTests : GameTest
         Assert.Equal(2, source.oneShotCount);
         Assert.Equal("f001(Clone)", sprite.sprite.name);
     }
+
+    [Fact]
+    public void ATextureSwapStartsPartwayWithThreeWrongTextures()
+    {
+        Renderer painting = new GameObject("Painting").AddComponent<MeshRenderer>();
+        Texture[] wrong = { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
+        Make<FlippingTextureSwap>("paintingSurfaces", new[] { painting.gameObject }, "correctTexture", new Texture2D(1, 1),
+            "incorrectTextures", wrong, "driveInterpolator", Interp(2), "resultInterpolator", Interp());
+        Frame();
+        Assert.Contains(painting.material.mainTexture, wrong);
+        Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
+    }
 }
