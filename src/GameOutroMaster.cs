@@ -103,9 +103,8 @@ public class GameOutroMaster : MonoBehaviour
                 animComp[animCli.name].normalizedSpeed = speed;
                 print("accelerate " + animComp.name + " with " + animCli.name);
 
-                // Indexes the last tier with the outer tier index i, so the last tier needs at
-                // least as many entries as there are earlier tiers.
-                if(0 < bigList[lastTierInd][i].delayBeforeFired){ // if the previous tier has a callback for this anim set, then this anim must have already played, so stop it
+                // Checks this clip's own delay, as the last-tier loop below does.
+                if(0 < bigList[i][j].delayBeforeFired){ // if the previous tier has a callback for this anim set, then this anim must have already played, so stop it
                     animComp.Blend(animCli.name, 1.0f, 0);
                 }      
             }
