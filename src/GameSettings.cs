@@ -19,8 +19,8 @@ public class GameSettings : MonoBehaviour {
 
     /// <summary>
     /// Maps a 0–1 volume to mixer decibels. 0 gives -80, which is silent. From 0.25 up it is
-    /// vol*40-40, so 0.25 gives -30 and 1 gives 0. Between 0 and 0.25 the result is 0 dB, full
-    /// volume.
+    /// vol*40-40, so 0.25 gives -30 and 1 gives 0. Between 0 and 0.25 the same formula is used,
+    /// giving -40 to -30.
     /// </summary>
     public static float MapVolToDecibels(float vol) {
         const float DEFAULT_MULTIPLIER = 40;
@@ -30,7 +30,7 @@ public class GameSettings : MonoBehaviour {
         if(THRESHOLD <= vol) {
             return (vol * DEFAULT_MULTIPLIER) - OFFSET;
         } else {
-            return 0;
+            return (vol * DEFAULT_MULTIPLIER) - OFFSET;
         }
     }
 

@@ -216,6 +216,16 @@ public class SaveTests : GameTest
     }
 
     [Fact]
+    public void AVeryLowSavedVolumeStaysQuiet()
+    {
+        PlayerPrefs.SetFloat(SaveGameSystem.DATA_SAVED_MUSIC_VOL_SETTING, 0.1f);
+        Boot();
+        float musicDb;
+        Assert.True(Object.FindObjectOfType<GlobalMixerLevels>().amxGlobalMixer.GetFloat("MusicRootVol", out musicDb));
+        Assert.Equal(-36f, musicDb, 3);
+    }
+
+    [Fact]
     public void GammaDpadStepsBrightnessAndSaturationClampedIntoItsMaterial()
     {
         GameObject cam = new GameObject("Camera");
