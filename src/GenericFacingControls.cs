@@ -145,9 +145,9 @@ public class GenericFacingControls : MonoBehaviour
 			}
 		}
 
-		// A flip that starts from the background must end facing the camera; every other flip ends
-		// facing the background.
-		flippingToFace = FacingBackground;
+		// A flip that starts from the background, or a mid-flip turn aimed at 2, must end facing the
+		// camera; every other flip ends facing the background.
+		flippingToFace = FacingBackground || 2 == targetValue;
 
 		flipStartVal = interpolator.Value;
 		flipStopVal = targetValue;

@@ -135,6 +135,19 @@ public class FacingTests : GameTest
     }
 
     [Fact]
+    public void TurningBackMidFlipEndsTheFlipFacingTheCamera()
+    {
+        GenericFacingControls head = Head();
+        Frame();
+        head.Flip();
+        Frame();
+        head.Flip(false);
+        Run(1f);
+        Assert.False(head.Flipping);
+        Assert.True(head.FacingCamera);
+    }
+
+    [Fact]
     public void ObserversFollowTheSideNowFacing()
     {
         GenericFacingControls head = Head();
