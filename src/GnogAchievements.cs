@@ -127,13 +127,20 @@ public class GnogAchievements: SingletonMonoBehaviour<GnogAchievements> {
 	/// </summary>
 	public List<string> delayedCheevosToLvlSel = new List<string>();
 
+	// Awards earned before the local user is authenticated, reported once authentication succeeds.
+	List<string> pendingAwards = new List<string>();
+
 	/// <summary>
-	/// Callback given to Social.Active.Authenticate; on failure it only logs, and AwardAchievement
-	/// goes on reporting whenever doAchievements is true.
+	/// Callback given to Social.Active.Authenticate; on success it reports awards held while
+	/// unauthenticated, and on failure it only logs, leaving them held.
 	/// </summary>
 	void ProcessAuthentication(bool success) {
 	    if (success)  {
 	    	Debug.Log(STR_DEBUG_TEXT_PREFIX + "Achievement system authenticated.");
+	    	foreach (string pendingId in pendingAwards) {
+	    		Social.Active.ReportProgress(pendingId, 100.0, CallbackReportProgress);
+	    	}
+	    	pendingAwards.Clear();
 	        StartCoroutine(DoWaitForAchievements());
 	    }
 	    else {
@@ -163,6 +170,13 @@ public class GnogAchievements: SingletonMonoBehaviour<GnogAchievements> {
 		if (doAchievements) {
 	    	print(STR_DEBUG_TEXT_PREFIX + "Earned achievement: " + id + ".");
 
+		    if (!Social.localUser.authenticated) {
+		    	if (!pendingAwards.Contains(id)) {
+		    		pendingAwards.Add(id);
+		    	}
+		    	return;
+		    }
+
 		    Social.Active.ReportProgress(id, 100.0, CallbackReportProgress);
 		}
 	}
@@ -188,8 +202,7 @@ public class GnogAchievements: SingletonMonoBehaviour<GnogAchievements> {
 	    	Debug.Log(STR_DEBUG_TEXT_PREFIX + "Achievement system initialising.");
 		}
 
-	    // Any award reported during this wait reaches ReportProgress before authentication has
-	    // been requested.
+	    // Any award reported during this wait is held until authentication succeeds.
 	    yield return new WaitForSeconds(0.5f);
 	    
 	    // Authenticate and register a ProcessAuthentication callback

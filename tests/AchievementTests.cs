@@ -20,6 +20,13 @@ public class AchievementTests : GameTest
         return a;
     }
 
+    /// <summary>The system on, once its start has signed the local user in; awards before that are held.</summary>
+    static void SignedIn()
+    {
+        Achievements();
+        Run(0.6f);
+    }
+
     static Interpolator Interp(string name) { return new GameObject(name).AddComponent<Interpolator>(); }
 
     /// <summary>A watcher on its own object with the given inspector fields.</summary>
@@ -85,7 +92,7 @@ public class AchievementTests : GameTest
     [Fact]
     public void TheSynthSecretNeedsEachInterpolatorPastItsThresholdOnce()
     {
-        Achievements();
+        SignedIn();
         Interpolator a = Interp("a"), b = Interp("b");
         AchievementWatcherSynthSecret w = Watcher<AchievementWatcherSynthSecret>(
             "watchedInterpolators", new List<Interpolator> { a, b }, "destroyType", Destroyables.GameObject);
@@ -106,7 +113,7 @@ public class AchievementTests : GameTest
     [InlineData(true)]
     public void TheCabinSecretNeedsEveryRecipeAndNoFailedOne(bool fail)
     {
-        Achievements();
+        SignedIn();
         Interpolator good1 = Interp("good1"), good2 = Interp("good2"), bad = Interp("bad");
         AchievementWatcherCabinSecret w = Watcher<AchievementWatcherCabinSecret>(
             "failedRecipeInterps", new List<Interpolator> { bad }, "succeedRecipeInterps", new List<Interpolator> { good1, good2 });
@@ -125,7 +132,7 @@ public class AchievementTests : GameTest
     [InlineData(true)]
     public void TheLogSecretNeedsTheGoodBranchesAndNoBadOne(bool fail)
     {
-        Achievements();
+        SignedIn();
         Interpolator good = Interp("good"), bad = Interp("bad");
         AchievementWatcherLogSecret w = Watcher<AchievementWatcherLogSecret>(
             "badBranchInterp", bad, "goodBranchInterp", new List<Interpolator> { good });
@@ -194,7 +201,7 @@ public class AchievementTests : GameTest
     [Fact]
     public void TheBedroomSecretNeedsTheFrogGrabbedFiveTimesInARow()
     {
-        Achievements();
+        SignedIn();
         GameObject frog = new GameObject("Frog"), lamp = new GameObject("Lamp");
         AchievementWatcherBedroomSecret w = Watcher<AchievementWatcherBedroomSecret>("frogObj", frog);
         Frame();
@@ -214,7 +221,7 @@ public class AchievementTests : GameTest
     [Fact]
     public void TheLabSecretNeedsTheChalkboardMovedFarInOneGrab()
     {
-        Achievements();
+        SignedIn();
         GameObject board = new GameObject("Chalkboard");
         Interpolator interp = board.AddComponent<Interpolator>();
         Watcher<AchievementWatcherLabSecret>("chalkboardObj", board, "chalkboardInterp", interp);
