@@ -146,6 +146,7 @@ public class GnogArCameraManager : MonoBehaviour
 	{
 		if( !IosArMeta.Instance || !IosArMeta.Instance.IsArKitRunning ) {
 			Destroy (this);
+			return;
 		}
 		
 		// Attach the native interface - the UnityARSessionNativeInterface (GetARSessionNativeInterface) [the actual AR manager].
