@@ -107,8 +107,9 @@ public class GnogTextLanguage : MonoBehaviour {
 
         if(GnogLanguages.Arabic == gnogLanguage) {	
 			string origString = LanguageManager.Instance.GetTextValue( localisationString );
+			origString = origString.Replace("\\n", "\n");
 			// Arabic needs shaping and reordering before Unity can draw it. The "\\n" replace
-			// further down is not applied on this path.
+			// is applied before shaping on this path.
 			string arabicString = ArabicSupport.ArabicFixer.Fix(origString);
 				
 			// If neither text component exists, the else branch dereferences a null textUi.
