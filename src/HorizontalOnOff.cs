@@ -125,7 +125,7 @@ public class HorizontalOnOff : WidgetControlBase
             if ( cursor.Mode == CursorControls.InputMode.Pointer ) {
 				// Takes the wand's forward direction with its vertical part removed, so only
 				// turning about the up axis counts toward the switch.
-				vrWandPrevVal = vrWandControls.transform.forward - vrWandControls.transform.forward*Vector3.Dot(vrWandControls.transform.forward, Vector3.up);
+				vrWandPrevVal = vrWandControls.transform.forward - Vector3.up*Vector3.Dot(vrWandControls.transform.forward, Vector3.up);
 			} else {
 				vrWandPrevVal = vrWandControls.transform.position;
 			}
@@ -187,7 +187,7 @@ public class HorizontalOnOff : WidgetControlBase
 	}
 
 	void UpdatePointer() {
-		Vector3 curVrWandVal = vrWandControls.transform.forward - vrWandControls.transform.forward*Vector3.Dot(vrWandControls.transform.forward, Vector3.up);
+		Vector3 curVrWandVal = vrWandControls.transform.forward - Vector3.up*Vector3.Dot(vrWandControls.transform.forward, Vector3.up);
 		// An unsigned angle is given a sign by the y of the cross product: positive for one
 		// turning direction about up, negative for the other.
 		float diff = Vector3.Angle(vrWandPrevVal, curVrWandVal) * Mathf.Sign(Vector3.Cross(vrWandPrevVal, curVrWandVal).y);
@@ -205,7 +205,7 @@ public class HorizontalOnOff : WidgetControlBase
 
 	void UpdateTactile() {
 		Vector3 curVrWandVal = vrWandControls.transform.position;
-		float diff = curVrWandVal.x - vrWandPrevVal.x * vrTactileMult;
+		float diff = (curVrWandVal.x - vrWandPrevVal.x) * vrTactileMult;
 		// Assigned rather than added, so each frame is judged on its own.
 		vrWandAccumulated = diff;
 

@@ -124,7 +124,7 @@ public class SimpleLeftRight : WidgetControlBase
 			{
 				// The wand's forward direction with its vertical part removed, so only turning
 				// about the up axis counts.
-				vrWandPrev = vrWandControls.transform.forward - vrWandControls.transform.forward * Vector3.Dot(vrWandControls.transform.forward, Vector3.up);
+				vrWandPrev = vrWandControls.transform.forward - Vector3.up * Vector3.Dot(vrWandControls.transform.forward, Vector3.up);
 			}
 			else
 			{		
@@ -275,7 +275,7 @@ public class SimpleLeftRight : WidgetControlBase
 		//project the in line vector properly
 		Vector3 wandForwardProj = 
 			vrWandControls.transform.forward
-			- vrWandControls.transform.forward * Vector3.Dot(vrWandControls.transform.forward, Vector3.up);
+			- Vector3.up * Vector3.Dot(vrWandControls.transform.forward, Vector3.up);
 
 		//the rotation is between our initial grab value and the current
 		float curAngle = Vector3.Angle(vrWandPrev, wandForwardProj) * Mathf.Sign(Vector3.Cross(vrWandPrev, wandForwardProj).y);
