@@ -86,10 +86,10 @@ public class IntroGarageMaster:MonoBehaviour
             //EDITOR ONLY SCENARIO - ONLY HAPPENS IF GAME "NextLevel" is not assigned in enum GameLevel
             Scene curr = SceneManager.GetActiveScene();
             int nextBuildIndex = curr.buildIndex + 1;
-            Scene next = SceneManager.GetSceneByBuildIndex(nextBuildIndex);
-            if (next.IsValid())
+            string nextPath = SceneUtility.GetScenePathByBuildIndex(nextBuildIndex);
+            if (!string.IsNullOrEmpty(nextPath))
             {
-                nextLevelName = next.name;
+                nextLevelName = System.IO.Path.GetFileNameWithoutExtension(nextPath);
             }
         }
 

@@ -127,6 +127,11 @@ namespace UnityEngine.SceneManagement
             return s_BuildList[buildIndex];
         }
 
+        internal static string PathOf(int buildIndex)
+        {
+            return buildIndex >= 0 && buildIndex < s_BuildList.Length ? s_BuildList[buildIndex] : "";
+        }
+
         internal static int IndexOf(string name)
         {
             return Array.FindIndex(s_BuildList, n => n == name || Path.GetFileNameWithoutExtension(n) == name);
@@ -238,6 +243,12 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneUtility
     {
+        // The build list's entry at that index, or an empty string past its ends.
+        public static string GetScenePathByBuildIndex(int buildIndex)
+        {
+            return SceneManager.PathOf(buildIndex);
+        }
+
         public static int GetBuildIndexByScenePath(string scenePath)
         {
             return SceneManager.IndexOf(Path.GetFileNameWithoutExtension(scenePath));
