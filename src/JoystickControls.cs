@@ -188,7 +188,7 @@ public class JoystickControls : MonoBehaviour
 			{
 				// While at rest the last moving input keeps feeding the cursor and is scaled down
 				// each frame by the decaying interpolator, giving a glide to a stop.
-				input = prevInput * lStickMult;
+				input = prevInput;
 				prevInput = prevInput *  accelInterpolator.Value;
 			}
 		}
