@@ -77,9 +77,8 @@ public class Knob : WidgetControlBase
 					break;
 				}
 			}
-			// Leaves the whole loop, not just this entry, once a matching component already
-			// exists, so later clips are not connected.
-			if ( ownerShouldConnect ) break;
+			// Skips just this entry once a matching component already exists.
+			if ( ownerShouldConnect ) continue;
 	        InterpolatorControlledAnimation connectIca = anim.gameObject.AddComponent<InterpolatorControlledAnimation>();
 	        connectIca.animClip = connectedAnimations[i];
 	        connectIca.interpolator = interpolator;
@@ -172,7 +171,7 @@ public class Knob : WidgetControlBase
 		startAngles = actualRotationAngles = startAngle * v3RotAxis;
 		if ( startAngle < endAngle ) {
 			targetAngle = startAngle * v3RotAxis;
-			xfmRotating.localRotation = Quaternion.Euler(startAngle * startAngles);
+			xfmRotating.localRotation = Quaternion.Euler(startAngles);
 		}
 	}
 	void Update() {
