@@ -77,7 +77,7 @@ public class LevelMaster : MonoBehaviour
 
     /// <summary>
     /// Collects every mixer group except those matched under "SfxRoot". If no group has that name,
-    /// sfxGroup stays null and GroupIsChild reads its name.
+    /// no group is excluded.
     /// </summary>
     private void CheckMixerChannels()
     {
@@ -98,7 +98,7 @@ public class LevelMaster : MonoBehaviour
         }
         foreach (var asg in allGroups)
         {
-            if (GroupIsChild(asg, sfxGroup))
+            if (sfxGroup != null && GroupIsChild(asg, sfxGroup))
                 continue;
             foundParents.Add(asg);
         }

@@ -80,8 +80,10 @@ public class LevelTests : GameTest
         Assert.False(movie.isPlaying || audio.isPlaying);
     }
 
-    [Fact]
-    public void ALevelSilencesThenRestoresItsMixerAndBecomesTheCurrentLevel()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void ALevelSilencesThenRestoresItsMixerAndBecomesTheCurrentLevel(bool sfxRoot)
     {
         GameObject meta = StartMeta(p => p.GetComponent<Meta>().forceBackPanels = true);
         GameSettings settings = meta.GetComponentInChildren<GameSettings>();
@@ -90,7 +92,7 @@ public class LevelTests : GameTest
         Screen.SetResolution(1024, 768, true);
 
         AudioMixer mixer = new AudioMixer();
-        mixer.AddGroup("SfxRoot");
+        if (sfxRoot) mixer.AddGroup("SfxRoot");                         // a mixer may have no such group
         AudioMixerSnapshot silent = mixer.AddSnapshot("Silent"), normal = mixer.AddSnapshot("Normal");
         normal.TransitionTo(0f);
         GameObject root = new GameObject("Level");
