@@ -45,6 +45,7 @@ public class LevelSelectBox : MonoBehaviour
 
 	bool transitionAnimFinished;
 	bool levelWinSpitAnimFinished;
+	bool quitReturnRunning;
 
 	GnogLookTracking lookTrack;
 	
@@ -184,14 +185,15 @@ public class LevelSelectBox : MonoBehaviour
 		if (levelReturnQuitClip)
 		{
 			transitionAnimFinished = false;
+			quitReturnRunning = true;
 			StartCoroutine(DoReturnQuitAnimation());
 		}
     }
 
 	public bool IsTransitionFinished()
 	{
-		// No clip means nothing to wait for, so callers polling this never block.
-		if (null == levelAfterWipeClip)
+		// No clip and no quit return playing means nothing to wait for, so callers polling this never block.
+		if (null == levelAfterWipeClip && !quitReturnRunning)
 		{
 			return true;
 		}
@@ -298,6 +300,7 @@ public class LevelSelectBox : MonoBehaviour
 		
 		// Shares the transition flag, so IsTransitionFinished also covers the quit return.
 		transitionAnimFinished = true;
+		quitReturnRunning = false;
     }
 
 	private void Awake()
