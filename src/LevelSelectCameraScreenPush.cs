@@ -28,11 +28,11 @@ public class LevelSelectCameraScreenPush : MonoBehaviour
     }
 
     /// <summary>
-    /// Resets the scroll target to this object's current position.
+    /// Resets the scroll target so the moved object holds its current position.
     /// </summary>
     public void SetTargetPos()
     {
-        targetPos = transform.position;
+        targetPos = -xfmToMove.position;
     }
 
     void Awake()
