@@ -642,6 +642,8 @@ public class LevelSelectCarousel : MonoBehaviour {
       }
       if( 4 <= go.allButtonFireAnim.allClips.Length ) {
 	go.allButtonFireAnim.allClips[ 3 ].animationComp = animCompGridVr;
+      }
+      if( 5 <= go.allButtonFireAnim.allClips.Length ) {
 	go.allButtonFireAnim.allClips[ 4 ].animationComp = GetComponent<Animation>();
       }
       go.animComp.animations[ 0 ].animComp = GetComponent<Animation>();
@@ -863,15 +865,15 @@ public class LevelSelectCarousel : MonoBehaviour {
 	    break;
 	  }
 	}
-	if( finishedANewLevel &&
-	  9 <= progress.unlockedLevels.Count ) {
-	  GnogAchievements.Instance.AwardAchievement( "ACHIEVEMENT_ID_UNBOXED_EVERYTHING" );
-	}
       } else {
 	// Without staying, the last unlocked box is unhighlighted before turning back to the finished
 	// level.
 	mapLevelToLevelBox[ lastLevelUnlocked ].Unhighlight();
 	yield return new WaitForSeconds( 0.5f );
+      }
+      if( finishedANewLevel &&
+	9 <= progress.unlockedLevels.Count ) {
+	GnogAchievements.Instance.AwardAchievement( "ACHIEVEMENT_ID_UNBOXED_EVERYTHING" );
       }
     }
 
@@ -1250,9 +1252,11 @@ public class LevelSelectCarousel : MonoBehaviour {
     }
 
     if( HasTappedLeft() ) {
+      didTapLeft = didTapRight = false;
       StartCoroutine( DoCarouselRotation( true  ) );
     }
     if( HasTappedRight() ) {
+      didTapLeft = didTapRight = false;
       StartCoroutine( DoCarouselRotation( false ) );
     }
 

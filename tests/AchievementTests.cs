@@ -67,8 +67,10 @@ public class AchievementTests : GameTest
         }
     }
 
-    [Fact]
-    public void TheLevelSelectAwardsQueuedSecretsAndUnboxingEverything()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void TheLevelSelectAwardsQueuedSecretsAndUnboxingEverything(bool stayOnLast)
     {
         LevelTests.StartMeta();
         SaveGameSystem.Instance.SetBool("DATA_PLAYED_LVLSEL_INTRO", true);
@@ -78,7 +80,7 @@ public class AchievementTests : GameTest
         progress.levelSequels.Add(new LevelProgression.LevelSequels { finishedLevel = GameLevel.Synth, subsequentLevels = new[] { GameLevel.Elevator } });
         GnogAchievements.Instance.delayedCheevosToLvlSel.Add("ACHIEVEMENT_ID_ELEVATOR_SECRET");
         EventManager.Push(Events.EvtLevelReachedEndState.ToString(), new object[] { GameLevel.Synth });
-        LevelSelectTests.AddCarousel(null, true);
+        LevelSelectTests.AddCarousel(null, stayOnLast);
         LevelSelectTests.OpenCarousel();
         Run(4f);
         Assert.False(Reported.ContainsKey("ACHIEVEMENT_ID_UNBOXED_EVERYTHING"));

@@ -189,6 +189,19 @@ public class LevelSelectTests : GameTest
     }
 
     [Fact]
+    public void AUiArrowPressedDuringTheIntroTurnsTheCarouselOneBoxAfterIt()
+    {
+        LevelTests.StartMeta();
+        SaveGameSystem.Instance.SetBool("DATA_PLAYED_LVLSEL_INTRO", true);
+        AddCarousel();
+        OpenCarousel();
+        Frame();
+        Object.FindObjectOfType<LevelSelectCarousel>().UiButtonCarouselRotation(false);
+        Run(2f);
+        Assert.Equal(270f, Yaw, 1);
+    }
+
+    [Fact]
     public void OpeningABoxFliesIntoItsLevelAndUnloadsTheLevelSelect()
     {
         ReadyCarousel();
@@ -245,7 +258,7 @@ public class LevelSelectTests : GameTest
     /// <summary>The garage outro prefab the carousel loads from Resources: the animations the outro tiers use,
     /// the credits interpolators and the credit blocks. Its button and credit automation is left switched off:
     /// the test plays the credits through their interpolators.</summary>
-    static void RegisterGarageOutro(List<GameOutroMaster.Anim> endings)
+    static void RegisterGarageOutro(List<GameOutroMaster.Anim> endings, int buttonClips)
     {
         GameObject pfb = EngineLoop.CreatePrefab("GarageOutro");
         GarageOutro go = pfb.AddComponent<GarageOutro>();
@@ -268,7 +281,8 @@ public class LevelSelectTests : GameTest
         AnimationClip nonSony = Clip("creditsNoSony", 1f);
         MetaPrefab.Set(go, "nonSonyClip", nonSony);
         FireAnimationOnInterpolator fire = credits.AddComponent<FireAnimationOnInterpolator>();
-        fire.allClips = new[] { new AnimCompAndClip() };
+        fire.allClips = new AnimCompAndClip[buttonClips];
+        for (int i = 0; i < buttonClips; i++) fire.allClips[i] = new AnimCompAndClip();
         go.buttonFireAnims = new[] { fire };
         go.allButtonFireAnim = fire;
         MetaPrefab.Set(go, "fireAnim", fire);
@@ -282,15 +296,17 @@ public class LevelSelectTests : GameTest
         EngineLoop.RegisterResource("GarageOutro", pfb);
     }
 
-    [Fact]
-    public void FinishingTheLastLevelRunsTheOutroCreditsAndReturnsToTheLogos()
+    [Theory]
+    [InlineData(1)]
+    [InlineData(4)]
+    public void FinishingTheLastLevelRunsTheOutroCreditsAndReturnsToTheLogos(int buttonClips)
     {
         LevelTests.StartMeta();
         LevelProgression progress = Object.FindObjectOfType<LevelProgression>();
         progress.completedLevels.AddRange(new[] { GameLevel.Candy, GameLevel.Elevator, GameLevel.ForestCabin,
             GameLevel.ForestLog, GameLevel.NightBedroom, GameLevel.Science, GameLevel.Shuttle, GameLevel.WaterSub });
         List<GameOutroMaster.Anim> endings = new List<GameOutroMaster.Anim>();
-        RegisterGarageOutro(endings);
+        RegisterGarageOutro(endings, buttonClips);
         AddCarousel(root =>
         {
             GameOutroMaster outro = root.AddComponent<GameOutroMaster>();
