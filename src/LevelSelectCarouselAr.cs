@@ -73,6 +73,7 @@ public class LevelSelectCarouselAr : MonoBehaviour
     private Interpolator wipeAnimInterpolator;
     private Animation animComp;
     public bool animating;
+    private bool paused;
     
     private List<AudioClip> swooshBucket = new List<AudioClip>();
 
@@ -109,16 +110,16 @@ public class LevelSelectCarouselAr : MonoBehaviour
 #region MONOBEHAVIOUR
 
     /// <summary>
-    /// While paused, animating blocks Update from starting a fly-to-level.
+    /// While paused, Update does not start a fly-to-level.
     /// </summary>
     void MsgPause()
     {
-        animating = true;
+        paused = true;
     }
 
     void MsgUnpause()
     {
-        animating = false;
+        paused = false;
     }
 
 #endregion
@@ -326,7 +327,7 @@ public class LevelSelectCarouselAr : MonoBehaviour
                 }
             }
 
-            // we created the gameobject in-code, so destroy it here
+            // the token component was added in-code to the level observer, so destroy it here
             Destroy(leavingToken);
         }
         else
@@ -521,9 +522,6 @@ public class LevelSelectCarouselAr : MonoBehaviour
 
 		// Passing false plays the nth intro clip and skips saving the first-intro flag.
 		StartCoroutine(DoFirstTimeLevelIntro(false));
-
-		EventManager.Push(Events.EvtGnogLevelStarts.ToString(), null);
-		animating = false;
 
 		GameLevelObserver.Instance.CurrentLevel = GameLevel.ArLvlSelCarousel;
 	}
@@ -839,7 +837,7 @@ public class LevelSelectCarouselAr : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (animating)
+        if (animating || paused)
             return;
 
         for (int i = 0, c = levels.Count; i < c; ++i)

@@ -257,12 +257,34 @@ public class ArTests : GameTest
         levelRoot.SetActive(true);
         Run(0.5f);
         EngineLoop.RegisterScene("candy", () => new GameObject("candy root"));
+        int flights = 0;
+        EventManager.Register(Events.EvtControlsDisabled.ToString(), args => flights++);
         carousel.levels[0].boxOpenInterpolator.GoTo(new SmoothingData(1f, 0.3f), Smoothing.LowPass);
-        Run(0.5f);
+        Run(0.2f);
+        EventManager.Push(Events.EvtPause.ToString(), null);            // a pause on the way leaves the one flight
+        EventManager.Push(Events.EvtUnpause.ToString(), null);
+        Run(0.3f);
+        Assert.Equal(1, flights);
         Assert.True(carousel.animating);                               // until the fade's clip ends
         Run(0.5f);
         Assert.Equal("candy", Active);
         Assert.False(SceneManager.GetSceneByName("levelSelect-carousel-ar").isLoaded);
+    }
+
+    [Fact]
+    public void ReturningToTheArLevelSelectFromALevelRemovesOnlyTheToken()
+    {
+        ARKitWorldTrackingSessionConfiguration.SimulateSupported = true;
+        StartMeta();
+        GameLevelObserver observer = Object.FindObjectOfType<GameLevelObserver>();
+        GameLevelLeavingToken token = observer.gameObject.AddComponent<GameLevelLeavingToken>();
+        token.level = GameLevel.Candy;
+        token.reason = GameLevelLeavingToken.LeavingReason.Quit;
+        EngineLoop.RegisterScene("levelSelect-carousel-ar", BuildArLevelSelect);
+        SceneManager.LoadScene("levelSelect-carousel-ar");
+        Run(0.1f);
+        Assert.True(token == null);
+        Assert.True(observer != null);
     }
 
     [Fact]
