@@ -86,7 +86,7 @@ public class LevelSelectComputerUi : MonoBehaviour
 			{
 				StartCoroutine(StartMovement(true));
 			}
-			if (InControl.InputManager.ActiveDevice.DPadRight.WasPressed || Input.GetKeyDown(KeyCode.RightArrow))
+			else if (InControl.InputManager.ActiveDevice.DPadRight.WasPressed || Input.GetKeyDown(KeyCode.RightArrow))
 			{
 				StartCoroutine(StartMovement(false));
 			}

@@ -434,6 +434,13 @@ public class LevelSelectTests : GameTest
         InputManager.ActiveDevice.DPadLeft.SetValue(0f);
         Run(3f);
         Assert.Equal(new[] { -1f, 0f, 1f, -2f }, System.Array.ConvertAll(strip, s => s.transform.position.x));
+        InputManager.ActiveDevice.DPadLeft.SetValue(1f);                // left and right in one frame: one step left
+        EngineInput.SetKey(KeyCode.RightArrow, true);
+        Frame();
+        InputManager.ActiveDevice.DPadLeft.SetValue(0f);
+        EngineInput.SetKey(KeyCode.RightArrow, false);
+        Run(3f);
+        Assert.Equal(new[] { -2f, -1f, 0f, 1f }, System.Array.ConvertAll(strip, s => s.transform.position.x));
 
         CursorControls cursor = new GameObject("Cursor").AddComponent<CursorControls>();
         GameObject world = new GameObject("World");
