@@ -61,7 +61,7 @@ public class LoopingWheelAnimator : WidgetControlBase
         }
         if (totalAngle < minAngle)
         {
-            totalAngle = minAngle - totalAngle ;
+            totalAngle = totalAngle - minAngle;
         }
 
         float t = 0;

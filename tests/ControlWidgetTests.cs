@@ -53,6 +53,26 @@ public class ControlWidgetTests : GameTest
     }
 
     [Fact]
+    public void CirclingTheStickPastALoopingWheelsLowEndWrapsItToJustBelowCentre()
+    {
+        WidgetScene.Cursor();
+        InputDevice pad = WidgetScene.Pad();
+        Widget widget = WidgetScene.Make("Looping");
+        LoopingWheelAnimator looping = widget.gameObject.AddComponent<LoopingWheelAnimator>();
+        looping.interpolator = WidgetScene.Interp(widget.gameObject);
+        MetaPrefab.Set(looping, "animLerp", 1f);
+        widget.gameObject.SetActive(true);
+        WidgetScene.Frames(2);
+        pad.Action1.SetValue(1f);
+        WidgetScene.Frames(1);
+
+        // Anticlockwise 370 degrees passes -360 and wraps to -10: just below the centre 0.5, not above it.
+        float angle = 0f;
+        Circle(pad, ref angle, 10f, 38);
+        Assert.Equal(0.5f - 10f / 720f, looping.interpolator.Value, 3);
+    }
+
+    [Fact]
     public void DraggingSlidersMovesThemWithinTheirEndsAndASwitchFlipsPastItsThreshold()
     {
         WidgetScene.Cursor();
