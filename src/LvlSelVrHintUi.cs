@@ -29,7 +29,7 @@ public class LvlSelVrHintUi : MonoBehaviour
         if (!shownOnce)
         {
 			shownOnce = true;
-			// Invoke isn't cancelled on disable or GoingToLevel, so GotoShow can still fire after
+			// Invoke isn't cancelled on GoingToLevel, so GotoShow can still fire after
 			// the hint has been hidden.
 			Invoke ("GotoShow", initialAppearDelay);
         }
@@ -37,6 +37,11 @@ public class LvlSelVrHintUi : MonoBehaviour
 
 	void MsgControlsDisabled(bool recentre)
 	{
+		if (IsInvoking ("GotoShow"))
+		{
+			CancelInvoke ("GotoShow");
+			shownOnce = false;
+		}
 		GotoNull ();
 	}
 

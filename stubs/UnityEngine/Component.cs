@@ -95,6 +95,8 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, null, null, methodName); }
 
         public void Invoke(string methodName, float time) { Invoker.Add(this, methodName, time); }
+        public bool IsInvoking(string methodName) { return Invoker.Pending(this, methodName); }
+        public void CancelInvoke(string methodName) { Invoker.Cancel(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

@@ -1,4 +1,5 @@
-// Stand-in for the engine's coroutine scheduler and yield instructions, and for MonoBehaviour.Invoke.
+// Stand-in for the engine's coroutine scheduler and yield instructions, and for MonoBehaviour.Invoke,
+// IsInvoking and CancelInvoke.
 // A coroutine runs to its first yield at once, then resumes after Update each frame once its wait is over:
 // null (next frame), WaitForSeconds (scaled time), WaitForEndOfFrame (after LateUpdate), a nested IEnumerator
 // or Coroutine, an AsyncOperation. It stops when its object is deactivated or destroyed.
@@ -160,6 +161,16 @@ namespace UnityEngine
         internal static void Cancel(MonoBehaviour owner)
         {
             s_Calls.RemoveAll(c => ReferenceEquals(c.owner, owner));
+        }
+
+        internal static bool Pending(MonoBehaviour owner, string method)
+        {
+            return s_Calls.Exists(c => ReferenceEquals(c.owner, owner) && c.method == method);
+        }
+
+        internal static void Cancel(MonoBehaviour owner, string method)
+        {
+            s_Calls.RemoveAll(c => ReferenceEquals(c.owner, owner) && c.method == method);
         }
 
         internal static void Run()
