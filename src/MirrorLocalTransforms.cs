@@ -93,7 +93,7 @@ public class MirrorLocalTransforms : MonoBehaviour
 				// we will increment the iterator until we find a second buffer member older than we want
 				// then set state to previous element which will be pretty close to the time we want
 				// it'll be off by one frame or whatever Time.deltaTime reps
-				if( timeForFirst < bufIndex * timeDelay && timeForSecond > bufIndex * timeDelay )
+				while( timeForFirst < bufIndex * timeDelay && timeForSecond > bufIndex * timeDelay )
 				{
 					ApplyTransform( stateFirst, otherObjects[bufIndex-1] );
 

@@ -387,5 +387,12 @@ public class DebugToolsTests : GameTest
         Assert.Equal(new Vector3(3f, 0f, 0f), copy.localPosition);
         Assert.Equal(2f, late1.localPosition.x);
         Assert.Equal(1f, late2.localPosition.x);
+
+        // A frame longer than both delays gives both late ones the newest pose.
+        MetaPrefab.Set(delayed, "timeDelay", 0.1f);
+        source.transform.localPosition = new Vector3(4f, 0f, 0f);
+        EngineLoop.Step(0.3f);
+        Assert.Equal(4f, late1.localPosition.x);
+        Assert.Equal(4f, late2.localPosition.x);
     }
 }
