@@ -306,7 +306,8 @@ public class MobileArLaunchListener : MonoBehaviour {
 	
 	public void RestartArInLvlSel() {
 		arButtonSpriteSwap.FakeClick();
-		StartCoroutine( DoFindArPivot(false) );
+		findArCoroutine = DoFindArPivot(false);
+		StartCoroutine( findArCoroutine );
 	}
 
 
@@ -401,6 +402,7 @@ public class MobileArLaunchListener : MonoBehaviour {
 	/// </summary>
 	IEnumerator DoFindArPivot(bool startingAr) {
 		findingPivot = true;
+		cancelSetAnchor = false;
 		if (startingAr) {
 			LevelMaster lvlMstr = FindObjectOfType<LevelMaster>();
 			string prevLvl = Utility.GameLevelToLevelName(lvlMstr.thisLevel);
@@ -424,6 +426,9 @@ public class MobileArLaunchListener : MonoBehaviour {
 			}
 		}
 		yield return new WaitForSeconds( 1.0f );
+		if (cancelSetAnchor) {
+			yield break;
+		}
 
 
 		Camera mainCam = Camera.main;

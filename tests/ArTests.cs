@@ -305,6 +305,17 @@ public class ArTests : GameTest
     }
 
     [Fact]
+    public void CancellingBeforeTheSearchBeginsLeavesNoArObjects()
+    {
+        StartAr();
+        listener.SignalPressArButton();
+        Run(1.5f);
+        Assert.Equal("levelSelect-carousel", Active);
+        Assert.Null(GameObject.Find("GnogArPlacement(Clone)"));
+        Assert.Null(GameObject.Find("ArSetupAnimation(Clone)"));
+    }
+
+    [Fact]
     public void ARefusedCameraAbortsArAndReturnsToTheStandardLevelSelect()
     {
         StartAr();
