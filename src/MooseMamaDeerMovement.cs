@@ -52,7 +52,7 @@ public class MooseMamaDeerMovement : MonoBehaviour
 		{
 			float weight = acc.targetWeight;
 			if( weight == 0f ) weight = 1f;
-			acc.animationComp.Blend( acc.animationClip.name, acc.targetWeight, acc.fadeLength );
+			acc.animationComp.Blend( acc.animationClip.name, weight, acc.fadeLength );
 		}
 	}
 	private void LeaveRange( int segNum )
@@ -62,7 +62,7 @@ public class MooseMamaDeerMovement : MonoBehaviour
 		{
 			float weight = acc.targetWeight;
 			if( weight == 0f ) weight = 1f;
-			acc.animationComp.Blend( acc.animationClip.name, acc.targetWeight, acc.fadeLength );
+			acc.animationComp.Blend( acc.animationClip.name, weight, acc.fadeLength );
 		}
 	}
 
