@@ -164,7 +164,8 @@ public class OculusWandControls : MonoBehaviour, IVrWandImpl {
             Vector2 primaryStick = OVRInput.Get(OVRInput.Axis2D.PrimaryThumbstick);
             // The stick pushed furthest wins; with both centred the primary stick (zero) is
             // returned.
-            return (secondaryStick.sqrMagnitude > primaryStick.sqrMagnitude) ? secondaryStick : primaryStick;
+            Vector2 stick = (secondaryStick.sqrMagnitude > primaryStick.sqrMagnitude) ? secondaryStick : primaryStick;
+            return new Vector3(stick.x, 0, stick.y);
         }
     }
 
