@@ -15,7 +15,7 @@ public class OffsetUVs : MonoBehaviour
 			Renderer rend = this.gameObject.GetComponent<Renderer>();
 			if (rend)
 			{
-				mat = rend.material;
+				mat = Application.isPlaying ? rend.material : rend.sharedMaterial;
 			}
 		}
 	}
