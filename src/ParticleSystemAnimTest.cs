@@ -28,12 +28,15 @@ public class ParticleSystemAnimTest : MonoBehaviour
 		var velX = vel.x;
 		velX.constantMin = velMinX;
 		velX.constantMax = velMaxX;
+		vel.x = velX;
 		var velY = vel.y;
 		velY.constantMin = velMinY;
 		velY.constantMax = velMaxY;
+		vel.y = velY;
 		var velZ = vel.z;
 		velZ.constantMin = velMinZ;
 		velZ.constantMax = velMaxZ;
+		vel.z = velZ;
 	}
 
 	void DoRotation()
