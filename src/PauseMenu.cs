@@ -481,14 +481,9 @@ public class PauseMenu : AbstractMenuBase
             }
         }
 
-        // The array size is worked out from the flags, while the loop below fills it in the order
-        // of mainPage.items. For the menu to be complete, the number of items placed must equal
-        // this count.
-        numChoices = (enabledLevels.resumeEnabled ? 1 : 0) +
-                     (lvlSelectEnabled ? 1 : 0) +
-                     (enabledLevels.settingsEnabled ? 1 : 0) +
-                     (quitEnabled ? 1 : 0) +
-                     (enabledLevels.demoBitsEnabled ? 2 : 0);
+        // The array starts with room for every entry of mainPage.items, and the loop below fills it
+        // in that order. It is then trimmed to the number of items placed.
+        numChoices = mainPage.items.Count;
         menuItems = new PauseMenuItem[numChoices];
 
         // menuItems keeps the visual order of mainPage.items. Index 0 is the first active item,
@@ -541,6 +536,8 @@ public class PauseMenu : AbstractMenuBase
                 break;
             }
         }
+        numChoices = actualNumChoices;
+        System.Array.Resize(ref menuItems, numChoices);
 
         for (int i = 0; i < menuItems.Length; i++) {
             menuItems[i].GetComponent<Animator>().SetBool("onThisPage", true);
@@ -600,16 +597,12 @@ public class PauseMenu : AbstractMenuBase
                     StartCoroutine(DoQuit());
                 }
                 break;
-            case PauseMenuItem.Type.Reset:
-                if (Gnog.Utility.IsStandalone()) {
-                    settingsPagePc.GetComponent<SettingsMenuPage>().PressMenuItem(currMenuItem);
-                }
-                break;
             case PauseMenuItem.Type.Settings:
                 StartCoroutine(DoSettings());
                 break;
             // These branches need to pass the menu item to the settings menus so that they have access
             // to their i/o setter methods.
+            case PauseMenuItem.Type.Reset:
             case PauseMenuItem.Type.ResolutionApply:
             case PauseMenuItem.Type.ResetSettings:
             case PauseMenuItem.Type.SettingsBack:
@@ -739,6 +732,7 @@ public class PauseMenu : AbstractMenuBase
 
     private IEnumerator DoLevelSelect()
     {
+        animating = true;
         waitingForConfirmation = true;
         pauseSounds.srcAudio.PlayOneShot(pauseSounds.sndSelectMenu);
         // The reason is set both on the component found here and on the cached confirmMenu, and

@@ -14,9 +14,9 @@ public class PauseMenuTests : MenuTest
     static SaveGameSystem Save { get { return SingletonMonoBehaviour<SaveGameSystem>.Instance; } }
 
     /// <summary>Boots, then loads the "candy" level: a LevelMaster with its mixer, and the main camera.</summary>
-    void BootToLevel(bool canPause = true)
+    void BootToLevel(bool canPause = true, bool resetOnMain = false)
     {
-        EngineLoop.RegisterScene("pauseMenu-standard", () => BuildMenu(true));
+        EngineLoop.RegisterScene("pauseMenu-standard", () => BuildMenu(true, resetOnMain));
         EngineLoop.RegisterScene("candy", () =>
         {
             GameObject go = new GameObject("Level");
@@ -59,6 +59,19 @@ public class PauseMenuTests : MenuTest
         Assert.InRange(LevelVolume(), -10.01f, -9f);                   // the level is ducked
         Assert.True(Selected("Resume"));
         Assert.True(MenuItem("Level select").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AResetItemOnTheMainPageIsListedWithTheOthers()
+    {
+        BootToLevel(resetOnMain: true);
+        Press(KeyCode.Escape, 1f);
+        Assert.True(Selected("Resume"));
+        Press(KeyCode.UpArrow);                                         // wraps to the last item
+        Assert.True(Selected("Reset"));
+        Press(KeyCode.DownArrow);
+        Assert.True(Selected("Resume"));
+        Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
     }
 
     [Fact]
@@ -107,6 +120,20 @@ public class PauseMenuTests : MenuTest
     }
 
     [Fact]
+    public void KeysPressedWhileTheLevelSelectConfirmOpensAreIgnored()
+    {
+        BootToLevel();
+        Press(KeyCode.Escape, 1f);
+        Press(KeyCode.DownArrow);
+        EngineInput.SetKey(KeyCode.Return, true);                      // Level select
+        Frame();
+        EngineInput.SetKey(KeyCode.Return, false);
+        Press(KeyCode.DownArrow, 0.5f);                                 // during the page change
+        Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
+        Assert.True(Find<SettingsConfirmMenuPage>().GetComponent<PauseMenuPage>().IsOnThisPage());
+    }
+
+    [Fact]
     public void ResetGameFromTheSettingsWipesProgressAndRestartsFromSceneZero()
     {
         BootToLevel();
@@ -125,6 +152,27 @@ public class PauseMenuTests : MenuTest
         Press(KeyCode.Return, 1f);                                      // Yes
         Assert.Equal(MetaPrefab.BootScene, loaded);
         Assert.False(Save.HasData("DATA_PLAYED_GARAGE_INTRO"));
+    }
+
+    [Fact]
+    public void ClickingResetGameInTheSettingsAsksFirst()
+    {
+        BootToLevel();
+        Save.SetBool("DATA_PLAYED_GARAGE_INTRO", true);
+        Press(KeyCode.Escape, 1f);
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.Return, 0.5f);                                    // Settings
+        Camera cam = Find<PauseMenu>().GetComponentInChildren<Camera>();
+        EngineInput.mousePosition = cam.WorldToScreenPoint(MenuItem("Reset game").transform.position);
+        Run(0.3f);
+        EngineInput.SetMouseButton(0, true);
+        Frame();
+        EngineInput.SetMouseButton(0, false);
+        Run(0.5f);
+        Assert.True(Find<SettingsConfirmMenuPage>().GetComponent<PauseMenuPage>().IsOnThisPage());
+        Assert.Equal(SettingsConfirmMenuPage.ConfirmReason.ResetGame, Find<SettingsConfirmMenuPage>().reason);
+        Assert.True(Save.HasData("DATA_PLAYED_GARAGE_INTRO"));
     }
 
     [Fact]

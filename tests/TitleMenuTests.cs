@@ -175,7 +175,7 @@ public abstract class MenuTest : GameTest
 
     /// <summary>The title scene (inGame false) or the pauseMenu-standard scene (inGame true): the menu with its
     /// animator, camera and mixer, the main page, the confirm page and both settings pages.</summary>
-    protected static void BuildMenu(bool inGame)
+    protected static void BuildMenu(bool inGame, bool resetOnMain = false)
     {
         GameObject root = new GameObject(inGame ? "Pause Menu" : "Title Menu");
         root.SetActive(false);
@@ -202,6 +202,7 @@ public abstract class MenuTest : GameTest
             Item(main, "Level select", PauseMenuItem.Type.LvlSelect);
             Item(main, "Settings", PauseMenuItem.Type.Settings);
             Item(main, "Quit", PauseMenuItem.Type.QuitGame);
+            if (resetOnMain) Item(main, "Reset", PauseMenuItem.Type.Reset);
             menu = pause;
         }
         else
