@@ -81,7 +81,11 @@ public class PauseMenuBase : MonoBehaviour
             if (Gnog.Utility.GetPlatformType() == PlatformType.Mobile)
             {
                 // compress vr menu
-                objMobilePause.GetComponent<PauseMenuMobile>().PressResume();
+                PauseMenuMobile pmm = FindObjectOfType<PauseMenuMobile>();
+                if (pmm)
+                {
+                    pmm.PressResume();
+                }
                 GetComponent<MobilePauseMenuListener>().SignalPauseEnd(true);
             }
             else if(standaloneWithEyeGaze)
@@ -228,7 +232,7 @@ public class PauseMenuBase : MonoBehaviour
     public void StartUnpauseAnim()
     {
         // Fades music back to 0 dB. Unpause does not fade, so this must be called separately.
-        levelVolumeInterpolator.GoTo(new SmoothingData(0, levelVolLerpIn), Smoothing.LowPass);
+        levelVolumeInterpolator.GoTo(new SmoothingData(0, levelVolLerpOut), Smoothing.LowPass);
     }
 
     public void Unpause()
