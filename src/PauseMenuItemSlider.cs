@@ -184,7 +184,7 @@ public class PauseMenuItemSlider : ISettingItem {
             for(int i = 0; i < discreteOptions.numSettings; i++)
             {
                 // find position of this discrete option
-                float item_x = (xfmMinPos.position + i * (xfmMaxPos.position - xfmMinPos.position) / ((float)discreteOptions.numSettings + 1)).x;
+                float item_x = (xfmMinPos.position + i * (xfmMaxPos.position - xfmMinPos.position) / ((float)discreteOptions.numSettings - 1)).x;
 
                 // if relative distance less than current best distance, then update
                 if (Mathf.Abs(clickPos - item_x) < bestDist)
@@ -195,7 +195,7 @@ public class PauseMenuItemSlider : ISettingItem {
             }
 
             // if our picked discrete option is greater than our current value, then increment by a discrete step and vice versa
-            float target_x = bestItem * discreteOffsets;
+            float target_x = minVal + bestItem * discreteOffsets;
 
             if (this.currentValue > target_x)
             {
@@ -284,7 +284,7 @@ public class PauseMenuItemSlider : ISettingItem {
             for (int i = 0; i < discreteOptions.numSettings; i++)
             {
                 // find position of this discrete option
-                float item_x = (xfmMinPos.position + i * (xfmMaxPos.position - xfmMinPos.position) / ((float)discreteOptions.numSettings + 1)).x;
+                float item_x = (xfmMinPos.position + i * (xfmMaxPos.position - xfmMinPos.position) / ((float)discreteOptions.numSettings - 1)).x;
 
                 // if relative distance less than current best distance, then update
                 if (Mathf.Abs(clickPos - item_x) < bestDist)
@@ -295,7 +295,7 @@ public class PauseMenuItemSlider : ISettingItem {
             }
 
             // if our picked discrete option is greater than our current value, then increment by a discrete step and vice versa
-            float target_x = bestItem * discreteOffsets;
+            float target_x = minVal + bestItem * discreteOffsets;
 
             if (this.currentValue > target_x)
             {
@@ -333,9 +333,8 @@ public class PauseMenuItemSlider : ISettingItem {
 
             if (moved)
             {
-                // Re-arming compares squared magnitude with 0.75. Firing compares the x axis with
-                // 0.75, so the thresholds differ.
-                if (low > thumbstick.sqrMagnitude)
+                // Re-arming and firing both compare the x axis with 0.75.
+                if (low > Mathf.Abs(thumbstick.x))
                 {
                     moved = false;
                 }
@@ -383,9 +382,9 @@ public class PauseMenuItemSlider : ISettingItem {
             }
         }
 
-        // The value starts at 0 and ignores minVal. For example, with 0..1 and 5 settings the
+        // The value starts at minVal. For example, with 0..1 and 5 settings the
         // offset is 0.25 and level 2 gives 0.5.
-        currentValue = discreteOffsets * discreteLevel;
+        currentValue = minVal + discreteOffsets * discreteLevel;
 
         // play click sound
         if (menuSounds.srcAudio)
@@ -407,9 +406,9 @@ public class PauseMenuItemSlider : ISettingItem {
             case SliderMode.Continuous:
                 break;
             case SliderMode.Discrete:
-                // Truncates toward zero, so 0.49 with offset 0.25 gives level 1. If Awake returned
+                // Rounds to the nearest level, so 0.49 with offset 0.25 gives level 2. If Awake returned
                 // early, discreteOffsets is 0.
-                discreteLevel = (int)((currentValue - minVal) / discreteOffsets);
+                discreteLevel = Mathf.RoundToInt((currentValue - minVal) / discreteOffsets);
                 break;
         }
     }

@@ -47,6 +47,34 @@ public class SettingsTests : MenuTest, System.IDisposable
     }
 
     [Fact]
+    public void DraggingTheVolumeMarkerStopsAtTheSettingUnderThePointer()
+    {
+        OpenSettings();
+        PauseMenuItemSlider slider = MenuItem("Music").GetComponent<PauseMenuItemSlider>();
+        Transform marker = slider.transform.Find("Marker");
+        marker.gameObject.layer = LayerMask.NameToLayer("GUI");
+        marker.gameObject.tag = "Interactive";
+        marker.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
+        Transform min = slider.transform.Find("Min"), max = slider.transform.Find("Max");
+        min.localPosition = new Vector3(0f, 0f, -1f);                  // the bar in front of the item's collider
+        max.localPosition = new Vector3(2f, 0f, -1f);
+        Press(KeyCode.LeftArrow);
+        Press(KeyCode.LeftArrow, 0.5f);                                 // 0.5, the marker halfway along
+        Camera cam = Find<TitleScreenMenu>().GetComponentInChildren<Camera>();
+        Vector3 point = cam.WorldToScreenPoint(marker.position);
+        EngineInput.mousePosition = new Vector3(point.x, point.y, 0f);
+        Frame();
+        EngineInput.SetMouseButton(0, true);
+        Frame();
+        point = cam.WorldToScreenPoint(Vector3.Lerp(min.position, max.position, 0.75f));
+        EngineInput.mousePosition = new Vector3(point.x, point.y, 0f);   // three quarters along
+        Run(0.5f);
+        EngineInput.SetMouseButton(0, false);
+        Frame();
+        Assert.Equal(0.75f, slider.currentValue);
+    }
+
+    [Fact]
     public void LanguageCyclesAppliesAtOnceAndIsSavedOnLeaving()
     {
         OpenSettings();
