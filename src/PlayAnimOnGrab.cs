@@ -13,11 +13,10 @@ public class PlayAnimOnGrab : WidgetControlBase
 
 	void MsgGrabbedWidget(GameObject obj)
 	{
-		// Set before the collider check, so a grab of any widget arms the stop on the next
-		// release.
-		grabbed = true;
+		// Set only when this widget is grabbed, so only its own release stops the clip.
 		if(obj == widget.colliderObject)
 		{
+			grabbed = true;
 			Grab();
 		}
 	}
@@ -25,6 +24,7 @@ public class PlayAnimOnGrab : WidgetControlBase
 	{
 		if(grabbed)
 		{
+			grabbed = false;
 			Release();
 		}
 	}
