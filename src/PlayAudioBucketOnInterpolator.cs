@@ -47,8 +47,8 @@ public class PlayAudioBucketOnInterpolator : LogicResponse {
 		}
 
 		int nCodes = normalizedTimeCodes.Count;
-		// Throws if normalizedTimeCodes is empty.
-		float codeAt = normalizedTimeCodes[0];
+		// Each time code is read inside the loop, so an empty list is skipped.
+		float codeAt;
 		for( int i = 0; i < nCodes; i++ ) {
 			codeAt = normalizedTimeCodes[i];
 			switch( mode ) {

@@ -130,4 +130,13 @@ public class InterpolatorResponseTests : GameTest
         Assert.Contains(painting.material.mainTexture, wrong);
         Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
     }
+
+    [Fact]
+    public void ASoundBucketWithoutTimeCodesRunsQuietly()
+    {
+        Make<PlayAudioBucketOnInterpolator>("interpolator", Interp(), "srcAudio", new GameObject("Audio").AddComponent<AudioSource>(),
+            "sfxBucket", new[] { new SoundEffectBasic { snd = AudioClip.Create("clack", 4410, 1, 44100, false) } });
+        Run(0.1f);
+        Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
+    }
 }
