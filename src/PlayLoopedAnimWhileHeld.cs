@@ -82,8 +82,8 @@ public class PlayLoopedAnimWhileHeld : WidgetControlBase
 	}
     void Update()
     {
-        // Speed is the interpolator value scaled by animTopSpeed.
-        animState.speed = interpolator.Value * animTopSpeed;
+        // Speed is the interpolator value, which already eases toward animTopSpeed.
+        animState.speed = interpolator.Value;
     }
     /// <summary>
     /// Disabling while held stops the animation at once and targets zero, since no release message
