@@ -173,8 +173,8 @@ public class SettingsLanguageResponse : ISettingItem {
 
             if (dirPressed) {
                 // Released only once the stick is mostly back to centre, e.g. squared magnitude
-                // below 0.75, about 0.87 in length.
-                if (axis.sqrMagnitude < 0.75f) {
+                // below 0.5625, 0.75 in length.
+                if (axis.sqrMagnitude < 0.5625f) {
                     dirPressed = false;
                 }
             } else if (axis.x < -0.75f) {
@@ -187,7 +187,7 @@ public class SettingsLanguageResponse : ISettingItem {
         }
 
         // A trigger press while the wand points at an arrow also steps, in addition to the stick.
-        if (vrWand.ActionButtonPressed()) {
+        if (null != vrWand && vrWand.ActionButtonPressed()) {
             Ray rayLook = new Ray(vrWand.transform.position, vrWand.transform.forward);
             RaycastHit rayHit;
             // Steps left first if the ray hits both arrows; the range is 100 units.
