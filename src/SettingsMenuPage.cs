@@ -332,8 +332,8 @@ public class SettingsMenuPage : MonoBehaviour
 		}
 
 		prevFullscreen = true;
-		// This assigns the found component's existence, not its fullscreen setting.
-		initFullscreen = fullResp;
+		// The actual fullscreen state becomes the baseline.
+		initFullscreen = Screen.fullScreen;
 
 		initResolution.width = Screen.width;
 		initResolution.height = Screen.height;
@@ -593,11 +593,11 @@ public class SettingsMenuPage : MonoBehaviour
 		}
 		confirmPage.IntroFinished(true);
 
-		float startTime = Time.time;
+		float startTime = Time.unscaledTime;
 		bool quickOut = false;
 		bool resetResolution = false;
-		// Time.time is scaled, so this timeout runs only while time is not frozen.
-		while(15f > (Time.time - startTime))
+		// Unscaled time is used, so this timeout also runs while time is frozen.
+		while(15f > (Time.unscaledTime - startTime))
 		{
 			yield return null;
 

@@ -8,6 +8,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
         public static int frameCount { get; private set; }
 
         public static float timeScale
@@ -18,7 +19,7 @@ namespace UnityEngine
 
         internal static void ResetTime()
         {
-            time = deltaTime = unscaledDeltaTime = 0f;
+            time = deltaTime = unscaledDeltaTime = unscaledTime = 0f;
             frameCount = 0;
             s_TimeScale = 1f;
         }
@@ -27,6 +28,7 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = dt;
+            unscaledTime += dt;
             deltaTime = dt * s_TimeScale;
             time += deltaTime;
         }
