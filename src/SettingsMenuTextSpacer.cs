@@ -47,7 +47,7 @@ public class SettingsMenuTextSpacer : MonoBehaviour
 			if(rend)
 			{
 				// Arrow layout width: middle text plus both side pieces and two offsets.
-				thisRight = rArRend.bounds.size.x + 2f*(weeArrowOffset + rend.bounds.size.x);
+				thisLeft = rArRend.bounds.size.x + 2f*(weeArrowOffset + rend.bounds.size.x);
 			}
 			else
 			{
