@@ -90,7 +90,10 @@ public class SimpleButton : WidgetControlBase
 				hover.enabled = false;
 			}
 		}
-		gameObject.SendMessage("MsgPlayOneSound", onAudioTag, SendMessageOptions.DontRequireReceiver);
+		if(playSound)
+		{
+			gameObject.SendMessage("MsgPlayOneSound", onAudioTag, SendMessageOptions.DontRequireReceiver);
+		}
 		
 	}
 	void TurnOff()
