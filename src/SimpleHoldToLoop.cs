@@ -120,6 +120,7 @@ public class SimpleHoldToLoop : WidgetControlBase
 	void OnDestroy()
 	{
 		Destroy(interpolator);
-		widget.animationCmp.Stop(animClip.name);
+		if(null != animClip)
+		{ widget.animationCmp.Stop(animClip.name); }
 	}
 }
