@@ -122,6 +122,7 @@ public class HorizontalOnOff : WidgetControlBase
 				}
 			}
 
+			if ( !vrWandControls ) return;
             if ( cursor.Mode == CursorControls.InputMode.Pointer ) {
 				// Takes the wand's forward direction with its vertical part removed, so only
 				// turning about the up axis counts toward the switch.
@@ -187,6 +188,7 @@ public class HorizontalOnOff : WidgetControlBase
 	}
 
 	void UpdatePointer() {
+		if ( !vrWandControls ) return;
 		Vector3 curVrWandVal = vrWandControls.transform.forward - Vector3.up*Vector3.Dot(vrWandControls.transform.forward, Vector3.up);
 		// An unsigned angle is given a sign by the y of the cross product: positive for one
 		// turning direction about up, negative for the other.
@@ -204,6 +206,7 @@ public class HorizontalOnOff : WidgetControlBase
 	}
 
 	void UpdateTactile() {
+		if ( !vrWandControls ) return;
 		Vector3 curVrWandVal = vrWandControls.transform.position;
 		float diff = (curVrWandVal.x - vrWandPrevVal.x) * vrTactileMult;
 		// Assigned rather than added, so each frame is judged on its own.

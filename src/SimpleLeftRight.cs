@@ -120,7 +120,11 @@ public class SimpleLeftRight : WidgetControlBase
 
 
 
-			if(cursor.Mode == CursorControls.InputMode.Pointer)
+			if(!vrWandControls)
+			{
+				// No wand holds this widget, so there is no wand position to start from.
+			}
+			else if(cursor.Mode == CursorControls.InputMode.Pointer)
 			{
 				// The wand's forward direction with its vertical part removed, so only turning
 				// about the up axis counts.
@@ -220,7 +224,7 @@ public class SimpleLeftRight : WidgetControlBase
 		}
 		else if(mouseUseScreenSize)
 		{
-			maxMouseMove = maxMouseMove * internalGrabVal; 
+			moveVal = moveVal * internalGrabVal; 
 		}
 
 		if(flipDirectionOnInside && watchedHead && watchedHead.FacingBackground)
@@ -237,6 +241,10 @@ public class SimpleLeftRight : WidgetControlBase
 	}	
 	void UpdateTactile()
 	{
+		if(!vrWandControls)
+		{
+			return;
+		}
 		Vector3 tactileVector = vrWandControls.transform.position;
 
 
@@ -270,6 +278,10 @@ public class SimpleLeftRight : WidgetControlBase
 	}
 	void UpdatePointer()
 	{
+		if(!vrWandControls)
+		{
+			return;
+		}
 		//get the difference between the position of the wand and the initial grab position
 
 		//project the in line vector properly

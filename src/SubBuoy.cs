@@ -145,7 +145,11 @@ public class SubBuoy : MonoBehaviour
 
             // Seeds lastVrDir in the form UpdateGrabbed reads for this mode, so the first grabbed
             // frame sees no jump.
-            if (cursor.Mode == CursorControls.InputMode.Pointer)
+            if (null == vrWandControls)
+            {
+                // No wand holds this buoy, so there is no wand direction to start from.
+            }
+            else if (cursor.Mode == CursorControls.InputMode.Pointer)
             {
                 lastVrDir = vrWandControls.transform.forward;
                 
@@ -240,6 +244,7 @@ public class SubBuoy : MonoBehaviour
             case CursorControls.InputMode.Pointer:
 
                         // Get the change in rotation since the last frame and factor
+                        if (null == vrWandControls) break;
                         Vector3 vrDir = vrWandControls.transform.forward;
                         // The sign flip makes raising the wand's aim raise the buoy; only the
                         // vertical part of the direction change counts.
@@ -254,6 +259,7 @@ public class SubBuoy : MonoBehaviour
                     
 
             case CursorControls.InputMode.Tactile:
+             if (null == vrWandControls) break;
              Vector3 vrPos = vrWandControls.transform.position;
                         // For the tactile wand, vertical hand movement in world units moves the
                         // buoy directly.
