@@ -54,7 +54,7 @@ public class SimpleMouth : WidgetControlBase
 
 	private void MsgGrabbedWidget(GameObject obj)
 	{
-		if(obj == widget.colliderObject)
+		if(obj == widget.colliderObject && false == Opened)
 		{
 			if(null == joyControls)
 			{

@@ -209,6 +209,10 @@ public class ControlWidgetTests : GameTest
         Assert.True(mouth.Opened);
         WidgetScene.Release();
         Assert.True(0.9f < mouth.interpolator.Value);
+        // Grabbing the opened mouth again leaves it open.
+        WidgetScene.Press();
+        WidgetScene.Frames(1);
+        Assert.True(0.9f < mouth.interpolator.Value);
     }
 
     /// <summary>Holds or lets go of the right wand's trigger for two frames.</summary>
