@@ -22,6 +22,8 @@ public class SimpleTapOnOffSequence : MonoBehaviour {
 			}
 		}
 
+		previousTapped = newTapped;
+
 		if( -1 != tappedIndex ) {
 			if( tapSequence[tappedIndex].Tapped ) {
 				// A sequence can only begin with the first element.
@@ -42,6 +44,7 @@ public class SimpleTapOnOffSequence : MonoBehaviour {
 			} else {
 				// Un-tapping the latest step steps back by one; un-tapping any other step fails.
 				if( lastTapped == tappedIndex ) {
+					resultInterpolators[tappedIndex].GoTo( new SmoothingData( 0, 1, 0 ), Smoothing.LowPass );
 					if( 0 == lastTapped ) {
 						lastTapped = -1;
 					} else {
@@ -53,7 +56,6 @@ public class SimpleTapOnOffSequence : MonoBehaviour {
 			}
 		}
 
-		previousTapped = newTapped;
 	}
 
 	void Fail() {
@@ -82,6 +84,7 @@ public class SimpleTapOnOffSequence : MonoBehaviour {
 	void Start () {
 		if( tapSequence.Length != resultInterpolators.Length ) {
 			Debug.LogError( "Tap sequence and result interpolators must be of the same length!" );
+			enabled = false;
 			Destroy( this );
 			return;
 		}

@@ -143,6 +143,14 @@ public class TapWidgetTests : GameTest
         Assert.All(sequence.tapSequence, t => Assert.False(t.Tapped));
         Assert.All(sequence.resultInterpolators, r => Assert.Equal(0f, r.Value));
 
+        // Un-tapping the latest step steps back and darkens its result only.
+        Click(sequence.tapSequence[0]);
+        Click(sequence.tapSequence[1]);
+        Click(sequence.tapSequence[1]);
+        Assert.Equal(1f, sequence.resultInterpolators[0].Value);
+        Assert.Equal(0f, sequence.resultInterpolators[1].Value);
+        Click(sequence.tapSequence[0]);
+
         // In order: each result lights and the finished sequence removes itself.
         foreach (SimpleTapOnOff step in sequence.tapSequence)
         {
