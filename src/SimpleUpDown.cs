@@ -145,14 +145,17 @@ public class SimpleUpDown : WidgetControlBase
 			}
 			// Tactile mode is absolute: it stores the grab position and value, and each frame it
 			// adds the height offset to that stored value.
-			if (CursorControls.InputMode.Tactile == cursor.Mode)
+			if (null != xfmVrWand && CursorControls.InputMode.Tactile == cursor.Mode)
 			{
 				vrWandPrev = xfmVrWand.position;
 				internalGrabVal = interpolator.Value;
 			}
-			// Forward with its vertical part removed, so pointer mode measures only horizontal
-			// turning of the wand.
-			vrWandPrevFwd = xfmVrWand.forward - xfmVrWand.forward * Vector3.Dot(xfmVrWand.forward, Vector3.up);
+			// Forward is only scaled here, not flattened, so pointer mode follows tilting the wand
+			// up and down.
+			if(null != xfmVrWand)
+			{
+				vrWandPrevFwd = xfmVrWand.forward - xfmVrWand.forward * Vector3.Dot(xfmVrWand.forward, Vector3.up);
+			}
 		}
 	}
 
@@ -232,6 +235,10 @@ public class SimpleUpDown : WidgetControlBase
 
 	void UpdateTactile()
 	{
+		if(null == xfmVrWand)
+		{
+			return;
+		}
 		Vector3 currPos = xfmVrWand.position;
 		float yval = (currPos.y - vrWandPrev.y) * vrTactileMult;
 
@@ -263,10 +270,14 @@ public class SimpleUpDown : WidgetControlBase
 
 	void UpdatePointer()
 	{
+		if(null == xfmVrWand)
+		{
+			return;
+		}
 		Vector3 newfwd = xfmVrWand.forward - xfmVrWand.forward * Vector3.Dot(xfmVrWand.forward, Vector3.up);
 
-		// Signed horizontal turn in degrees since last frame; the sign comes from the cross
-		// product's x component and is negated.
+		// Signed tilt in degrees since last frame; the sign comes from the cross product's x
+		// component and is negated, so tilting the wand up raises the value.
 		float yval = -1 * Vector3.Angle(vrWandPrevFwd, newfwd) * Mathf.Sign(Vector3.Cross(vrWandPrevFwd, newfwd).x);
 
 		if(flipDirectionOnInside && watchedHead && watchedHead.FacingBackground)

@@ -122,6 +122,43 @@ public class ControlWidgetTests : GameTest
     }
 
     [Fact]
+    public void WithVrOnAndNoWandSlidersAndASwitchGrabWithoutAnErrorAndFollowTheMouse()
+    {
+        XRDevice.isPresent = true;
+        XRSettings.supportedDevices = new[] { "OpenVR" };
+        XRSettings.LoadDeviceByName("OpenVR");
+        XRSettings.enabled = true;
+        WidgetScene.Cursor();
+        Widget leftRight = WidgetScene.Make("LeftRight", -2f);
+        SimpleLeftRight slider = leftRight.gameObject.AddComponent<SimpleLeftRight>();
+        MetaPrefab.Set(slider, "animLerp", 1f);
+        leftRight.gameObject.SetActive(true);
+        Widget upDown = WidgetScene.Make("UpDown", 0f);
+        SimpleUpDown knob = upDown.gameObject.AddComponent<SimpleUpDown>();
+        MetaPrefab.Set(knob, "animLerp", 1f);
+        upDown.gameObject.SetActive(true);
+        Widget horizontal = WidgetScene.Make("Switch", 2f);
+        HorizontalOnOff onOff = horizontal.gameObject.AddComponent<HorizontalOnOff>();
+        onOff.interpolator = WidgetScene.Interp(horizontal.gameObject);
+        horizontal.gameObject.SetActive(true);
+
+        WidgetScene.Point(leftRight);
+        WidgetScene.Press();
+        WidgetScene.Drag(10f, 0f, 3);
+        WidgetScene.Release();
+        Assert.Equal(0.6f, slider.interpolator.Value, 3);
+        WidgetScene.Point(upDown);
+        WidgetScene.Press();
+        WidgetScene.Drag(0f, 10f, 3);
+        WidgetScene.Release();
+        Assert.Equal(0.3f, knob.interpolator.Value, 3);
+        WidgetScene.Point(horizontal);
+        WidgetScene.Press();
+        WidgetScene.Release();
+        Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void PumpStrokesPushEvtPump1PastTheTopAndReArmOnlyBelowTheBottom()
     {
         WidgetScene.Cursor();
