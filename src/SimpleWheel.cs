@@ -143,7 +143,7 @@ public class SimpleWheel : WidgetControlBase
 					}
 				}
 			}
-			if (CursorControls.InputMode.Tactile == cursor.Mode)
+			if (CursorControls.InputMode.Tactile == cursor.Mode && null != vrWandControls)
 			{
 				// Tactile grabs start from the wand's world position instead of the screen point.
 				grabbedStartPoint = prevMousePoint = vrWandControls.transform.position;
@@ -271,6 +271,10 @@ public class SimpleWheel : WidgetControlBase
 
 	void UpdateGrabbedPointer()
 	{
+		if (null == vrWandControls)
+		{
+			return;
+		}
 		// The wand direction is projected onto the XY plane by removing its world-forward part,
 		// then treated like a stick vector.
 		Vector3 newStickVector = vrWandControls.transform.forward - vrWandControls.transform.forward * Vector3.Dot(vrWandControls.transform.forward, Vector3.forward);
@@ -362,9 +366,9 @@ public class SimpleWheel : WidgetControlBase
 			bool outside = (prospectiveVal < minResultVal) || (prospectiveVal > maxResultVal);
 			prospectiveVal = Mathf.Clamp(prospectiveVal, minResultVal, maxResultVal);
 
-			// Vibrates once on hitting a limit; doneSlamVibration blocks repeats until the value
-			// is back strictly inside the range.
-			if(!doneSlamVibration && outside && !wasClamped)
+			// With slamWheel set, vibrates once on hitting a limit; doneSlamVibration blocks repeats
+			// until the value is back strictly inside the range.
+			if(slamWheel && !doneSlamVibration && outside && !wasClamped)
 			{
 				StartCoroutine(SlamWheel());
 			}
@@ -466,6 +470,7 @@ public class SimpleWheel : WidgetControlBase
 		case CursorControls.InputMode.Continuous:
 		case CursorControls.InputMode.Pointer:
 		case CursorControls.InputMode.Touch:
+		case CursorControls.InputMode.Tactile:
 			UpdateInterpolator();
 			break;
 		}
@@ -475,7 +480,7 @@ public class SimpleWheel : WidgetControlBase
 	{
 		if(recheckGrabWhenEnabled)
 		{
-			CursorControls cursor = FindObjectOfType<CursorControls>();
+			cursor = FindObjectOfType<CursorControls>();
 			if(cursor && cursor.GetActiveObject() == widget.colliderObject)
 			{
 				Grab();

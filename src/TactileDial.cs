@@ -177,9 +177,9 @@ public class TactileDial : WidgetControlBase {
 
 			currValue = Mathf.Clamp(currValue, minResultVal, maxResultVal);
 
-			// The vibration plays once per contact; doneSlamVibration is reset only when slamWheel
-			// is set and the value is strictly back inside the range.
-			if(!doneSlamVibration && didClaimp && !wasClamped) {
+			// With slamWheel set, the vibration plays once per contact; doneSlamVibration is reset
+			// when the value is strictly back inside the range.
+			if(slamWheel && !doneSlamVibration && didClaimp && !wasClamped) {
 				StartCoroutine(SlamWheel());
 			}
 		}

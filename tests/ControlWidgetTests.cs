@@ -32,6 +32,7 @@ public class ControlWidgetTests : GameTest
         MetaPrefab.Set(wheel, "minResultVal", 0f);
         MetaPrefab.Set(wheel, "maxResultVal", 1f);
         MetaPrefab.Set(wheel, "wheelTopSpeed", 0.02f);
+        MetaPrefab.Set(wheel, "slamWheel", true);
         MetaPrefab.Set(wheel, "slamVibrationType", VibrationType.LINEAR_DOWN_1SEC);
         widget.gameObject.SetActive(true);
         WidgetScene.Frames(2);
@@ -257,6 +258,35 @@ public class ControlWidgetTests : GameTest
     {
         EngineInput.SetAxis("GnogVrTriggerR", value);
         WidgetScene.Frames(2);
+    }
+
+    [Fact]
+    public void ATactileWandCirclingItsAimTurnsAGrabbedWheel()
+    {
+        string[] commandLine = System.Environment.GetCommandLineArgs();
+        try
+        {
+            Object.DontDestroyOnLoad(new GameObject("SteamVR").AddComponent<SteamVR_Render>().gameObject);
+            VrTests.LaunchVr("Vive MV", "OpenVR");
+            SimpleWheel wheel = VrTests.MakeLevel(Vector3.zero).AddComponent<SimpleWheel>();
+            WidgetScene.Frames(1);
+            EngineInput.SetJoystickNames("OpenVR Controller - Right");
+            Run(1.5f);
+
+            // The wand aims a little up and sweeps its aim round a circle about the view axis.
+            Trigger(1f);
+            for (int a = 10; a <= 360; a += 10)
+            {
+                InputTracking.SetLocalPose(XRNode.RightHand, Vector3.zero, Quaternion.Euler(0f, 0f, a) * Quaternion.Euler(-30f, 0f, 0f));
+                WidgetScene.Frames(1);
+            }
+            Assert.True(1f < Mathf.Abs(wheel.interpolator.Value));
+            Trigger(0f);
+        }
+        finally
+        {
+            VrTests.CommandLine(commandLine);
+        }
     }
 
     [Fact]
