@@ -47,7 +47,7 @@ public static class Smoothing
     }
 
     /// <summary>
-    /// Snaps to the target once the gap is smaller than strength; otherwise adds strength, so value
+    /// Snaps to the target once the gap is smaller than strength; otherwise steps strength toward it, so value
     /// 0, target 1, strength 0.3 gives 0.3.
     /// </summary>
     public static float Linear(SmoothingData smoothingData)
@@ -57,7 +57,7 @@ public static class Smoothing
         return smoothingData.target;
         }
         else{
-            return smoothingData.value + smoothingData.strength;
+            return smoothingData.value + Mathf.Sign(smoothingData.target - smoothingData.value) * smoothingData.strength;
         }
     }
 
