@@ -13,6 +13,7 @@ public class StencilMask : MonoBehaviour
 
     //Used to keep track of if changes a being made to this mask at run time.
     private Material storedMaterial;
+    private Material clonedMaterial;
     private Renderer render;
 
 	// Shader properties 
@@ -75,7 +76,8 @@ public class StencilMask : MonoBehaviour
 				// Assigning a copy to render.material leaves sharedMaterial pointing at the copy,
 				// which is what later writes change; storedMaterial keeps the original for
 				// OnDestroy.
-				render.material = new Material(storedMaterial);
+				clonedMaterial = new Material(storedMaterial);
+				render.material = clonedMaterial;
 			}
 		}
 		
@@ -113,6 +115,10 @@ public class StencilMask : MonoBehaviour
 		{
 			// Puts back the original material, dropping the per-instance copy made in Awake.
 			render.sharedMaterial = storedMaterial;
+		}
+		if(clonedMaterial)
+		{
+			if(Application.isPlaying) Destroy(clonedMaterial); else DestroyImmediate(clonedMaterial);
 		}
 		// The search also finds this component, so it destroys itself as well as every mask below
 		// it.

@@ -31,6 +31,7 @@ public class StencilObject : MonoBehaviour
     
      //Used to keep track of if changes are being made to this mask at run time.
     private Material storedMaterial;
+    private Material clonedMaterial;
     private Renderer render;
     
     private int prop_StencilComp;
@@ -93,7 +94,8 @@ public class StencilObject : MonoBehaviour
 			{
 				// Clones the material so stencil writes affect only this renderer and the original
 				// can be restored in OnDestroy.
-				render.material = new Material(storedMaterial);
+				clonedMaterial = new Material(storedMaterial);
+				render.material = clonedMaterial;
 			}
 		}
 		
@@ -125,6 +127,11 @@ public class StencilObject : MonoBehaviour
 		if(render)
 		{
 			render.sharedMaterial = storedMaterial;
+		}
+		// The copy made in Awake is this component's own, so it goes with it.
+		if(clonedMaterial)
+		{
+			if(Application.isPlaying) Destroy(clonedMaterial); else DestroyImmediate(clonedMaterial);
 		}
 		// Includes this component itself, so destroying one object removes stencil handling from
 		// its whole subtree.
