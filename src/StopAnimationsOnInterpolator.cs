@@ -82,6 +82,10 @@ public class StopAnimationsOnInterpolator : LogicResponse {
 					if( cf ) {
 						cf.WakeFast();
 					}
+
+					if( destroyWhenActivated ) {
+						Destroy( this );
+					}
 				}
 			}
 		}
@@ -101,8 +105,8 @@ public class StopAnimationsOnInterpolator : LogicResponse {
 
 		}
 
-		// Destroy runs after this frame, so the cursor steps below still happen.
-		if( destroyWhenActivated ) {
+		// When controls are taken, the destroy waits until they are handed back.
+		if( destroyWhenActivated && !disableCursorWhileAnimating ) {
 			Destroy( this );
 		}
 

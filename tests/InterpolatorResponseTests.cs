@@ -49,6 +49,28 @@ public class InterpolatorResponseTests : GameTest
     }
 
     [Fact]
+    public void FrozenClipsThatTookTheControlsHandThemBackBeforeTheirResponseGoes()
+    {
+        Interpolator i = Interp(0);
+        Animation anim = new GameObject("Anim").AddComponent<Animation>();
+        AnimationClip clip = Clip("idle", 1, anim);
+        int handedBack = 0;
+        EventManager.Register(Events.EvtControlsEnabled.ToString(), args => handedBack++);
+        StopAnimationsOnInterpolator stop = Make<StopAnimationsOnInterpolator>("interpolator", i,
+            "clipsToStop", new[] { new StopAnimationsOnInterpolator.StopAnim { animationComp = anim, animationClip = clip } },
+            "destroyWhenActivated", true, "disableCursorWhileAnimating", true);
+
+        i.Value = 0.95f;
+        Frame();
+        Assert.True(anim.IsPlaying("idle"));
+        anim.Stop("idle");
+        Frame();
+        Frame();
+        Assert.Equal(1, handedBack);
+        Assert.False(stop);
+    }
+
+    [Fact]
     public void ClipEventValuesSwitchObjectsOnWhileAtTheirTarget()
     {
         Animation anim = new GameObject("Anim").AddComponent<Animation>();
