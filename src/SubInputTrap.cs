@@ -19,7 +19,7 @@ public class SubInputTrap : MonoBehaviour
 
     void MsgCloseTrap()
     {
-        interpolator.GoTo(new SmoothingData(0f, 0.1f), Smoothing.LowPass);
+        interpolator.GoTo(new SmoothingData(0f, animLerp), Smoothing.LowPass);
 
     }
 }
