@@ -20,7 +20,7 @@ public class SubJarChestLayerChanger : MonoBehaviour
         {
             if (!child.name.Contains("CursorDist")) 
             {
-                child.gameObject.layer = (int)layerMask;
+                child.gameObject.layer = Mathf.RoundToInt(Mathf.Log(layerMask.value, 2));
             }
             
         }
@@ -34,7 +34,7 @@ public class SubJarChestLayerChanger : MonoBehaviour
         {
             if (!child.name.Contains("CursorDist")) 
             {
-                child.gameObject.layer = (int)layerMask;
+                child.gameObject.layer = Mathf.RoundToInt(Mathf.Log(layerMask.value, 2));
             }
             
         }

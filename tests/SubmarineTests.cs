@@ -627,12 +627,15 @@ public class SubmarineTests : GameTest
         GameObject lid = MetaPrefab.Child(jar, "Lid"), dist = MetaPrefab.Child(jar, "CursorDist");
         SubJarChestLayerChanger layers = new GameObject("Layers").AddComponent<SubJarChestLayerChanger>();
         Set(layers, "jarObj", jar);
-        Set(layers, "chestObj", new GameObject("Chest"));
-        Set(layers, "layerMask", (LayerMask)9);
+        GameObject chest = new GameObject("Chest");
+        Set(layers, "chestObj", chest);
+        Set(layers, "layerMask", (LayerMask)(1 << 9));
         layers.SendMessage("ChangeJarMask");
         Assert.Equal(9, jar.layer);
         Assert.Equal(9, lid.layer);
         Assert.Equal(0, dist.layer);
+        layers.SendMessage("ChangeChestMask");
+        Assert.Equal(9, chest.layer);
 
         Receiver gnah = new GameObject("Gnah").AddComponent<Receiver>();
         GameObject kid = new GameObject("Kid");

@@ -67,6 +67,8 @@ namespace UnityEngine
         // 1 for zero or positive, -1 for negative.
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
+        public static float Log(float f, float p) => (float)Math.Log(f, p);
+
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Ceil(float f) => (float)Math.Ceiling(f);
 
