@@ -17,7 +17,7 @@ public class SubPump : MonoBehaviour
             // normal one.
             if(-0.18f > waterController.lerpAmount)
             {
-                srcAudio.PlayOneShot(sfxEmptyStroke.snd, sfxStroke.vol);
+                srcAudio.PlayOneShot(sfxEmptyStroke.snd, sfxEmptyStroke.vol);
             }
             else
             {
