@@ -56,8 +56,8 @@ public class SwitchWidgetTypeOnInterpolator : ActorBase {
 
 	// Use this for initialization
 	void Start () {
-		// The start state is chosen from onThresh alone, whatever interactiveWhenAbove is set to.
-		if( onThresh > interpolator.Value ) {
+		// The start state is chosen from onThresh and interactiveWhenAbove.
+		if( ( onThresh > interpolator.Value ) == interactiveWhenAbove ) {
 			MakeDecorative();
 		} else {
 			MakeInteractive();
