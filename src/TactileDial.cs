@@ -106,7 +106,7 @@ public class TactileDial : WidgetControlBase {
 				TactileVrControls tactWand = iter.GetComponent<TactileVrControls>();
 				// The wand whose tracked object is this widget's collider is kept; the forward and
 				// up read below need a wand to have been set.
-				if(tactWand.TrackedObject == widget.colliderObject) {
+				if(null != tactWand && tactWand.TrackedObject == widget.colliderObject) {
 					vrWandControls = iter;
 					isTactileVrWand = true;
 					break;
@@ -116,6 +116,9 @@ public class TactileDial : WidgetControlBase {
 
         // Get the angle between he world up of the wand and the planar quality of the local
         // up and hten work out where that angle's gone.
+		if(null == vrWandControls) {
+			return;
+		}
 		fwdRef = vrWandControls.transform.forward;
 		prevUp = vrWandControls.transform.up;
     }
@@ -131,6 +134,9 @@ public class TactileDial : WidgetControlBase {
     }
 
 	void UpdateGrabbed() {
+		if(null == vrWandControls) {
+			return;
+		}
 		
 		Vector3 currUp = vrWandControls.transform.up;
         Vector3 planarUp = Vector3.ProjectOnPlane(currUp, fwdRef);
@@ -140,8 +146,8 @@ public class TactileDial : WidgetControlBase {
         float angle = Vector3.Angle(prevUp, planarUp);
         angle *= vrMult;
 
-        // Vector3.Angle has no sign; the z of the cross product gives the turning direction.
-        if(0.0f < Vector3.Cross(prevUp, planarUp).z) {
+        // Vector3.Angle has no sign; the cross product along the grab forward gives the turning direction.
+        if(0.0f < Vector3.Dot(Vector3.Cross(prevUp, planarUp), fwdRef)) {
             angle *= -1.0f;
         }
 
