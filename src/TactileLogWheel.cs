@@ -28,6 +28,7 @@ public class TactileLogWheel : WidgetControlBase
 	private bool grabbed = false;
 	private bool levelStarted = false;
 	private bool doneSlamVibration = false;
+	private bool firstGrabbedUpdate = false;
 
 	private GenericVrWandControls vrWandControls = null;
 	private bool isTactileVrWand = false;
@@ -76,6 +77,7 @@ public class TactileLogWheel : WidgetControlBase
 	private void Grab()
 	{
 		grabbed = true;
+		firstGrabbedUpdate = true;
 
 		gameObject.SendMessage("MsgPlayOneSound", grabAudioTag, SendMessageOptions.DontRequireReceiver);
 
@@ -97,11 +99,10 @@ public class TactileLogWheel : WidgetControlBase
 						isTactileVrWand = true;
 						break;
 					}
-					else if (ovrRemote && ovrRemote.isActive)
+					else if (null == vrWandControls && ovrRemote && ovrRemote.isActive)
 					{
 						vrWandControls = wand;
 						isTactileVrWand = false;
-						break;
 					}
 				}
 			}
@@ -128,6 +129,10 @@ public class TactileLogWheel : WidgetControlBase
 	{
 		// Needs vrWandControls set by Grab; a grab outside VR or with no matching wand leaves it
 		// null.
+		if (null == vrWandControls)
+		{
+			return;
+		}
 		Vector3 toWand = vrWandControls.transform.position - xfmCentrePoint.position;
 		// Only the angle in the XY plane matters, so depth toward the wand is dropped before
 		// normalizing.
@@ -145,11 +150,12 @@ public class TactileLogWheel : WidgetControlBase
 
 		// This is a form of low-pass filtering. If the change in position is above a certain
 		// threshold it is presumed to be an error and is omitted.
-		if (angleThresh > Mathf.Abs(prevAngle - trigAngle))
+		if (firstGrabbedUpdate || angleThresh > Mathf.Abs(Mathf.DeltaAngle(prevAngle, trigAngle)))
 		{
 			// Maps the angle onto a 0 to 1 turn, e.g. 90 degrees gives 0.25.
 			destVal = trigAngle/360;
 			prevAngle = trigAngle;
+			firstGrabbedUpdate = false;
 		}
 	}
 

@@ -337,6 +337,22 @@ public class ControlWidgetTests : GameTest
             Run(1f);
             Assert.Equal(0.25f, wheel.interpolator.Value, 2);
             Trigger(0f);
+
+            // Taken again below its centre, far from where it was let go, and circled on to the left: three quarters.
+            InputTracking.SetLocalPose(XRNode.RightHand, centre + new Vector3(0f, -2f, 0f), Quaternion.identity);
+            WidgetScene.Frames(2);
+            InputTracking.SetLocalPose(XRNode.RightHand, centre + new Vector3(0f, -0.4f, 0f), Quaternion.identity);
+            WidgetScene.Frames(2);
+            Trigger(1f);
+            for (int a = 190; a <= 270; a += 10)
+            {
+                float rad = a * Mathf.Deg2Rad;
+                InputTracking.SetLocalPose(XRNode.RightHand, centre + 0.4f * new Vector3(System.MathF.Sin(rad), System.MathF.Cos(rad), 0f), Quaternion.identity);
+                WidgetScene.Frames(1);
+            }
+            Run(1f);
+            Assert.Equal(0.75f, wheel.interpolator.Value, 2);
+            Trigger(0f);
         }
         finally
         {

@@ -69,6 +69,15 @@ namespace UnityEngine
 
         public static float Log(float f, float p) => (float)Math.Log(f, p);
 
+        // The shortest turn from current to target, between -180 and 180 degrees.
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = (float)((target - current) % 360.0);
+            if (delta > 180f) delta -= 360f;
+            else if (delta <= -180f) delta += 360f;
+            return delta;
+        }
+
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Ceil(float f) => (float)Math.Ceiling(f);
 
