@@ -25,6 +25,7 @@ public class TactileVrControls : MonoBehaviour, IVrWandImpl {
    CursorControls cursorControls = null;
 
    bool controlsEnabled = true;
+   bool controlsWanted = true;
 
    #region Idle polling
    Vector3 prevTrackedPosition = Vector3.zero;
@@ -153,9 +154,10 @@ public class TactileVrControls : MonoBehaviour, IVrWandImpl {
    }
 
    /// <summary>
-   /// Ignored while idle; GoActive re-enables the controls when the wand wakes.
+   /// Only recorded while idle; GoActive re-enables the controls when the wand wakes.
    /// </summary>
    void MsgControlsEnabled() {
+      controlsWanted = true;
       if (IsIdle) {
          return;
       }
@@ -163,10 +165,11 @@ public class TactileVrControls : MonoBehaviour, IVrWandImpl {
    }
 
    /// <summary>
-   /// Also ignored while idle, where GoIdle has already disabled the controls. recentre is not used
-   /// here.
+   /// Only recorded while idle; GoActive keeps the controls disabled when the wand wakes. recentre is
+   /// not used here.
    /// </summary>
    void MsgControlsDisabled(bool recentre) {
+      controlsWanted = false;
       if (IsIdle) {
          return;
       }
@@ -554,12 +557,11 @@ public class TactileVrControls : MonoBehaviour, IVrWandImpl {
    #endregion
 
    /// <summary>
-   /// Regaining focus forces the wand active and enabled, without waiting for the idle poll.
+   /// Regaining focus forces the wand active, without waiting for the idle poll.
    /// </summary>
    private void OnApplicationFocus(bool hasFocus) {
       if (hasFocus) {
-         IsIdle = false;
-         EnableThisControl();
+         GoActive();
       }
    }
 
@@ -1096,7 +1098,12 @@ public class TactileVrControls : MonoBehaviour, IVrWandImpl {
    /// </summary>
    void GoActive() {
       IsIdle = false;
-      EnableThisControl();
+      if (controlsWanted) {
+         EnableThisControl();
+      }
+      else {
+         DisableThisControl(false);
+      }
       if (null == animComp) {
          animComp = GetComponent<Animator>();
       }

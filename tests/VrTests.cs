@@ -275,6 +275,30 @@ public class VrTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void ControlsTurnedOffWhileTheWandIsIdleStayOffWhenItWakes()
+    {
+        LaunchVr("Oculus Rift CV1");
+        MakeLevel(Vector3.zero);
+        Frame();
+        EngineInput.SetJoystickNames("Oculus Touch - Right");
+        Run(1.5f);
+        TactileVrControls wand = Object.FindObjectOfType<TactileVrControls>();
+        Assert.True(wand.IsIdle);
+        EventManager.Push(Events.EvtControlsDisabled.ToString(), new object[] { true });
+
+        OVRInput.SetTouch(OVRInput.RawTouch.RIndexTrigger, true);           // wakes it
+        Run(0.6f);
+        Assert.False(wand.IsIdle);
+        OVRInput.SetAxis(OVRInput.RawAxis2D.RThumbstick, new Vector2(1f, 0f));
+        Frame();
+        Assert.False(Object.FindObjectOfType<GenericFacingControls>().Flipping);
+
+        EventManager.Push(Events.EvtControlsEnabled.ToString(), null);
+        Frame();
+        Assert.True(Object.FindObjectOfType<GenericFacingControls>().Flipping);
+    }
+
+    [Fact]
     public void PointingWandGrabsWhatItAimsAtFlipsWithItsTriggerAndPauses()
     {
         LaunchVr("Oculus Rift CV1");
