@@ -188,7 +188,7 @@ public class TelescopeTrackball : MonoBehaviour
             {
                 // The wand's rotation since the grab is applied on top of the trackball's rotation
                 // at the moment of grabbing.
-                Quaternion relativeRotation = Quaternion.Inverse(targetRotation) * vrWandControls.transform.rotation;
+                Quaternion relativeRotation = vrWandControls.transform.rotation * Quaternion.Inverse(targetRotation);
                 xfmTrackball.rotation = relativeRotation * startRotation;
             }
             else
