@@ -793,6 +793,8 @@ public class TitleScreenMenu : AbstractMenuBase
         {
             // Yes!
 
+            animating = true;
+
             pauseBase.Unpause();
 
             // Not a mobile specific thing.
