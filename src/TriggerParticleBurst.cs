@@ -38,7 +38,7 @@ public class TriggerParticleBurst : MonoBehaviour
 		
 		void Update()
 		{
-			if (!prev && doBurst)
+			if (!prev && doBurst && null != pSys)
 			{
 				pSys.Emit(numBurstParticles);
 			}
