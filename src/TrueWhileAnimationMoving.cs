@@ -14,9 +14,10 @@ public class TrueWhileAnimationMoving : MonoBehaviour {
 		if( !animComp || !animClip ) {
 			Debug.LogError( "Requires an Animation and AnimationClip!" );
 			Destroy( this );
+			return;
 		}
 
-		// Still runs on the frame Destroy is called, since Destroy does not stop the method.
+		// Only reached when both the Animation and AnimationClip are assigned.
 		animState = animComp[animClip.name];
 	}
 	
