@@ -86,6 +86,10 @@ public class TelescopeTrackball : MonoBehaviour
                     }
                 }
             }
+            if (null == vrWandControls)
+            {
+                return;
+            }
             lastVrDir = vrWandControls.transform.forward;
         }
         else
@@ -160,6 +164,10 @@ public class TelescopeTrackball : MonoBehaviour
 					prevy = nextMy;					
                     break;
                 case CursorControls.InputMode.Pointer:
+                    if (null == vrWandControls)
+                    {
+                        break;
+                    }
                     Vector3 vrDir = vrWandControls.transform.forward;
                     float vrx = (lastVrDir - vrDir).x;
                     float vry = -(lastVrDir - vrDir).y;
@@ -188,8 +196,11 @@ public class TelescopeTrackball : MonoBehaviour
             {
                 // The wand's rotation since the grab is applied on top of the trackball's rotation
                 // at the moment of grabbing.
-                Quaternion relativeRotation = vrWandControls.transform.rotation * Quaternion.Inverse(targetRotation);
-                xfmTrackball.rotation = relativeRotation * startRotation;
+                if (null != vrWandControls)
+                {
+                    Quaternion relativeRotation = vrWandControls.transform.rotation * Quaternion.Inverse(targetRotation);
+                    xfmTrackball.rotation = relativeRotation * startRotation;
+                }
             }
             else
             {

@@ -146,6 +146,7 @@ public class VerticalPumpController : WidgetControlBase
             }
 
             Debug.AssertFormat(null != vrWandControls, this, "Didn't find a wand to grab the vertical pump.");
+            if (null == cursor || null == vrWandControls) return;
             // Pointer mode compares forward directions. Other modes compare positions and are
             // treated like a mouse, so lowering the wand also lowers the value.
             if (cursor.Mode == CursorControls.InputMode.Pointer)
@@ -245,6 +246,7 @@ public class VerticalPumpController : WidgetControlBase
 
                 case CursorControls.InputMode.Pointer:
                     {
+                        if (null == vrWandControls) break;
                         var newVrDir = vrWandControls.transform.forward;
                         // Equals the new forward's y minus the old one's, so tilting the wand
                         // upward yields a positive delta.
@@ -256,6 +258,7 @@ public class VerticalPumpController : WidgetControlBase
 
                 case CursorControls.InputMode.Tactile:
                     {
+                        if (null == vrWandControls) break;
                         var newVrPos = vrWandControls.transform.position;
                         // The wand's height change since the last frame, in world units.
                         float y = (newVrPos - lastVrDir).y;

@@ -256,6 +256,7 @@ public class VerticalSteps : WidgetControlBase
 
     private void UpdateWand()
     {
+        if (null == xfmVrWand) return;
         var currDir = xfmVrWand.forward;
         // Removes the up component from forward, and the angle from the starting forward is then
         // signed by the cross product's x.
@@ -279,6 +280,7 @@ public class VerticalSteps : WidgetControlBase
 
     private void UpdateTactile()
     {
+        if (null == xfmVrWand) return;
         var pos = xfmVrWand.position;
         float delta = pos.y - startVector.y;
 

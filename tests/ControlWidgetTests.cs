@@ -359,4 +359,44 @@ public class ControlWidgetTests : GameTest
             VrTests.CommandLine(commandLine);
         }
     }
+
+    [Fact]
+    public void ATactileWandPumpsByLiftingAndLettingGoLeavesThePumpQuiet()
+    {
+        string[] commandLine = System.Environment.GetCommandLineArgs();
+        try
+        {
+            Object.DontDestroyOnLoad(new GameObject("SteamVR").AddComponent<SteamVR_Render>().gameObject);
+            VrTests.LaunchVr("Vive MV", "OpenVR");
+            GameObject widget = VrTests.MakeLevel(Vector3.zero);
+            widget.SetActive(false);
+            VerticalPumpController pump = widget.AddComponent<VerticalPumpController>();
+            pump.interpolator = WidgetScene.Interp(widget);
+            MetaPrefab.Set(pump, "startValue", 0f);
+            MetaPrefab.Set(pump, "switchLerp", 1f);
+            widget.SetActive(true);
+            int pumps = 0;
+            EventManager.Register(Events.EvtPump1.ToString(), args => pumps++);
+            WidgetScene.Frames(1);
+            EngineInput.SetJoystickNames("OpenVR Controller - Right");
+            Run(1.5f);
+
+            // Lifting the held wand past the top pumps once; after letting go the pump eases down without an error.
+            Trigger(1f);
+            for (int i = 1; i <= 8; i++)
+            {
+                InputTracking.SetLocalPose(XRNode.RightHand, new Vector3(0f, 0.2f * i, 0f), Quaternion.identity);
+                WidgetScene.Frames(1);
+            }
+            Assert.Equal(1, pumps);
+            Trigger(0f);
+            Run(1f);
+            Assert.Equal(0f, pump.interpolator.Value, 2);
+            Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
+        }
+        finally
+        {
+            VrTests.CommandLine(commandLine);
+        }
+    }
 }
