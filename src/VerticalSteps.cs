@@ -28,7 +28,7 @@ public class VerticalSteps : WidgetControlBase
     /// </summary>
     public float mouseThresh = 10;
     /// <summary>
-    /// Compared against touch travel scaled by 1/Screen.width, so this value is in screen widths.
+    /// Compared against touch travel in pixels, summed in one direction.
     /// </summary>
     public float touchThresh = 240;
     [SerializeField]
@@ -118,8 +118,8 @@ public class VerticalSteps : WidgetControlBase
     {
         grabbed = true;
 
-        // Touch travel is measured in screen widths.
-        touchScreenFactor = 1.0f / Screen.width;
+        // Touch travel is measured in pixels.
+        touchScreenFactor = 1.0f;
 
         // play sound
         gameObject.SendMessage("MsgPlayOneSound", "grab", SendMessageOptions.DontRequireReceiver);
@@ -339,7 +339,7 @@ public class VerticalSteps : WidgetControlBase
         // The first frame of a touch is skipped, so only later movement counts.
         if (Input.touches[0].phase == TouchPhase.Began) return;
 
-        // deltaPosition is this frame's finger movement, scaled to screen widths.
+        // deltaPosition is this frame's finger movement, in pixels.
         float delta = Input.touches[0].deltaPosition.y * touchScreenFactor;
         if (previousY < 0 && delta > 0 || previousY > 0 && delta < 0) // change directions, reset the accumulation.
         {

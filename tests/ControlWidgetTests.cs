@@ -225,6 +225,35 @@ public class ControlWidgetTests : GameTest
     }
 
     [Fact]
+    public void AFingerDraggingTheStepsUpMovesThemOneIndexPastTheTouchThreshold()
+    {
+        GameObject cam = new GameObject("Main Camera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        new GameObject("Cursor").AddComponent<CursorControls>();
+        new GameObject("AR").AddComponent<IosArMeta>();
+        new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+        new GameObject("Touch").AddComponent<TouchControls>();
+        Widget widget = WidgetScene.Make("Steps");
+        VerticalSteps steps = widget.gameObject.AddComponent<VerticalSteps>();
+        steps.steps = new[] { 0f, 0.5f, 1f };
+        steps.animLerp = 1f;
+        widget.gameObject.SetActive(true);
+        WidgetScene.Frames(1);
+
+        // 3 frames of 100 pixels up pass the 240 pixel threshold once.
+        Vector2 at = Camera.main.WorldToScreenPoint(widget.transform.position);
+        EngineInput.SetTouches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Began });
+        WidgetScene.Frames(1);
+        for (int i = 1; i <= 3; i++)
+        {
+            EngineInput.SetTouches(new Touch { fingerId = 0, position = at + new Vector2(0f, 100f * i), deltaPosition = new Vector2(0f, 100f), phase = TouchPhase.Moved });
+            WidgetScene.Frames(1);
+        }
+        Assert.Equal(0.5f, steps.interpolator.Value);
+    }
+
+    [Fact]
     public void HoveringTheMouthLiftsItAndDraggingUpOpensIt()
     {
         WidgetScene.Cursor();
