@@ -60,9 +60,11 @@ public class Vibration : SingletonMonoBehaviour<Vibration>
         
         switch (type)
         {
-            // Heavy hover falls through to the small hover intensity and duration; the heavy
-            // fields are not used.
+            // Heavy hover uses the heavy hover intensity and duration.
             case VibrationType.HEAVY_QUICK_HOVER:
+                PlaySmallVibration(heavyQuickHoverIntensity, heavyQuickHoverDuration);
+                break;
+
             case VibrationType.SMALL_QUICK_HOVER:
                 PlaySmallVibration(smallQuickHoverIntensity, smallQuickHoverDuration);
                 break;
@@ -99,9 +101,9 @@ public class Vibration : SingletonMonoBehaviour<Vibration>
 				PlayVibrationOnCurve(swoopRumble5SecIntensity, 5.00f, AnimationCurves.NormalCurve);
 				break;
 
-			// Plays for 5 seconds, the same length as the 5 second swoop.
+			// Plays for 7 seconds.
 			case VibrationType.SWOOP_RUMBLE_7SEC:
-				PlayVibrationOnCurve(swoopRumble7SecIntensity, 5.00f, AnimationCurves.NormalCurve);
+				PlayVibrationOnCurve(swoopRumble7SecIntensity, 7.00f, AnimationCurves.NormalCurve);
 				break;
 
         }
