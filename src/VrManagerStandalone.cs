@@ -77,6 +77,10 @@ public class VrManagerStandalone : MonoBehaviour
     private void MsgCursorSpawned()
     {
         this.cursorSpawned = true;
+        if (null != this.controllerPoller)
+        {
+            this.StopCoroutine(this.controllerPoller);
+        }
         this.controllerPoller = StartCoroutine(this.DoPollControllers());
     }
 
@@ -447,12 +451,12 @@ public class VrManagerStandalone : MonoBehaviour
         }
 
         string strSupportedDevices = "[GNOG] Supported standalone VR devices: ";
-        // This indexes supported[0] even when the list is empty.
+        // This indexes supported[0] only when the list is not empty.
         if (supported.Length == 1)
         {
             strSupportedDevices += supported[0];
         }
-        else
+        else if (supported.Length > 1)
         {
             strSupportedDevices += supported[0];
             for (int it = 1; it < supported.Length; it++)

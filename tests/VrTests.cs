@@ -58,6 +58,17 @@ public class VrTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void WithNoVrSdkInThePlayerSettingsTheStartGoesOnWithoutVr()
+    {
+        MetaPrefab.Boot();
+        XRSettings.supportedDevices = new string[0];
+        Run(0.5f);
+        Assert.Contains("[GNOG] Supported standalone VR devices: ", logs);
+        Assert.Contains("[GNOG] No VR required, proceeding to standard mode.", logs);
+        Assert.Null(Object.FindObjectOfType<VrManagerStandalone>());
+    }
+
+    [Fact]
     public void LaunchVrWithARiftTurnsVrOnAndSpawnsAWandPerController()
     {
         LaunchVr("Oculus Rift CV1");
