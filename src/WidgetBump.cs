@@ -28,6 +28,7 @@ public class WidgetBump : MonoBehaviour
         {
             if (obj == this.widget.colliderObject)
             {
+                this.StopAllCoroutines();
                 this.grabbed = true;
                 this.bumpInterpolator.GoTo(new SmoothingData(1f, this.bumpLerp, 0f), Smoothing.LowPass);
                 this.gameObject.SendMessage("MsgPlayOneSound", this.onAudioTag, SendMessageOptions.DontRequireReceiver);

@@ -93,6 +93,7 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine, null, null); }
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, null, routine, null); }
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, null, null, methodName); }
+        public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
         public void Invoke(string methodName, float time) { Invoker.Add(this, methodName, time); }
         public bool IsInvoking(string methodName) { return Invoker.Pending(this, methodName); }
