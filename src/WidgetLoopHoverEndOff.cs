@@ -57,6 +57,9 @@ public class WidgetLoopHoverEndOff : WidgetHoverResponse {
 		// With Once the clip plays to its end from this Play call and then stops.
 		hoverClip.wrapMode = WrapMode.Once;
 		widget.animationCmp.Play(hoverClip.name);
+		if( playAudio ) {
+			gameObject.SendMessage("MsgPlayOneSound", offAudioTag, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 
 	void Awake () {
