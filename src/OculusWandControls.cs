@@ -281,9 +281,8 @@ public class OculusWandControls : MonoBehaviour, IVrWandImpl {
                 waitingOnPauseButton = false;
                 StartPausing();
             }
-            // The release is checked against the same start time, so a long hold that already
-            // paused also asks to quit; a short press pauses.
-            if(OVRInput.GetUp(OVRInput.Button.Two)) {
+            // A release acts only when the hold has not already paused: a short press pauses.
+            if(OVRInput.GetUp(OVRInput.Button.Two) && waitingOnPauseButton) {
                 waitingOnPauseButton = false;
                 if(timeBeforeGoPause < Time.time - pauseButtonStartTime) {
                     OVRManager.PlatformUIConfirmQuit();
