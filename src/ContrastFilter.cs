@@ -5,9 +5,10 @@ using UnityEngine;
 public class ContrastFilter : PostEffectsBase
 {
 	/// <summary>
-	/// The body is empty, so nothing is written to destination.
+	/// Copies the image through unchanged.
 	/// </summary>
 	void OnRenderImage( RenderTexture source, RenderTexture destination)
 	{
+		Graphics.Blit(source, destination);
 	}
 }

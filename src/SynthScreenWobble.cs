@@ -72,7 +72,7 @@ public class SynthScreenWobble : UnityStandardAssets.ImageEffects.ImageEffectBas
     // Set the distortion modifiers before passing to the script
     void OnRenderImage(RenderTexture source, RenderTexture destination)
     {
-        // When no wobble is active, nothing is blitted to the destination this frame.
+        // When no wobble is active, the image is copied through unchanged.
         if (renderWobble)
         {
             // Screen pixels are divided by the screen size to give 0 to 1 UVs for the shader.
@@ -80,6 +80,10 @@ public class SynthScreenWobble : UnityStandardAssets.ImageEffects.ImageEffectBas
             // Pass the screen UV coords of the distortion epicentre to the shader
 
             RenderDistortion(material, source, destination, new Vector2(center.x / Screen.width, center.y / Screen.height));
+        }
+        else
+        {
+            Graphics.Blit(source, destination);
         }
     }
 }
